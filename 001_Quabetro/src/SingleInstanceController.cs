@@ -1,0 +1,95 @@
+namespace Quabetro
+{
+    using System;
+    using System.Diagnostics;
+    using System.Reflection;
+    using System.Security.Principal;
+    using System.Threading;
+    using System.Windows;
+    using Logger;
+
+    sealed class SingleInstanceController
+    {
+        static Mutex _singleInstanceMutex;
+
+        [STAThread]
+        public static void Main(string[] args)
+        {
+            if (!Debugger.IsAttached && !IsRunningAsAdministrator()) {
+                // Restart program and run as admin
+                var exeName = Assembly.GetEntryAssembly().CodeBase;
+
+                var startInfo = new ProcessStartInfo(exeName) {UseShellExecute = true, Verb = "runas"};
+                Process.Start(startInfo);
+                System.Environment.Exit(0);
+            }
+
+            bool firstInstance;
+            _singleInstanceMutex = new Mutex(true, @"Global\4C23E50F-FA3D-4D08-9C48-1CE046E82C84", out firstInstance);
+            if (firstInstance)
+            {
+                Alogger.TraceInformation("Got Quabetro mutex");
+
+                SplashScreen ss = null;
+                if (!Debugger.IsAttached)
+                {
+                    ss = new SplashScreen("splashscreen.png");
+                    ss.Show(true, true);
+                }
+
+                int count = 0;
+                while (!DbAvailable())
+                {
+                    Alogger.TraceInformation("Db is not available");
+                    Thread.Sleep(5000);
+                    if (++count >= 12)
+                    {
+                        Alogger.TraceError("No db connection");
+                        _singleInstanceMutex.ReleaseMutex();
+                        return;
+                    }
+                }
+
+                if (ss != null)
+                {
+                    ss.Close(TimeSpan.FromMilliseconds(1500));
+                }
+
+                new App().Run();
+                _singleInstanceMutex.ReleaseMutex();
+            }
+
+            _singleInstanceMutex.Close();
+        }
+
+        private static bool DbAvailable()
+        {
+            bool dbOpen = false;
+
+            try
+            {
+                using (var sqlConnection1 = new System.Data.SqlClient.SqlConnection("Data Source=.\\sqlexpress;Initial Catalog=SyvoRia;User ID=syvoria_user;Password=<password>;MultipleActiveResultSets=True"))
+				{
+                    sqlConnection1.Open();
+                    dbOpen = true;
+                }
+            }
+            catch (Exception ex)
+            {
+                Alogger.TraceError("Exception opening db {0}", ex);
+            }
+
+			return dbOpen;
+        }
+
+        private static bool IsRunningAsAdministrator()
+        {
+            // Get current Windows user
+            var wi = WindowsIdentity.GetCurrent();
+            var wp = new WindowsPrincipal(wi);
+
+            // Return TRUE if user is in role "Administrator"
+            return wp.IsInRole(WindowsBuiltInRole.Administrator);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System.ComponentModel.Composition;
+
+namespace Quabetro.Infrastructure
+{
+	[InheritedExport]
+	public abstract class StartupExecutionCommand : CustomExecutionCommand
+	{
+	}
+}

@@ -1,0 +1,48 @@
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.ServiceModel;
+using System.ServiceModel.Channels;
+
+namespace Quabetro.VersionDownloader.WebServices
+{
+    [DebuggerStepThrough]
+    [GeneratedCode("System.ServiceModel", "4.0.0.0")]
+    [EditorBrowsable(EditorBrowsableState.Advanced)]
+    [MessageContract(WrapperName="GetLatestVersionResult", WrapperNamespace="http://www.vendor.example/ns/2011/07/29/webservices/VersionService_1", IsWrapped=true)]
+    public class GetLatestVersionResult
+    {        
+        [MessageHeader(Namespace="http://www.vendor.example/ns/2011/07/29/webservices/VersionService_1")]
+        public string Filename;
+        
+        [MessageBodyMember(Namespace="http://www.vendor.example/ns/2011/07/29/webservices/VersionService_1", Order=0)]
+        public byte[] Contents;
+
+        public GetLatestVersionResult()
+        {
+        }
+
+        public GetLatestVersionResult(string Filename, byte[] Contents)
+        {
+            this.Filename = Filename;
+            this.Contents = Contents;
+        }
+    }
+
+    [GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [ServiceContractAttribute(Namespace = "http://www.vendor.example/ns/2011/07/29/webservices/VersionService_1", ConfigurationName = "WebServices.IVersionService")]
+    public interface IVersionService
+    {
+
+        [OperationContractAttribute(Action = "http://www.vendor.example/ns/2011/07/29/webservices/VersionService_1/IVersionService/NeedsUpgrading", ReplyAction = "http://www.vendor.example/ns/2011/07/29/webservices/VersionService_1/IVersionService/NeedsUpgradingResponse")]
+        NeedsUpgradeResult NeedsUpgrading(QuabetroClient request);
+
+        [OperationContractAttribute(Action = "http://www.vendor.example/ns/2011/07/29/webservices/VersionService_1/IVersionService/GetLatestVersion", ReplyAction = "http://www.vendor.example/ns/2011/07/29/webservices/VersionService_1/IVersionService/GetLatestVersionResponse")]
+        GetLatestVersionResult GetLatestVersion(QuabetroClient request);
+
+        [OperationContractAttribute(Action = "http://www.vendor.example/ns/2011/07/29/webservices/VersionService_1/IVersionService/UploadBlackBox", ReplyAction = "http://www.vendor.example/ns/2011/07/29/webservices/VersionService_1/IVersionService/UploadBlackBoxResponse")]
+        void UploadBlackBox(System.IO.Stream blackBox);
+    }
+}

@@ -10,7 +10,11 @@ namespace Quabetro.Core.Contracts
 		NotExtant,
 		Started,
 		Stopped,
-		Corrupted
+		Corrupted,
+		// The service manager's names for the same states.
+		NotInstalled = NotExtant,
+		Running = Started,
+		OutOfSync = Corrupted
 	}
 
 	/// <summary>

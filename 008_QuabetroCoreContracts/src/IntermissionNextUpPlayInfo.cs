@@ -46,8 +46,7 @@ namespace Quabetro.Core.Contracts
 		{
 			if (schedule == null)
 			{
-				var makeNextUp = ServiceLocator.Current.GetInstance<IMakeNextUpTemplate>();
-				return makeNextUp.GenerateImage();
+				return ServiceLocator.Current.GetInstance<IMakeNextUpTemplate>().GenerateImage();
 			}
 
 			string title;

@@ -49,8 +49,7 @@ namespace Quabetro.Core.Contracts
 		{
 			if (schedule == null)
 			{
-				var imageMaker = ServiceLocator.Current.GetInstance<IMakeNextUpTemplate>();
-				return imageMaker.GenerateImage();
+				return ServiceLocator.Current.GetInstance<IMakeNextUpTemplate>().GenerateImage();
 			}
 
 			string title;

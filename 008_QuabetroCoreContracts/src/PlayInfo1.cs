@@ -113,8 +113,7 @@ namespace Quabetro.Core.Contracts
 			// A null schedule gives the template's default image rather than failing.
 			if (schedule == null)
 			{
-				var imageMaker = ServiceLocator.Current.GetInstance<IMakeNextUpTemplate>();
-				return imageMaker.GenerateImage();
+				return ServiceLocator.Current.GetInstance<IMakeNextUpTemplate>().GenerateImage();
 			}
 
 			string title;

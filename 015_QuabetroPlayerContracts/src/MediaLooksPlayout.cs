@@ -15,6 +15,11 @@ namespace Quabetro.Player.Contracts
         [EnumMember]
         eMGI_Field2First,
         [EnumMember]
-        eMGI_Progressive
+        eMGI_Progressive,
+        // The settings screen's names: progressive video, and interlaced SD/HD with the upper
+        // (2 pass) or lower (1 pass) field first. Only the eMGI_ names cross the boundary.
+        MLPK_VIDEO = eMGI_Progressive,
+        MLPK_SDHD_2PASS = eMGI_Field1First,
+        MLPK_SDHD_1PASS = eMGI_Field2First
     };
 }

@@ -25,13 +25,21 @@ namespace Quabetro.Scheduler.Contracts
         NoItemsToImport,
         LocalFilmsNotExtant,
         Conflicts,
-        Success
+        Success,
+        // The importer's and the scheduler screen's names for the same results.
+        None = NoItemsToImport,
+        NothingToImport = NoItemsToImport,
+        NoMatch = LocalFilmsNotExtant,
+        ConflictsExist = Conflicts,
+        Imported = Success
     }
 
     public enum ImportSource
     {
         AnotherQuabetro,
-        GaltetecUsbDrive
+        GaltetecUsbDrive,
+        QuabetroFile = AnotherQuabetro,
+        GaltetecDrivePlaylist = GaltetecUsbDrive
     }
 
     public partial class ScheduleItems : IScheduleImportItem

@@ -1,4 +1,5 @@
 using System;
+using Quabetro.Infrastructure.Events;
 
 namespace Quabetro.Model.Contracts
 {
@@ -72,6 +73,8 @@ namespace Quabetro.Model.Contracts
     public interface IMessageLog
     {
         DateTime InsertedAt { get; }
+        SystemMessageSource SystemMessageSource { get; }
+        Severity Severity { get; }
     }
 
     /// <summary>

@@ -25,10 +25,16 @@ namespace Quabetro.Infrastructure
             _exceptionKey = exceptionKey;
         }
 
-        protected BusinessException(SerializationInfo info, StreamingContext context, string exceptionKey)
+        protected BusinessException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            _exceptionKey = exceptionKey;
+            _exceptionKey = info.GetString("ExceptionKey");
+        }
+
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue("ExceptionKey", _exceptionKey);
         }
     }
 }

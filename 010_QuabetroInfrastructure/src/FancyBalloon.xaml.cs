@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Media;
 
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 using System;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -1,0 +1,7 @@
+namespace Quabetro.Infrastructure
+{
+    public interface IDbUpgrader
+    {
+        void Upgrade();
+    }
+}

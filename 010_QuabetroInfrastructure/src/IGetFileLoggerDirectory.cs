@@ -1,0 +1,9 @@
+namespace Quabetro.Infrastructure
+{
+    public interface IGetFileLoggerDirectory
+    {
+        string GetDirectory();
+
+        void CleanLogDirectory();
+    }
+}

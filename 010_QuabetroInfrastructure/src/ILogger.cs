@@ -1,0 +1,23 @@
+using System.Diagnostics;
+
+namespace Quabetro.Infrastructure
+{
+    public interface ILogger
+    {
+        void TraceData(TraceEventType traceEventType, object data);
+
+        void TraceData(TraceEventType traceEventType, params object[] data);
+
+        void TraceError(string message);
+
+        void TraceError(string format, params object[] args);
+
+        void TraceInformation(string message);
+
+        void TraceInformation(string format, params object[] args);
+
+        void TraceWarning(string message);
+
+        void TraceWarning(string format, params object[] args);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Quabetro.Infrastructure
+{
+    public interface IServiceExecuter
+    {
+        void ExecuteStartup();
+
+        void ExecuteShutdown();
+    }
+}

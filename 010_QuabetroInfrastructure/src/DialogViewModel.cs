@@ -10,8 +10,6 @@ namespace Quabetro.Infrastructure
     /// </summary>
     public abstract class DialogViewModel : ViewModel, ICloseable
     {
-        private readonly CommandBindingCollection _commandBindings = new CommandBindingCollection();
-
         private static readonly DependencyObject DesignObject = new DependencyObject();
 
         /// <summary>
@@ -35,11 +33,6 @@ namespace Quabetro.Infrastructure
         public void RaiseClose()
         {
             CloseWindow(false);
-        }
-
-        public CommandBindingCollection CommandBindings
-        {
-            get { return _commandBindings; }
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Windows;
+using System.Windows.Input;
 using Quabetro.Infrastructure.Events;
 using Quabetro.Infrastructure.Localization;
 using Microsoft.Practices.Prism.ViewModel;
@@ -41,7 +42,17 @@ namespace Quabetro.Infrastructure
 
         private bool _isBusy;
 
+        private readonly CommandBindingCollection _commandBindings = new CommandBindingCollection();
+
         #endregion
+
+        /// <summary>
+        /// Command bindings handed to the View once it is set
+        /// </summary>
+        public CommandBindingCollection CommandBindings
+        {
+            get { return _commandBindings; }
+        }
 
         /// <summary>
         /// Gets or sets View of the ViewModel.
@@ -147,6 +158,7 @@ namespace Quabetro.Infrastructure
             if (View != null)
             {
                 ResourceDictionaries.ForEach(x => this.View.Resources.MergedDictionaries.Add(x.ResourceDictionary));
+                View.CommandBindings.AddRange(CommandBindings);
                 View.DataContext = this;
             }
 

@@ -1,0 +1,15 @@
+namespace Quabetro.Shared
+{
+    /// <summary>
+    /// What the installation is used for; decides which modules are loaded
+    /// </summary>
+    public enum ApplicationMode
+    {
+        Standard,
+        CinemaPlayer,
+        CruiseLinerOperator,
+        Client,
+        Film,
+        Preview
+    }
+}

@@ -29,6 +29,7 @@ namespace Quabetro
 
         public App()
         {
+            InitializeComponent();
             AppDomain.CurrentDomain.UnhandledException += CurrentDomainUnhandledException;
             Current.DispatcherUnhandledException += CurrentDispatcherUnhandledException;
             TaskScheduler.UnobservedTaskException += TaskSchedulerUnobservedTaskException;

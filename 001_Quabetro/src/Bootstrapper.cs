@@ -80,7 +80,10 @@ namespace Quabetro
 				this.AggregateCatalog.Catalogs.Add(new AssemblyCatalog(file));
 			}
 
-			this.AggregateCatalog.Catalogs.Add(new AssemblyCatalog(_updater));
+			if (File.Exists(_updater))
+			{
+				this.AggregateCatalog.Catalogs.Add(new AssemblyCatalog(_updater));
+			}
 		}
 
 		protected override Microsoft.Practices.Prism.Regions.IRegionBehaviorFactory ConfigureDefaultRegionBehaviors()

@@ -11,6 +11,7 @@
 using System.Collections.Generic;
 using Quabetro.Infrastructure;
 using Quabetro.Shared;
+using Utility = Quabetro.Shared.Utility;
 
 #endregion
 

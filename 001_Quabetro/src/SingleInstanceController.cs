@@ -6,7 +6,7 @@ namespace Quabetro
     using System.Security.Principal;
     using System.Threading;
     using System.Windows;
-    using Logger;
+    using static Quabetro.Logger;
 
     sealed class SingleInstanceController
     {
@@ -68,7 +68,7 @@ namespace Quabetro
 
             try
             {
-                using (var sqlConnection1 = new System.Data.SqlClient.SqlConnection("Data Source=.\\sqlexpress;Initial Catalog=SyvoRia;User ID=syvoria_user;Password=<password>;MultipleActiveResultSets=True"))
+                using (var sqlConnection1 = new MySql.Data.MySqlClient.MySqlConnection(Quabetro.Infrastructure.Constants.ConnectionString))
 				{
                     sqlConnection1.Open();
                     dbOpen = true;

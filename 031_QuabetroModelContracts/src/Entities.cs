@@ -32,10 +32,10 @@ namespace Quabetro.Model.Contracts
 
     public interface IBulletin
     {
-        int Id { get; set; }
-        string PathToRtf { get; set; }
-        DateTime InsertedAt { get; set; }
-        string Name { get; set; }
+        int Id { get; }
+        string PathToRtf { get; }
+        DateTime InsertedAt { get; }
+        string Name { get; }
         string Background { get; set; }
     }
 

@@ -123,6 +123,9 @@ namespace Quabetro.ContentLibrary
         [Import(typeof(ContentView))]
         public override FrameworkElement View { get; set; }
 
+        [Import]
+        private IAppConfiguration AppConfiguration { get; set; }
+
         #region Public Properties
 
         public ICollectionView Contents
@@ -309,6 +312,7 @@ namespace Quabetro.ContentLibrary
             ((DelegateCommandBase)this._playSelectedContentCommand).RaiseCanExecuteChanged();
             ((DelegateCommandBase)this._deleteSelectionCommand).RaiseCanExecuteChanged();
             ((DelegateCommandBase)this._editSelectionCommand).RaiseCanExecuteChanged();
+            ((DelegateCommandBase)this._qaSelectedContentCommand).RaiseCanExecuteChanged();
         }
 
         private void HandlePlaybackEnded(object sender, PlayInfoEventArgs e)
@@ -316,6 +320,7 @@ namespace Quabetro.ContentLibrary
             ((DelegateCommandBase)this._playSelectedContentCommand).RaiseCanExecuteChanged();
             ((DelegateCommandBase)this._deleteSelectionCommand).RaiseCanExecuteChanged();
             ((DelegateCommandBase)this._editSelectionCommand).RaiseCanExecuteChanged();
+            ((DelegateCommandBase)this._qaSelectedContentCommand).RaiseCanExecuteChanged();
         }
 
         private void HandleDisableScheduleEvent(bool obj)
@@ -635,6 +640,7 @@ namespace Quabetro.ContentLibrary
             this.PlaySelectedContentCommand.RaiseCanExecuteChanged();
             this.DeleteSelectionCommand.RaiseCanExecuteChanged();
             this.EditSelectionCommand.RaiseCanExecuteChanged();
+            this.QualityAssureSelectedContentCommand.RaiseCanExecuteChanged();
         }
 
         /// <summary>

@@ -15,8 +15,6 @@ namespace Quabetro.ContentLibrary
     using Quabetro.Model.Contracts;
     using Quabetro.Shared;
 
-    using TraceSource = Quabetro.Shared.TraceSource;
-
     internal class PurgeTimer : StartupExecutionCommand
     {
         [Import]

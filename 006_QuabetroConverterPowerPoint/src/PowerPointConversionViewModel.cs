@@ -23,6 +23,7 @@ using Quabetro.Infrastructure;
 using Quabetro.MediaExaminer;
 using Quabetro.Model.Contracts;
 using Quabetro.Shared;
+using Utility = Quabetro.Shared.Utility;
 
 namespace Quabetro.Converter.PowerPoint
 {

@@ -39,11 +39,13 @@ namespace Quabetro.Converter.PowerPoint
 
         /// <summary>
         /// A one-way call, so it returns without waiting for the service; it does not interrupt the
-        /// worker, which stops at its next token check.
+        /// worker, which stops at its next token check. Before the service has handed out the
+        /// manifest there is no job to abort.
         /// </summary>
         public void Cancel()
         {
-            _client.AbortConversion(Token);
+            if (Manifest != null)
+                _client.AbortConversion(Token);
         }
 
 		public string ConvertToWmv()

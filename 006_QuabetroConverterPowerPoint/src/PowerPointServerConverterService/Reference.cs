@@ -49,4 +49,46 @@ namespace Quabetro.Converter.PowerPoint.PowerPointServerConverterService {
             "vService/AbortConversion")]
         void AbortConversion(System.Guid token);
     }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="Manifest", Namespace="http://schemas.datacontract.org/2004/07/Quabetro.Web")]
+    public partial class Manifest : object {
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public System.Guid Token { get; set; }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public System.Uri UploadUri { get; set; }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    public partial class PowerPointToWmvServiceClient : System.ServiceModel.ClientBase<IPowerPointToWmvService>, IPowerPointToWmvService {
+        
+        public PowerPointToWmvServiceClient() {
+        }
+        
+        public Manifest EnlistConversion(string machineKey) {
+            return base.Channel.EnlistConversion(machineKey);
+        }
+        
+        public ConversionStatus GetConversionStatus(System.Guid token) {
+            return base.Channel.GetConversionStatus(token);
+        }
+        
+        public System.Uri GetDownloadUri(System.Guid token) {
+            return base.Channel.GetDownloadUri(token);
+        }
+        
+        public void Downloaded(System.Guid token) {
+            base.Channel.Downloaded(token);
+        }
+        
+        public System.Nullable<System.Guid> QueryOutstandingManifest(string machineKey) {
+            return base.Channel.QueryOutstandingManifest(machineKey);
+        }
+        
+        public void AbortConversion(System.Guid token) {
+            base.Channel.AbortConversion(token);
+        }
+    }
 }

@@ -7,7 +7,15 @@ using System.Windows.Input;
 
 namespace Microsoft.Practices.Prism.Commands
 {
-    public class DelegateCommand : ICommand
+    /// <summary>
+    /// The base of the delegate commands: what lets a caller raise CanExecuteChanged.
+    /// </summary>
+    public abstract class DelegateCommandBase
+    {
+        public abstract void RaiseCanExecuteChanged();
+    }
+
+    public class DelegateCommand : DelegateCommandBase, ICommand
     {
         private readonly Action _executeMethod;
         private readonly Func<bool> _canExecuteMethod;
@@ -44,7 +52,7 @@ namespace Microsoft.Practices.Prism.Commands
             return _canExecuteMethod();
         }
 
-        public void RaiseCanExecuteChanged()
+        public override void RaiseCanExecuteChanged()
         {
             KeyValuePair<EventHandler, SynchronizationContext>[] handlers;
             lock (_handlers)

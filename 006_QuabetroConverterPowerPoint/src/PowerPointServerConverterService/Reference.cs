@@ -64,7 +64,11 @@ namespace Quabetro.Converter.PowerPoint.PowerPointServerConverterService {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     public partial class PowerPointToWmvServiceClient : System.ServiceModel.ClientBase<IPowerPointToWmvService>, IPowerPointToWmvService {
         
-        public PowerPointToWmvServiceClient() {
+        /// <summary>
+        /// The service at the PowerPointToWmvService address of the program's appSettings (basicHttpBinding).
+        /// </summary>
+        public PowerPointToWmvServiceClient() : 
+                base(new System.ServiceModel.BasicHttpBinding(), new System.ServiceModel.EndpointAddress(System.Configuration.ConfigurationManager.AppSettings["PowerPointToWmvService"])) {
         }
         
         public Manifest EnlistConversion(string machineKey) {

@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using PowerPointToWmvService;
+using Quabetro.Converter.PowerPoint;
+using Quabetro.Converter.PowerPoint.PowerPointServerConverterService;
+using Quabetro.MediaExaminer;
+using Xunit;
+using ConversionStatus = Quabetro.Converter.PowerPoint.PowerPointServerConverterService.ConversionStatus;
+
+namespace Quabetro.Tests.Content
+{
+    // The converter's client against the stand-in conversion server (stubs/PowerPointToWmvService) on this machine,
+    // one for the whole run (the client keeps its connections to it).
+    public class ConverterTests
+    {
+        private static readonly string Deck = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content", "deck.pptx");
+
+        private static readonly ConversionServer Server = ConversionServer.FromSettings();
+
+        private static PowerPointServiceConverter Converter(CancellationToken token) => new PowerPointServiceConverter(Deck, "machine", TimeSpan.FromMilliseconds(100), token);
+
+        [Fact]
+        public void APresentationComesBackAsAVideoOfItsSlidesReportingEachStage()
+        {
+            var statuses = new List<string>();
+            string video;
+            using (var converter = Converter(CancellationToken.None))
+            {
+                converter.PollEvent += (s, e) => statuses.Add(e.Status);
+                video = converter.ConvertToWmv();
+            }
+
+            Assert.Equal("Uploading", statuses.First());
+            Assert.Equal(new[] { "Processing", "Done", "Downloading" }, statuses.Skip(1).Distinct());
+            using (var helper = new Helper())
+                Assert.Equal(2 * 3, helper.GetDuration(video, out _)); // two slides, three seconds each (test setting)
+            File.Delete(video);
+        }
+
+        [Fact]
+        public void CancelBeforeTheServiceRepliesIsQuietAndCancelWhileConvertingAbortsTheJob()
+        {
+            var cancel = new CancellationTokenSource();
+            using (var converter = Converter(cancel.Token))
+            {
+                cancel.Cancel();
+                converter.Cancel();
+                Assert.Null(converter.ConvertToWmv());
+            }
+
+            cancel = new CancellationTokenSource();
+            using (var converter = Converter(cancel.Token))
+            using (var client = new PowerPointToWmvServiceClient())
+            {
+                converter.PollEvent += (s, e) =>
+                {
+                    if (e.Status != "Processing") return;
+                    cancel.Cancel();
+                    converter.Cancel();
+                };
+                Assert.Null(converter.ConvertToWmv());
+
+                var status = ConversionStatus.Processing;
+                while (status == ConversionStatus.Processing)
+                    status = client.GetConversionStatus(converter.Token);
+                Assert.Equal(ConversionStatus.Error, status);
+            }
+        }
+    }
+}

@@ -2,6 +2,7 @@ namespace JalnoTor
 {
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
+    using MGPLAYOUTLib;
 
     [ClassInterface(ClassInterfaceType.None), TypeLibType(TypeLibTypeFlags.FHidden)]
     public sealed class IMGEvents_SinkHelper : IMGEvents

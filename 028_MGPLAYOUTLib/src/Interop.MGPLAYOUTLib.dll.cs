@@ -270,12 +270,12 @@ namespace MGPLAYOUTLib
             m_ConnectionPointContainer = (IConnectionPointContainer)obj;
         }
         /// <summary>
-        /// Runs the class's Finalize directly, then stops the garbage collector from running it a
-        /// second time.
+        /// Runs the release the finalizer would run, then stops the garbage collector from running
+        /// it a second time.
         /// </summary>
         public void Dispose()
         {
-            Finalize();
+            Release();
             GC.SuppressFinalize(this);
         }
 
@@ -369,11 +369,12 @@ namespace MGPLAYOUTLib
             m_ConnectionPointContainer = (IConnectionPointContainer)obj;
         }
         /// <summary>
-        /// Calls Finalize and then suppresses finalization, so that teardown logic runs once.
+        /// Releases as the finalizer would and then suppresses finalization, so that teardown logic
+        /// runs once.
         /// </summary>
         public void Dispose()
         {
-            Finalize();
+            Release();
             GC.SuppressFinalize(this);
         }
 

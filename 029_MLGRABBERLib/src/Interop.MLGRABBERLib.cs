@@ -23,6 +23,7 @@ namespace MLGRABBERLib
         public virtual extern void GetAudioProps(out int _pnChannels, out int _pnSampleRate, out int _pnBits);
         [MethodImpl(MethodImplOptions.InternalCall)]
         public virtual extern void GetLastFrameTime(out long _prtTime, out int _pnMediaTime);
+        public virtual extern event IMLGrabberEvents_OnSampleDataEventHandler OnSampleData;
     }
 
     /// <summary>

@@ -1,0 +1,111 @@
+/*
+ * Stand-in for what the MediaLooks MPlatform COM objects share: object state, name and properties,
+ * the video and audio formats per format type, and devices. The engine is not rebuilt: formats are
+ * the ones set on the object, and this machine has no capture or output devices, so the device list
+ * is empty and selecting a device fails.
+ */
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+namespace MPLATFORMLib
+{
+    public abstract class MObject
+    {
+        private readonly Dictionary<string, string> _props = new Dictionary<string, string>();
+        private readonly Dictionary<eMFormatType, M_VID_PROPS> _videoFormats = new Dictionary<eMFormatType, M_VID_PROPS>();
+        private readonly Dictionary<eMFormatType, M_AUD_PROPS> _audioFormats = new Dictionary<eMFormatType, M_AUD_PROPS>();
+
+        protected MObject()
+        {
+            State = eMState.eMS_Stopped;
+        }
+
+        protected eMState State { get; set; }
+
+        private string _name;
+
+        public void ObjectNameSet(string _bsName)
+        {
+            _name = _bsName;
+        }
+
+        public void ObjectStateGet(ref eMState _peState)
+        {
+            _peState = State;
+        }
+
+        public virtual void ObjectClose()
+        {
+            State = eMState.eMS_Closed;
+        }
+
+        public void PropsSet(string _bsName, string _bsValue)
+        {
+            _props[_bsName] = _bsValue;
+        }
+
+        public void FormatVideoSet(eMFormatType _eFormatType, ref M_VID_PROPS _pVidProps)
+        {
+            _videoFormats[_eFormatType] = _pVidProps;
+        }
+
+        public void FormatVideoGetCount(eMFormatType _eFormatType, out int _pnCount)
+        {
+            _pnCount = _videoFormats.ContainsKey(_eFormatType) ? 1 : 0;
+        }
+
+        public void FormatVideoGetByIndex(eMFormatType _eFormatType, int _nIndex, out M_VID_PROPS _pVidProps, out string _pbsName)
+        {
+            if (_nIndex != 0 || !_videoFormats.TryGetValue(_eFormatType, out _pVidProps))
+                throw new ArgumentOutOfRangeException(nameof(_nIndex));
+            _pbsName = _pVidProps.eVideoFormat.ToString();
+        }
+
+        public void FormatAudioSet(eMFormatType _eFormatType, ref M_AUD_PROPS _pAudProps)
+        {
+            _audioFormats[_eFormatType] = _pAudProps;
+        }
+
+        public void FormatAudioGetCount(eMFormatType _eFormatType, out int _pnCount)
+        {
+            _pnCount = _audioFormats.ContainsKey(_eFormatType) ? 1 : 0;
+        }
+
+        public void FormatAudioGetByIndex(eMFormatType _eFormatType, int _nIndex, out M_AUD_PROPS _pAudProps, out string _pbsName)
+        {
+            if (_nIndex != 0 || !_audioFormats.TryGetValue(_eFormatType, out _pAudProps))
+                throw new ArgumentOutOfRangeException(nameof(_nIndex));
+            _pbsName = string.Format("{0} Hz, {1} ch, {2}-bit", _pAudProps.nSamplesPerSec, _pAudProps.nChannels, _pAudProps.nBitsPerSample);
+        }
+
+        public void DeviceGetCount(int _nIndex, string _bsType, out int _pnCount)
+        {
+            _pnCount = 0;
+        }
+
+        public void DeviceGetByIndex(int _nIndex, string _bsType, int _nDevice, ref string _pbsName, ref string _pbsXMLParams)
+        {
+            throw new ArgumentOutOfRangeException(nameof(_nDevice), "No " + _bsType + " devices on this machine.");
+        }
+
+        public void DeviceSet(string _bsType, string _bsName, string _bsParam)
+        {
+            throw new COMException("No " + _bsType + " device named '" + _bsName + "' on this machine.");
+        }
+    }
+
+    /// <summary>
+    /// The output renderer: it has no devices here.
+    /// </summary>
+    public class MRendererClass : MObject
+    {
+    }
+
+    /// <summary>
+    /// The live capture source: it has no devices here.
+    /// </summary>
+    public class MLiveClass : MObject
+    {
+    }
+}

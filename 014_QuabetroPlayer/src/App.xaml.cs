@@ -50,6 +50,8 @@ namespace Quabetro.Player
 
     public App()
     {
+      // Attaches the handlers App.xaml names (Exit).
+      InitializeComponent();
       // The handlers are registered in the constructor so that failures during startup are already
       // logged.
       Logger.Alogger.TraceInformation("Starting Player");

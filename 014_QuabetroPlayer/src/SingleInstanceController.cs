@@ -14,10 +14,8 @@ namespace Quabetro.Player
             {
                 if (!createdNew)
                 {
-                    // Gives a closing instance up to 500 ms to exit before ownership is tried once
-                    // more.
-                    _singleInstanceMutex.WaitOne(500);
-                    _singleInstanceMutex = new System.Threading.Mutex(true, @"Global\B50A1341-A5A9-4476-A6F5-9350BDA4432C", out createdNew);
+                    // Gives a closing instance up to 500 ms to exit; ownership comes with the wait.
+                    createdNew = _singleInstanceMutex.WaitOne(500);
                 }
 
                 if (createdNew)

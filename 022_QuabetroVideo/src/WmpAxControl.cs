@@ -54,22 +54,24 @@ namespace Quabetro.Video
         private void Callback(object state)
         {
             // File and IsImage are captured before Stop, because Stop clears File and the event
-            // must name the item that was showing.
+            // must name the item that was showing. The report is made here, so the stopped state
+            // that Stop brings must not make it again.
             DonePlayingEventArgs args = new DonePlayingEventArgs(File, IsImage);
+            NeedsReportDone = false;
             this.Stop();
             this.OnDonePlaying(args);
         }
 
         /// <summary>
-        /// Raises DonePlaying asynchronously on a pool thread through the delegate's BeginInvoke,
-        /// so the timer thread calling it is not held up by the handlers.
+        /// Raises DonePlaying asynchronously on a pool thread, so the timer thread calling it is not
+        /// held up by the handlers.
         /// </summary>
         private void OnDonePlaying(DonePlayingEventArgs args)
         {
             EventHandler<DonePlayingEventArgs> handler = DonePlaying;
             if (handler != null)
             {
-                handler.BeginInvoke(this, args, null, null);
+                ThreadPool.QueueUserWorkItem(x => handler(this, args));
             }
         }
 
@@ -313,7 +315,7 @@ namespace Quabetro.Video
                 else
                 {
                     _logger.TraceInformation(
-                        "No need to indicate done playing {0} from state WMPPlayState.wmppsMediaEnded since _needsReportDone == true",
+                        "No need to indicate done playing {0} from state WMPPlayState.wmppsMediaEnded since _needsReportDone == false",
                         File);
                     NeedsReportDone = false;
                 }

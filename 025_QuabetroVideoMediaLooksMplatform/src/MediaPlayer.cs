@@ -80,7 +80,7 @@ namespace Quabetro.Video.MediaLooks.Mplatform
                 eMState state = default(eMState);
                 _mObjPlaylist.ObjectStateGet(ref state);
                 // Stopping a closed playlist may throw, so stop only while it is still open.
-                if (state != eMState.eMState_Closed)
+                if (state != eMState.eMS_Closed)
                 {
                     try
                     {
@@ -107,7 +107,7 @@ namespace Quabetro.Video.MediaLooks.Mplatform
                 eMState state = default(eMState);
                 _mObjMLive.ObjectStateGet(ref state);
 
-                if (state != eMState.eMState_Closed)
+                if (state != eMState.eMS_Closed)
                 {
                     try
                     {
@@ -182,13 +182,13 @@ namespace Quabetro.Video.MediaLooks.Mplatform
         public int SelectedVideoFormatIndex { get; private set; }
         private void SetVideoFormat(int videoFormatIndex)
         {
-            // Index counts into the list from FormatVideoGetByIndex for eMFormatType_All, the same
+            // Index counts into the list from FormatVideoGetByIndex for eMFT_Convert, the same
             // list FillVideoFormats builds.
             SelectedVideoFormatIndex = videoFormatIndex;
             var mVidProps = new M_VID_PROPS();
             string formatDescription = null;
-            _mObjPlaylist.FormatVideoGetByIndex(eMFormatType.eMFormatType_All, SelectedVideoFormatIndex, ref mVidProps, ref formatDescription);
-            _mObjPlaylist.FormatVideoSet(eMFormatType.eMFormatType_All, ref mVidProps);
+            _mObjPlaylist.FormatVideoGetByIndex(eMFormatType.eMFT_Convert, SelectedVideoFormatIndex, out mVidProps, out formatDescription);
+            _mObjPlaylist.FormatVideoSet(eMFormatType.eMFT_Convert, ref mVidProps);
             SelectedVideoFormat = formatDescription;
             if (_logger != null)
                 _logger.TraceInformation("Video Format currently set to: " + formatDescription);
@@ -205,8 +205,8 @@ namespace Quabetro.Video.MediaLooks.Mplatform
             SelectedAudioFormatIndex = audioFormatIndex;
             var mVidProps = new M_AUD_PROPS();
             string formatDescription = null;
-            _mObjPlaylist.FormatAudioGetByIndex(eMFormatType.eMFormatType_All, SelectedAudioFormatIndex, ref mVidProps, ref formatDescription);
-            _mObjPlaylist.FormatAudioSet(eMFormatType.eMFormatType_All, ref mVidProps);
+            _mObjPlaylist.FormatAudioGetByIndex(eMFormatType.eMFT_Convert, SelectedAudioFormatIndex, out mVidProps, out formatDescription);
+            _mObjPlaylist.FormatAudioSet(eMFormatType.eMFT_Convert, ref mVidProps);
             SelectedAudioFormat = formatDescription;
             if (_logger != null)
                 _logger.TraceInformation("Audio Format currently set to: " + formatDescription);
@@ -220,19 +220,18 @@ namespace Quabetro.Video.MediaLooks.Mplatform
 
             int count;
 
-            _mObjPlaylist.FormatVideoGetCount(eMFormatType.eMFormatType_All, out count);
+            _mObjPlaylist.FormatVideoGetCount(eMFormatType.eMFT_Convert, out count);
             if (count > 0)
             {
                 string formatDescription = null;
                 M_VID_PROPS mFormat = default(M_VID_PROPS);
                 for (var i = 0; i < count; i++)
                 {
-                    _mObjPlaylist.FormatVideoGetByIndex(eMFormatType.eMFormatType_All, i, ref mFormat, ref formatDescription);
+                    _mObjPlaylist.FormatVideoGetByIndex(eMFormatType.eMFT_Convert, i, out mFormat, out formatDescription);
                     _videoFormats.Add(formatDescription);
                 }
-                // Selects index 1, the second entry, not the first; with a single format this
-                // index is past the end of the list.
-                SetVideoFormat(1);
+                // Selects the first entry; OnImportsSatisfied then looks for the target format.
+                SetVideoFormat(0);
             }
         }
 
@@ -242,18 +241,18 @@ namespace Quabetro.Video.MediaLooks.Mplatform
 
             int count;
 
-            _mObjPlaylist.FormatAudioGetCount(eMFormatType.eMFormatType_All, out count);
+            _mObjPlaylist.FormatAudioGetCount(eMFormatType.eMFT_Convert, out count);
             if (count > 0)
             {
                 string formatDescription = null;
                 M_AUD_PROPS mFormat = default(M_AUD_PROPS);
                 for (var i = 0; i < count; i++)
                 {
-                    _mObjPlaylist.FormatAudioGetByIndex(eMFormatType.eMFormatType_All, i, ref mFormat, ref formatDescription);
+                    _mObjPlaylist.FormatAudioGetByIndex(eMFormatType.eMFT_Convert, i, out mFormat, out formatDescription);
                     _audioFormats.Add(formatDescription);
                 }
-                // Selects index 1, the second entry, as for video.
-                SetAudioFormat(1);
+                // Selects the first entry, as for video.
+                SetAudioFormat(0);
             }
         }
 
@@ -329,15 +328,14 @@ namespace Quabetro.Video.MediaLooks.Mplatform
         #region Basic Playback Controls
 
         /// <summary>
-        /// Toggles: restarts a paused playlist, otherwise pauses it, which is why ResumePlay simply
-        /// calls this.
+        /// Toggles: restarts a paused playlist, otherwise pauses it.
         /// </summary>
         public void Pause()
         {
             eMState state = default(eMState);
             _mObjPlaylist.ObjectStateGet(ref state);
 
-            if (state == eMState.eMState_Paused)
+            if (state == eMState.eMS_Paused)
                 _mObjPlaylist.FilePlayStart();
             else
                 _mObjPlaylist.FilePlayPause(0);
@@ -356,6 +354,7 @@ namespace Quabetro.Video.MediaLooks.Mplatform
             Duration = (long)duration.TotalSeconds;
             IsImage = isImage;
             File = file;
+            _fileToPlay = file;
 
             int itemIdx = -1;
             MItem item = null;
@@ -380,7 +379,7 @@ namespace Quabetro.Video.MediaLooks.Mplatform
 
         public void ResumePlay()
         {
-            Pause();
+            _mObjPlaylist.FilePlayStart();
         }
 
         public void Seek(TimeSpan timeSpan)
@@ -521,7 +520,7 @@ namespace Quabetro.Video.MediaLooks.Mplatform
                 
                 eMState state = default(eMState);
                 _mObjPlaylist.ObjectStateGet(ref state);
-                return state == eMState.eMState_Paused;
+                return state == eMState.eMS_Paused;
             }
         }
 
@@ -565,13 +564,12 @@ namespace Quabetro.Video.MediaLooks.Mplatform
             _logger.TraceInformation("Received audio change request: left={0}, right={1}.", leftChannel, rightChannel);
 
             int count;
-            // Gain is applied to the last audio track. When there are no tracks the index is -1,
-            // and only leftChannel is passed on as gain.
+            // Gain is applied to the first audio track; only leftChannel is passed on as gain.
             _mObjPlaylist.AudioTracksGetCount(out count);
 
             string trackDescription;
             IMAudioTrack track;
-            _mObjPlaylist.AudioTrackGetByIndex(count - 1, out trackDescription, out track);
+            _mObjPlaylist.AudioTrackGetByIndex(0, out trackDescription, out track);
 
             var trackLeft = -1; //-1 means all tracks
             track.TrackGainSet(trackLeft, leftChannel/*gainLeft*/, 0/*gainMiddle*/);

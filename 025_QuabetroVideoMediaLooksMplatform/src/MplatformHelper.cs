@@ -85,14 +85,14 @@ namespace Quabetro.Video.MediaLooks.Mplatform
             //  -- NTSC 720x486@29.97I (4:3)
 
             var mVidProps = default(M_VID_PROPS);
-            // NTSC with averaging scale as the starting format; MediaPlayer later selects the
+            // NTSC with default scaling as the starting format; MediaPlayer later selects the
             // exact target format by its description.
-            mVidProps.eVideoFormat = eMVideoFormat.eMVideoFormat_NTSC;
-            mVidProps.eScaleType = eMScaleType.eMScaleType_Average;
-            playout.FormatVideoSet(eMFormatType.eMFormatType_All, ref mVidProps);
+            mVidProps.eVideoFormat = eMVideoFormat.eMVF_NTSC;
+            mVidProps.eScaleType = eMScaleType.eMST_Default;
+            playout.FormatVideoSet(eMFormatType.eMFT_Convert, ref mVidProps);
 
             var mAudProps = new M_AUD_PROPS { nSamplesPerSec = 48000, nChannels = 2, nBitsPerSample = 16 };
-            playout.FormatAudioSet(eMFormatType.eMFormatType_All, ref mAudProps);
+            playout.FormatAudioSet(eMFormatType.eMFT_Convert, ref mAudProps);
 
             // No looping, so the end of a clip raises EOL, which MediaPlayer turns into
             // DonePlaying.
@@ -143,7 +143,7 @@ namespace Quabetro.Video.MediaLooks.Mplatform
             // text.
             var videoFormatSearchString = UtilityConsts.LineInput.VideoInfo.StandardDefVideoSettings;
             var propsVid = GetVideoFormatProps(liveSource, keyNameLiteralVideoFool, videoFormatSearchString);
-            liveSource.FormatVideoSet(eMFormatType.eMFormatType_Default, ref propsVid);
+            liveSource.FormatVideoSet(eMFormatType.eMFT_Input, ref propsVid);
 
             var keyNameLiteralAudioFool = @"audio";
             var audioDeviceNamingStrings = new[] {UtilityConsts.HardwarePartialNames.DeckLinkSdi, UtilityConsts.HardwarePartialNames.IntensityPro};
@@ -152,7 +152,7 @@ namespace Quabetro.Video.MediaLooks.Mplatform
 
             var audioFormatSearchString = UtilityConsts.LineInput.AudioInfo.AudioSettings;
             var propsAud = GetAudioFormatProps(liveSource, keyNameLiteralAudioFool, audioFormatSearchString);
-            liveSource.FormatAudioSet(eMFormatType.eMFormatType_Default, ref propsAud);
+            liveSource.FormatAudioSet(eMFormatType.eMFT_Input, ref propsAud);
 
             return liveSource;
         }
@@ -169,7 +169,7 @@ namespace Quabetro.Video.MediaLooks.Mplatform
             string audioFormatDescription = null;
             var audioFormatFound = false;
 
-            const eMFormatType eMediaType = eMFormatType.eMFormatType_Default;
+            const eMFormatType eMediaType = eMFormatType.eMFT_Input;
 
             liveSource.FormatAudioGetCount(eMediaType, out audioFormatCount);
             var foundAudioFormats = new List<string>();
@@ -177,7 +177,7 @@ namespace Quabetro.Video.MediaLooks.Mplatform
             
             for (var formatIndex = 0; formatIndex < audioFormatCount; formatIndex++)
             {
-                liveSource.FormatAudioGetByIndex(eMediaType, formatIndex, ref audioFormatSettings, ref audioFormatDescription);
+                liveSource.FormatAudioGetByIndex(eMediaType, formatIndex, out audioFormatSettings, out audioFormatDescription);
 
                 var ucaseAudioFormatDescription = audioFormatDescription.Trim().ToUpper();
 
@@ -218,7 +218,7 @@ namespace Quabetro.Video.MediaLooks.Mplatform
             string audioFormatDescription = null;
             var audioFormatFound = false;
 
-            const eMFormatType eMediaType = eMFormatType.eMFormatType_Default;
+            const eMFormatType eMediaType = eMFormatType.eMFT_Input;
 
             liveSource.FormatVideoGetCount(eMediaType, out audioFormatCount);
             var foundAudioFormats = new List<string>();
@@ -226,7 +226,7 @@ namespace Quabetro.Video.MediaLooks.Mplatform
 
             for (var formatIndex = 0; formatIndex < audioFormatCount; formatIndex++)
             {
-                liveSource.FormatVideoGetByIndex(eMediaType, formatIndex, ref audioFormatSettings, ref audioFormatDescription);
+                liveSource.FormatVideoGetByIndex(eMediaType, formatIndex, out audioFormatSettings, out audioFormatDescription);
 
                 var ucaseAudioFormatDescription = audioFormatDescription.Trim().ToUpper();
 

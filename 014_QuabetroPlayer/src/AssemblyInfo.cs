@@ -31,3 +31,4 @@ using System.Resources;
 
 [assembly: AssemblyFileVersion("1.0.0.0")]
 [assembly: AssemblyInformationalVersion("8.2.6509.31772")]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Quabetro.Tests")]

@@ -1,8 +1,8 @@
 /*
  * Stand-in for what the MediaLooks MPlatform COM objects share: object state, name and properties,
  * the video and audio formats per format type, and devices. The engine is not rebuilt: formats are
- * the ones set on the object, and this machine has no capture or output devices, so the device list
- * is empty and selecting a device fails.
+ * the ones set on the object; the renderer offers one output device that renders nothing, and the
+ * live source has no capture devices, so selecting one fails.
  */
 using System;
 using System.Collections.Generic;
@@ -79,31 +79,45 @@ namespace MPLATFORMLib
             _pbsName = string.Format("{0} Hz, {1} ch, {2}-bit", _pAudProps.nSamplesPerSec, _pAudProps.nChannels, _pAudProps.nBitsPerSample);
         }
 
+        /// <summary>
+        /// The names of the devices of a kind ("renderer", "video", "audio", ...).
+        /// </summary>
+        protected virtual string[] Devices(string type)
+        {
+            return new string[0];
+        }
+
         public void DeviceGetCount(int _nIndex, string _bsType, out int _pnCount)
         {
-            _pnCount = 0;
+            _pnCount = Devices(_bsType).Length;
         }
 
         public void DeviceGetByIndex(int _nIndex, string _bsType, int _nDevice, ref string _pbsName, ref string _pbsXMLParams)
         {
-            throw new ArgumentOutOfRangeException(nameof(_nDevice), "No " + _bsType + " devices on this machine.");
+            _pbsName = Devices(_bsType)[_nDevice];
+            _pbsXMLParams = _nDevice.ToString();
         }
 
         public void DeviceSet(string _bsType, string _bsName, string _bsParam)
         {
-            throw new COMException("No " + _bsType + " device named '" + _bsName + "' on this machine.");
+            if (Array.IndexOf(Devices(_bsType), _bsName) < 0)
+                throw new COMException("No " + _bsType + " device named '" + _bsName + "'.");
         }
     }
 
     /// <summary>
-    /// The output renderer: it has no devices here.
+    /// The output renderer, with one output card that shows nothing.
     /// </summary>
     public class MRendererClass : MObject
     {
+        protected override string[] Devices(string type)
+        {
+            return type == "renderer" ? new[] { "DeckLink stand-in (renders nothing)" } : base.Devices(type);
+        }
     }
 
     /// <summary>
-    /// The live capture source: it has no devices here.
+    /// The live capture source: no capture devices here.
     /// </summary>
     public class MLiveClass : MObject
     {

@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition.Hosting;
+using System.IO;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Threading;
+using Quabetro.Video.Contracts;
+using Quabetro.Video.MediaLooks.Mplatform;
+using Xunit;
+
+namespace Quabetro.Tests.Player
+{
+    public class PlayerTests
+    {
+        [Fact]
+        public void EngineFilterLoadsOnlyTheModuleNamedByVideoOutput()
+        {
+            // The player's own setting, in a domain of its own as the player has it.
+            var configFile = Path.GetTempFileName();
+            File.WriteAllText(configFile, "<configuration><appSettings><add key=\"VideoOutput\" value=\"Quabetro.Video.MediaLooks.Mplatform.dll\" /></appSettings></configuration>");
+            var domain = AppDomain.CreateDomain("Player", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = configFile });
+            try
+            {
+                domain.DoCallBack(FilterTheEngines);
+
+                Assert.Equal(new[] { true, false, false }, (bool[])domain.GetData("loads"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                File.Delete(configFile);
+            }
+        }
+
+        private static void FilterTheEngines()
+        {
+            var filter = new Quabetro.Player.FilterDirectoryModules();
+            AppDomain.CurrentDomain.SetData("loads", new[]
+            {
+                filter.ShouldLoadModule("Quabetro.Video.MediaLooks.Mplatform.dll"),
+                filter.ShouldLoadModule("Quabetro.Video.dll"),
+                filter.ShouldLoadModule("quabetro.video.medialooks.mplatform.dll")
+            });
+        }
+
+        [Fact]
+        public void LicenceChecksAreRefusedWithoutAKey()
+        {
+            Assert.Throws<COMException>(() => Quabetro.Player.MediaLooksBapLicense.Instance.IntializeProtection());
+            Assert.Throws<COMException>(() => Quabetro.Player.MediaLooksMplatformLicense.Instance.InitializeProtection());
+        }
+
+        /// <summary>
+        /// The MPlatform engine as the player composes it, over the stand-in playlist; the critical
+        /// errors it publishes are collected.
+        /// </summary>
+        private static MediaPlayer Engine(List<Exception> criticalErrors)
+        {
+            var container = new CompositionContainer(new AggregateCatalog(
+                new AssemblyCatalog(typeof(MediaPlayer).Assembly),
+                new AssemblyCatalog(typeof(IMediaPlayer).Assembly),
+                new TypeCatalog(typeof(Quabetro.Player.Logger))));
+            container.GetExportedValue<CriticalErrorEvent>().Subscribe(criticalErrors.Add);
+            return (MediaPlayer)container.GetExportedValue<IMediaPlayer>();
+        }
+
+        [Fact]
+        public void MplatformEngineStartsOnTheFirstFormatOfItsPlaylistAndTheRenderer()
+        {
+            var errors = new List<Exception>();
+            var engine = Engine(errors);
+
+            Assert.Empty(errors);
+            Assert.Equal(new[] { "eMVF_NTSC" }, engine.VideoFormats);
+            Assert.Equal(0, engine.SelectedVideoFormatIndex);
+        }
+
+        [Fact]
+        public void MplatformEnginePlaysPausesResumesAndSeeks()
+        {
+            IMediaPlayer engine = Engine(new List<Exception>());
+
+            engine.Play("feature.mp4", TimeSpan.FromSeconds(90), false);
+            engine.ResumePlay();
+            Assert.False(engine.IsPaused);
+            engine.Pause();
+            Assert.True(engine.IsPaused);
+            engine.ResumePlay();
+            Assert.False(engine.IsPaused);
+            engine.Seek(TimeSpan.FromSeconds(40));
+            Assert.True(engine.Position >= TimeSpan.FromSeconds(40));
+            Assert.Equal("feature.mp4", engine.File);
+            Assert.Equal(TimeSpan.FromSeconds(90), engine.Duration);
+        }
+
+        [Fact]
+        public void MplatformImageEndsOnceByItsTimer()
+        {
+            IMediaPlayer engine = Engine(new List<Exception>());
+            var done = new List<DonePlayingEventArgs>();
+            var reported = new ManualResetEventSlim();
+            engine.DonePlaying += (x, y) => { lock (done) done.Add(y); reported.Set(); };
+
+            engine.Play("nextup.png", TimeSpan.FromMilliseconds(200), true);
+
+            Assert.True(reported.Wait(5000));
+            Thread.Sleep(500);
+            var args = Assert.Single(done);
+            Assert.Equal("nextup.png", args.File);
+            Assert.True(args.IsImage);
+        }
+
+        [Fact]
+        public void MplatformEndOfListWithinThreeSecondsIsDroppedUnlessTheClockChanged()
+        {
+            var engine = Engine(new List<Exception>());
+            var done = new List<DonePlayingEventArgs>();
+            ((IMediaPlayer)engine).DonePlaying += (x, y) => { lock (done) done.Add(y); };
+            var onEvent = typeof(MediaPlayer).GetMethod("m_objPlaylist_OnEvent", BindingFlags.Instance | BindingFlags.NonPublic);
+            Action<string> raise = name => onEvent.Invoke(engine, new object[] { "", name, "", null });
+            ((IMediaPlayer)engine).Play("trailer.mp4", TimeSpan.FromSeconds(60), false);
+
+            raise("EOL");
+            raise("EOL");
+            raise("EOF");
+            typeof(MediaPlayer).GetField("_timeChanged", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(engine, true);
+            raise("EOL");
+
+            Thread.Sleep(500);
+            Assert.Equal(2, done.Count);
+            Assert.All(done, x => Assert.Equal("trailer.mp4", x.File));
+        }
+    }
+}

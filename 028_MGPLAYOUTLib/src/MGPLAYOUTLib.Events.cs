@@ -6,7 +6,10 @@
  * method, and the release of the connection point on Dispose or finalization.
  */
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices;
+using System.Runtime.InteropServices.ComTypes;
 
 namespace MGPLAYOUTLib
 {
@@ -82,25 +85,12 @@ namespace MGPLAYOUTLib
             Release();
         }
 
-        /// <summary>
-        /// Unadvises every sink still held and releases the connection point; errors are dropped,
-        /// since this also runs on the finalizer thread.
-        /// </summary>
         private void Release()
         {
             lock (this)
             {
-                try
-                {
-                    if (m_ConnectionPoint == null)
-                        return;
-                    foreach (IMGPlayoutEvents_SinkHelper pSinkHelper in m_aEventSinkHelpers)
-                        m_ConnectionPoint.Unadvise(pSinkHelper.m_dwCookie);
-                    Marshal.ReleaseComObject(m_ConnectionPoint);
-                }
-                catch (Exception)
-                {
-                }
+                if (m_ConnectionPoint != null)
+                    ConnectionPoint.Release(m_ConnectionPoint, m_aEventSinkHelpers.Cast<IMGPlayoutEvents_SinkHelper>().Select(x => x.m_dwCookie));
                 m_ConnectionPoint = null;
                 m_aEventSinkHelpers = null;
             }
@@ -120,26 +110,34 @@ namespace MGPLAYOUTLib
             Release();
         }
 
-        /// <summary>
-        /// As for the playout provider.
-        /// </summary>
         private void Release()
         {
             lock (this)
             {
-                try
-                {
-                    if (m_ConnectionPoint == null)
-                        return;
-                    foreach (IMGEvents_SinkHelper pSinkHelper in m_aEventSinkHelpers)
-                        m_ConnectionPoint.Unadvise(pSinkHelper.m_dwCookie);
-                    Marshal.ReleaseComObject(m_ConnectionPoint);
-                }
-                catch (Exception)
-                {
-                }
+                if (m_ConnectionPoint != null)
+                    ConnectionPoint.Release(m_ConnectionPoint, m_aEventSinkHelpers.Cast<IMGEvents_SinkHelper>().Select(x => x.m_dwCookie));
                 m_ConnectionPoint = null;
                 m_aEventSinkHelpers = null;
+            }
+        }
+    }
+
+    internal static class ConnectionPoint
+    {
+        /// <summary>
+        /// Unadvises the sinks by their cookies and releases the connection point; errors are
+        /// dropped, since this also runs on the finalizer thread.
+        /// </summary>
+        internal static void Release(IConnectionPoint connectionPoint, IEnumerable<int> cookies)
+        {
+            try
+            {
+                foreach (var cookie in cookies)
+                    connectionPoint.Unadvise(cookie);
+                Marshal.ReleaseComObject(connectionPoint);
+            }
+            catch (Exception)
+            {
             }
         }
     }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
-using System.Data.Objects;
+using System.Data.Entity;
+using System.Data.Entity.Core.Objects;
 using System.IO;
 using System.Linq;
 using System.Linq.Expressions;
@@ -11,7 +11,6 @@ using System.ComponentModel.Composition;
 using Quabetro.Infrastructure;
 using Quabetro.Infrastructure.Events;
 using Quabetro.Model.Contracts;
-using Quabetro.Model.Data.Helpers;
 using Quabetro.Shared;
 
 namespace Quabetro.Model.Data
@@ -217,6 +216,7 @@ namespace Quabetro.Model.Data
                                                   SystemMessageSource.ApplicationEngine,
                                                   Severity.Information,
                                                   new[] { "deleting content ", content.Name }));
+                context.Detach(content);
                 Delete(content);
 
                 return content;

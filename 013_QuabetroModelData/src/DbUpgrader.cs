@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Data;
-using System.Data.SqlClient;
+using MySql.Data.MySqlClient;
 using System.IO;
 using System.Linq;
 using Quabetro.Infrastructure;
@@ -39,12 +39,12 @@ namespace Quabetro.Model.Data {
             if (script == null) return;
             using (var scriptReader = new StreamReader(script)) {
                string scriptContent = scriptReader.ReadToEnd();
-               using (var connection = new SqlConnection(Constants.ConnectionString)) {
+               using (var connection = new MySqlConnection(Constants.ConnectionString)) {
                   connection.Open();
 
                   var trans = connection.BeginTransaction();
                   try {
-                     using (var cmd = new SqlCommand(scriptContent, connection, trans)) {
+                     using (var cmd = new MySqlCommand(scriptContent, connection, trans)) {
                         _logger.TraceInformation("Executing {0}-{1}", streamName, scriptContent);
                         cmd.ExecuteNonQuery();
                         // Reuses the command, and with it the transaction, for the bookkeeping
@@ -91,10 +91,10 @@ namespace Quabetro.Model.Data {
       /// </summary>
       List<string> GetAppliedScripts () {
          var ranScripts = new List<string>();
-         using (var connection = new SqlConnection(Constants.ConnectionString)) {
+         using (var connection = new MySqlConnection(Constants.ConnectionString)) {
             connection.Open();
 
-            using (var cmd = new SqlCommand("SELECT * FROM UpdateScriptsApplied", connection)) {
+            using (var cmd = new MySqlCommand("SELECT * FROM UpdateScriptsApplied", connection)) {
                IDataReader rdr = cmd.ExecuteReader();
                while (rdr.Read()) {
                   string resourceName = (string)rdr["ResourceName"];

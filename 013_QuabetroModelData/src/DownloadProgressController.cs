@@ -19,7 +19,7 @@ namespace Quabetro.Model.Data {
                .Select(g => new {g, k = g.OrderByDescending(x => x.Id).FirstOrDefault(x => x.Id == g.Max(y => y.Id))});
 
             // cast to our interface type
-            var dlList = dl.Select(obj => obj.k).Cast<IDownloadProgress>().ToList();
+            var dlList = dl.Select(obj => obj.k).ToList<IDownloadProgress>();
 
             // remove all different ID but same file path pair
             foreach (var progress in dlList) {

@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
-using System.Data.Objects.DataClasses;
+using System.Data.Entity.Core.Objects.DataClasses;
 using System.Runtime.Serialization;
 using Quabetro.Infrastructure;
 using Quabetro.Model.Contracts;

@@ -1,12 +1,13 @@
 namespace Quabetro.Model.Data
 {
     using Microsoft.Practices.Prism.Events;
+    using MySql.Data.MySqlClient;
 
     using System;
     using System.Collections.Generic;
     using System.ComponentModel.Composition;
     using System.Data;
-    using System.Data.Objects;
+    using System.Data.Entity.Core.Objects;
     using System.Diagnostics;
     using System.Globalization;
     using System.Linq;
@@ -158,7 +159,7 @@ namespace Quabetro.Model.Data
                             {
                                 item.ScheduleImport.StartTimeConflict = new DateTime(conflict.Low);
 
-                                item.ScheduleImport.ScheduleConflictType = conflict.Tag == null
+                                item.ScheduleImport.ScheduleConflictType = conflict.Tag is int
                                                                                ? ScheduleConflictType.FromSelf
                                                                                : ScheduleConflictType.FromDb;
 
@@ -694,8 +695,8 @@ namespace Quabetro.Model.Data
 
             using (SyvoRiaDbDataHelper helper = new SyvoRiaDbDataHelper(Sql, CommandType.StoredProcedure))
             {
-                helper.AddInputParm("@start", SqlDbType.DateTime, targetRangeStart);
-                helper.AddInputParm("@end", SqlDbType.DateTime, targetRangeEnd);
+                helper.AddInputParm("@start", MySqlDbType.DateTime, targetRangeStart);
+                helper.AddInputParm("@end", MySqlDbType.DateTime, targetRangeEnd);
 
                 // The reader is consumed into a list inside Execute, before the helper is
                 // disposed.

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
-using System.Data.SqlClient;
+using MySql.Data.MySqlClient;
+using Quabetro.Infrastructure;
 
 
 namespace Quabetro.Model.Data
@@ -11,23 +12,22 @@ namespace Quabetro.Model.Data
     /// </summary>
     internal sealed class SyvoRiaDbDataHelper : IDisposable
     {
-        private const string ConnectionString =
-            @"Data Source=.\sqlexpress;Initial Catalog=SyvoRia;User ID=syvoria_user;Password=<password>;MultipleActiveResultSets=True";
+        private static readonly string ConnectionString = Constants.ConnectionString;
 
 
         private bool _isDisposed;
-        private SqlCommand _command;
-        private SqlConnection _connection;
+        private MySqlCommand _command;
+        private MySqlConnection _connection;
 
 
         public SyvoRiaDbDataHelper(string cmdText, CommandType commandType)
         {
-            _connection = new SqlConnection(ConnectionString);
+            _connection = new MySqlConnection(ConnectionString);
             // The command is bound to this connection for the helper's lifetime.
-            _command = new SqlCommand(cmdText, _connection) {CommandType = commandType};
+            _command = new MySqlCommand(cmdText, _connection) {CommandType = commandType};
         }
 
-        public void AddInputParm(string parameterName, SqlDbType dbType, Object value)
+        public void AddInputParm(string parameterName, MySqlDbType dbType, Object value)
         {
             if (_isDisposed)
             {
@@ -49,7 +49,7 @@ namespace Quabetro.Model.Data
             {
                 _connection.Open();
             }
-            using (var adpt = new SqlDataAdapter(_command))
+            using (var adpt = new MySqlDataAdapter(_command))
             {
                 DataTable table = new DataTable(tableName);
                 adpt.Fill(table);

@@ -1,10 +1,10 @@
-using System.Data;
-using System.Data.EntityClient;
-using System.Data.Objects;
-using System.Data.Objects.DataClasses;
+using System.Data.Entity;
+using System.Data.Entity.Core.EntityClient;
+using System.Data.Entity.Core.Objects;
+using System.Data.Entity.Core.Objects.DataClasses;
 
 namespace Quabetro.Model.Data {
-    internal class SyvoRiaEntities1 : System.Data.Objects.ObjectContext {
+    internal class SyvoRiaEntities1 : System.Data.Entity.Core.Objects.ObjectContext {
         public SyvoRiaEntities1()
             : base("name=SyvoRiaEntities1", "SyvoRiaEntities1") {
             this.ContextOptions.LazyLoadingEnabled = true;

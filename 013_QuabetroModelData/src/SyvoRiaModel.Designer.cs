@@ -1,8 +1,11 @@
+[assembly: System.Data.Entity.Core.Objects.DataClasses.EdmSchemaAttribute()]
+[assembly: System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipAttribute("SyvoRiaModel", "FK_Intermission_Content", "Content", System.Data.Entity.Core.Metadata.Edm.RelationshipMultiplicity.ZeroOrOne, typeof(Quabetro.Model.Data.Content), "Intermission", System.Data.Entity.Core.Metadata.Edm.RelationshipMultiplicity.Many, typeof(Quabetro.Model.Data.Intermission), true)]
+
 namespace Quabetro.Model.Data
 {
     using Quabetro.Model.Contracts;
     using System;
-    using System.Data.Objects.DataClasses;
+    using System.Data.Entity.Core.Objects.DataClasses;
     using System.Runtime.Serialization;
     using System.Xml.Serialization;
 

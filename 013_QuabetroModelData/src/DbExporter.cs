@@ -9,6 +9,7 @@ using System.Management;
 using Quabetro.Infrastructure;
 using Quabetro.Model.Contracts;
 using Quabetro.Shared;
+using Utility = Quabetro.Shared.Utility;
 
 
 namespace Quabetro.Model.Data

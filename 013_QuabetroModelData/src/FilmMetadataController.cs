@@ -66,7 +66,7 @@ namespace Quabetro.Model.Data
                     }
                     catch (Exception e)
                     {
-                        Logger.TraceError("Could not delete {0}", e);
+                        Logger.TraceError("Could not delete {0} -- {1}", oldImgPath, e);
                     }
                 }
             }
@@ -90,18 +90,15 @@ namespace Quabetro.Model.Data
         {
             using (var context = GetNewContext())
             {
-                // Only the first matching row and its image are removed; rows for other language
-                // ids remain.
-                var metadata = context.FilmMetadata.Where(x => x.GaltetecFilmId == galtetecFilmId).FirstOrDefault();
-                if (metadata == null)
+                // Every language's row of the film goes, each with its image.
+                foreach (var metadata in context.FilmMetadata.Where(x => x.GaltetecFilmId == galtetecFilmId).ToArray())
                 {
-                    return;
+                    if (!string.IsNullOrEmpty(metadata.ImagePath) && File.Exists(metadata.ImagePath))
+                    {
+                        File.Delete(metadata.ImagePath);
+                    }
+                    context.DeleteObject(metadata);
                 }
-                if (!string.IsNullOrEmpty(metadata.ImagePath) && File.Exists(metadata.ImagePath))
-                {
-                    File.Delete(metadata.ImagePath);
-                }
-                context.DeleteObject(metadata);
                 context.SaveChanges();
             }
         }

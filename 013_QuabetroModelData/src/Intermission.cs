@@ -215,5 +215,51 @@ namespace Quabetro.Model.Data {
          public string HashCode { get { return null; } }
          public bool IsWithinLicense { get { return true; } }
       }
+
+      /// <summary>
+      /// Presents the "next up" slide as content: it stands for the content of the next showing,
+      /// which Refresh replaces when the next showing changes.
+      /// </summary>
+      class NextUpImageContent : IContent {
+         IContent _content;
+
+         public event PropertyChangedEventHandler PropertyChanged = delegate{ };
+
+         public NextUpImageContent(ISchedule next, TimeSpan duration) {
+            Duration = duration;
+            _content = next == null ? null : next.Content;
+         }
+
+         public string this[string columnName] { get { return null; } }
+         public string Error { get { return null; } }
+         public string GenerateStringForClipboard() { return Name; }
+         public int ContentId { get { return -1; } }
+         public int? GaltetecFilmId { get { return null; } }
+         public string GaltetecFilmVersion { get { return null; } }
+         public string GaltetecFilmFormat { get { return null; } }
+         public string Name { get { return "Next Up: " + (_content == null ? string.Empty : _content.Name); } set { throw new NotSupportedException(); } }
+         public string Rating { get { return null; } }
+         public int DurationInSeconds { get { return (int)Duration.TotalSeconds; } set { throw new NotSupportedException(); } }
+         public TimeSpan Duration { get; private set; }
+         public string FilePath { get { return null; } }
+         public DateTime? GaltetecLicenseStart { get { return null; } }
+         public DateTime? GaltetecLicenseEnd { get { return null; } }
+         public int CountOfScheduleItems { get { return 0; } }
+         public Lazy<IEnumerable<ISchedule>> Schedules { get { return _content == null ? null : _content.Schedules; } }
+         public string FilmArtPath { get { return null; } }
+         public string Synopsis { get { return null; } }
+         public bool CanPlay(DateTime toPlay) { return true; }
+         public bool CanQa(DateTime toPlay) { return true; }
+         public void Refresh(IContent newContent) {
+            _content = newContent;
+            PropertyChanged(this, new PropertyChangedEventArgs("Name"));
+         }
+         public ContentType ContentType { get { return _content == null ? ContentType.UNKNOWN : _content.ContentType; } }
+         static readonly Lazy<IEnumerable<IFilmMetadata>> NullGetter = new Lazy<IEnumerable<IFilmMetadata>>(() => null);
+         public Lazy<IEnumerable<IFilmMetadata>> FilmMetadata { get { return _content == null ? NullGetter : _content.FilmMetadata; } }
+         public string FileDetails { get { return null; } }
+         public string HashCode { get { return null; } }
+         public bool IsWithinLicense { get { return true; } }
+      }
    }
 }

@@ -77,7 +77,7 @@ namespace Quabetro.Model.Data.CustomExecutionCommands {
         }
 
         private void FillMissingHashCode(IContent content) {
-            if (content.FilePath.IsFileLocked()) {
+            if (Quabetro.Infrastructure.Utility.IsFileLocked(content.FilePath)) {
                 return;
             }
             string hashCode;
@@ -94,7 +94,7 @@ namespace Quabetro.Model.Data.CustomExecutionCommands {
         }
 
         private void FillMissingFileDetails(IContent content) {
-            if (content.FilePath.IsFileLocked()) {
+            if (Quabetro.Infrastructure.Utility.IsFileLocked(content.FilePath)) {
                 return;
             }
 

@@ -93,7 +93,7 @@ namespace Quabetro.Model.Data
                 // The deleted entities are kept so the event can still report them after the
                 // context is gone.
                 toDelete = db.Bulletins.Where(x => ids.Contains(x.Id)).ToArray();
-                toDelete.ForEach(db.DeleteObject);
+                toDelete.ForEach<Bulletin>(db.DeleteObject);
                 db.SaveChanges();
             }
 

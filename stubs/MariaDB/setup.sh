@@ -6,19 +6,17 @@ set -euo pipefail
 PASSWORD='Syvoria-Local-1'   # the same password stands in the programs' App.config files
 
 # Connector/NET 6.9 needs NO_NULL_COLLATION_IDS (else Open() throws in LoadCharacterSets);
-# sql_mode MSSQL lets the exporter's [bracketed] SQL run as written; tables in utf8mb4.
+# tables in utf8mb4.
 cat > /etc/mysql/mariadb.conf.d/90-syvoria.cnf <<'CNF'
 [mysqld]
 bind-address = 127.0.0.1
 old_mode = UTF8_IS_UTF8MB3,NO_NULL_COLLATION_IDS
-sql_mode = MSSQL,STRICT_TRANS_TABLES,NO_ENGINE_SUBSTITUTION
 character-set-server = utf8mb4
 collation-server = utf8mb4_general_ci
 CNF
 
 if mariadb-admin ping >/dev/null 2>&1; then
-  mariadb -e "SET GLOBAL old_mode='UTF8_IS_UTF8MB3,NO_NULL_COLLATION_IDS';
-              SET GLOBAL sql_mode='MSSQL,STRICT_TRANS_TABLES,NO_ENGINE_SUBSTITUTION';"
+  mariadb -e "SET GLOBAL old_mode='UTF8_IS_UTF8MB3,NO_NULL_COLLATION_IDS'"
 else
   service mariadb start >/dev/null
 fi
@@ -35,7 +33,7 @@ CREATE OR REPLACE SQL SECURITY INVOKER VIEW sys.Tables AS
 GRANT SELECT ON sys.Tables TO 'syvoria_user'@'127.0.0.1';
 CREATE TABLE IF NOT EXISTS SyvoRia.UpdateScriptsApplied (
   UpdateScriptsApplied INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
-  ResourceName NVARCHAR(255) NOT NULL,
+  ResourceName VARCHAR(255) NOT NULL,
   AppliedOn DATETIME NULL DEFAULT CURRENT_TIMESTAMP
 ) CHARACTER SET utf8mb4;
 SQL

@@ -276,14 +276,15 @@ namespace Quabetro.Model.Data
 
                 // The rows are grouped by day of month only. That works because each window lies
                 // inside a single month, and the full date is rebuilt from that window's year and
-                // month.
-                var grp1 = context.Schedule.Where(p => p.StartOn >= prevMonthBegin && p.StartOn <= prevMonthEnd).Select(p => new { p, dt = p.StartOn }).GroupBy(x => new { theDay = x.dt.Day }, x => x.p).Select(g => new { TheDay = g.Key.theDay, Count = g.Count() });
+                // month. The rows are grouped in memory: the MySQL provider's SQL for the grouping
+                // leaves out the day key.
+                var grp1 = context.Schedule.Where(p => p.StartOn >= prevMonthBegin && p.StartOn <= prevMonthEnd).AsEnumerable().Select(p => new { p, dt = p.StartOn }).GroupBy(x => new { theDay = x.dt.Day }, x => x.p).Select(g => new { TheDay = g.Key.theDay, Count = g.Count() });
                 grp1.ForEach(y => tmp.Add(new MonthlyGrouping(new DateTime(prevMonthBegin.Year, prevMonthBegin.Month, y.TheDay), y.Count)));
 
-                var grp2 = context.Schedule.Where(p => p.StartOn >= thisMonthBegin && p.StartOn <= thisMonthEnd).Select(p => new { p, dt = p.StartOn }).GroupBy(x => new { theDay = x.dt.Day }, x => x.p).Select(g => new { TheDay = g.Key.theDay, Count = g.Count() });
+                var grp2 = context.Schedule.Where(p => p.StartOn >= thisMonthBegin && p.StartOn <= thisMonthEnd).AsEnumerable().Select(p => new { p, dt = p.StartOn }).GroupBy(x => new { theDay = x.dt.Day }, x => x.p).Select(g => new { TheDay = g.Key.theDay, Count = g.Count() });
                 grp2.ForEach(y => tmp.Add(new MonthlyGrouping(new DateTime(thisMonthBegin.Year, thisMonthBegin.Month, y.TheDay), y.Count)));
 
-                var grp3 = context.Schedule.Where(p => p.StartOn >= nextMonthBegin && p.StartOn <= nextMonthEnd).Select(p => new { p, dt = p.StartOn }).GroupBy(x => new { theDay = x.dt.Day }, x => x.p).Select(g => new { TheDay = g.Key.theDay, Count = g.Count() });
+                var grp3 = context.Schedule.Where(p => p.StartOn >= nextMonthBegin && p.StartOn <= nextMonthEnd).AsEnumerable().Select(p => new { p, dt = p.StartOn }).GroupBy(x => new { theDay = x.dt.Day }, x => x.p).Select(g => new { TheDay = g.Key.theDay, Count = g.Count() });
                 grp3.ForEach(y => tmp.Add(new MonthlyGrouping(new DateTime(nextMonthBegin.Year, nextMonthBegin.Month, y.TheDay), y.Count)));
 
                 return tmp;

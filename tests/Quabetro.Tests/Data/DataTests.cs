@@ -82,6 +82,7 @@ namespace Quabetro.Tests.Data
             Assert.True(!File.Exists(staged) && File.Exists(film.FilePath));
             Assert.Equal(0L, Sql("SELECT COUNT(*) FROM ContentDownloadQueue"));
             Assert.Equal(new[] { 12 }, contents.FilmIdsNotLoaded(new[] { 12, 77 }));
+            Assert.Equal(new[] { film.ContentId }, contents.GetContentProvisionedFor(DateTime.Today).Select(x => x.ContentId));
 
             Assert.Equal(DateTime.Today.AddDays(30), contents.Extend(77, DateTime.Today.AddDays(30)).GaltetecLicenseEnd);
             Assert.True(contents.GetById(film.ContentId).CanPlay(DateTime.Today.AddDays(20)));
@@ -174,7 +175,9 @@ namespace Quabetro.Tests.Data
                 .Select(x => new ScheduleItems { StartDateTime = x, EndAt = x.AddHours(1) }).ToArray();
             schedules.ImportScheduleItems(items.Select(x => new ScheduleImportItem(x, _db.Content("Other", 3600))));
             Assert.Equal(new[] { ScheduleConflictType.None, ScheduleConflictType.FromSelf }, items.Select(x => x.ScheduleConflictType).ToArray());
-            Assert.Equal(3, schedules.GetSchedules().Count());
+            Assert.Equal(3, schedules.GetSchedulesByDayRange(day, day.AddDays(1)).Count());
+            Assert.Equal(new[] { "1:1", "2:2" }, schedules.PartitionDayByCount(day).Select(x => x.Date.Day + ":" + x.Count));
+            Assert.Equal(day.AddDays(1).AddHours(18), schedules.GetFirstScheduledItem(showing.ScheduleId, day).StartOn);
 
             // day 1 copied onto day 2 meets the imported showings; onto days 3-4 it fits
             IEnumerable<ScheduleConflict> conflicts;
@@ -182,6 +185,7 @@ namespace Quabetro.Tests.Data
             Assert.Equal(string.Format("Film at {0} would overlap Other at {1}.", day.AddDays(1).AddHours(19), day.AddDays(1).AddHours(18.5)), conflicts.Single().ConflictDescription);
             Assert.Equal(new[] { day.AddDays(2).AddHours(19), day.AddDays(3).AddHours(19) }, schedules.CopyForward(day, day.EndOfDay(), 2, 2, out conflicts).Select(x => x.StartOn));
             Assert.Null(conflicts);
+            Assert.Equal(2, schedules.Delete(day.AddDays(2), day.AddDays(3)).Count());
             Assert.Throws<ArgumentException>(() => schedules.CopyForward(day, day.EndOfDay(), 0, 1, out conflicts));
         }
 

@@ -121,11 +121,11 @@ namespace Quabetro.Tests.Data
             bulletins.BulletinEdited += (s, e) => edits.AddRange(e.Select(x => x.EditType));
 
             var bulletin = bulletins.AddBulletin(bulletins.GenerateSaveRtfPath(), "Welcome", "Black");
-            bulletin.Name = "Welcome aboard";
+            bulletin.Background = "Blue";
             bulletins.Update(bulletin);
-            Assert.Equal("Welcome aboard", bulletins.Single().Name);
+            Assert.Equal("Blue", bulletins.Single().Background);
             _db.Get<IIntermissionController>().Add(new[] { new BulletinImageContent(bulletin) { Duration = TimeSpan.FromSeconds(20) } });
-            Assert.Equal("Bulletin: Welcome aboard", _db.Get<IIntermissionController>().GetAllIntermissions().Single().Content.Value.Name);
+            Assert.Equal("Bulletin: Welcome", _db.Get<IIntermissionController>().GetAllIntermissions().Single().Content.Value.Name);
 
             bulletins.DeleteBulletin(new[] { bulletin.Id });
             Assert.Empty(bulletins.GetBulletins());

@@ -36,7 +36,10 @@ namespace Quabetro.Tests.Content
             Assert.Equal("Uploading", statuses.First());
             Assert.Equal(new[] { "Processing", "Done", "Downloading" }, statuses.Skip(1).Distinct());
             using (var helper = new Helper())
+            {
                 Assert.Equal(2 * 3, helper.GetDuration(video, out _)); // two slides, three seconds each (test setting)
+                Assert.Equal(0, helper.GetDuration(Deck, out _)); // what the library refuses as custom content
+            }
             File.Delete(video);
         }
 

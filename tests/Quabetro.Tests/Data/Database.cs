@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using System.Reflection;
@@ -44,6 +45,11 @@ namespace Quabetro.Tests.Data
         public T Get<T>()
         {
             return _container.GetExportedValue<T>();
+        }
+
+        public void Compose(object part)
+        {
+            _container.SatisfyImportsOnce(part);
         }
 
         /// <summary>

@@ -58,7 +58,7 @@ namespace Quabetro.Core
             var previewDialogModel = new ShowPreviewViewModel();
             previewDialogModel.Start();
 
-            Prompt(previewDialogModel);
+            Prompt(previewDialogModel, null);
             
         }
     }

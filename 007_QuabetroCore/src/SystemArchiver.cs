@@ -176,31 +176,37 @@ namespace Quabetro.Core
                 }
             }
 
-            // This enumeration throws when the Logs folder is missing, and the exception is not
-            // caught in this method. It reaches MakeArchive's handler, so the restart below, the
-            // later loaders and the zip do not run.
-            foreach (var fileName in System.IO.Directory.EnumerateFiles(Path.Combine(_windowsServiceManager.ServiceInstallDirectory, "Logs")))
+            // A missing Logs folder is logged like the other sources, and the services are
+            // restarted below all the same.
+            try
             {
-                // A file can disappear between enumeration and copy; such files are logged and
-                // skipped.
-                if (!File.Exists(fileName))
+                foreach (var fileName in System.IO.Directory.EnumerateFiles(Path.Combine(_windowsServiceManager.ServiceInstallDirectory, "Logs")))
                 {
-                    _logger.TraceWarning("Could not find log file/path: {0}", fileName);
-                    continue;
-                }
+                    // A file can disappear between enumeration and copy; such files are logged and
+                    // skipped.
+                    if (!File.Exists(fileName))
+                    {
+                        _logger.TraceWarning("Could not find log file/path: {0}", fileName);
+                        continue;
+                    }
 
-                try
-                {
-                    // Files are copied flat into the folder root without overwrite, so a name
-                    // clash with another source throws and is logged.
-                    File.Copy(fileName, Path.Combine(directory.FullName, Path.GetFileName(fileName)));
-                }
-                catch (Exception ex)
-                {
-                    _logger.TraceError("Error LoadProgramFileLogs {0} --- {1}", directory, ex);
-                }
+                    try
+                    {
+                        // Files are copied flat into the folder root without overwrite, so a name
+                        // clash with another source throws and is logged.
+                        File.Copy(fileName, Path.Combine(directory.FullName, Path.GetFileName(fileName)));
+                    }
+                    catch (Exception ex)
+                    {
+                        _logger.TraceError("Error LoadProgramFileLogs {0} --- {1}", directory, ex);
+                    }
 
 
+                }
+            }
+            catch (Exception ex)
+            {
+                _logger.TraceError("Error LoadQuabetroServicesLogs {0} - {1}", directory, ex);
             }
 
             foreach (var serviceName in _windowsServiceManager)

@@ -129,8 +129,8 @@ namespace Quabetro.Core
 
         /// <summary>
         /// Returns without doing anything when WMI finds no service of this name. Otherwise it
-        /// unregisters the service with installutil -u and deletes config entries whose code starts
-        /// with the name followed by a colon.
+        /// unregisters the service with installutil -u and deletes the install entry that Install
+        /// stored for it.
         /// </summary>
         public void UninstallService(string serviceName)
         {
@@ -150,8 +150,8 @@ namespace Quabetro.Core
                 process.Start();
                 process.WaitForExit();
             }
-            var prefix = serviceName + ":";
-            foreach (var keyValuePair in _appConfig.Where(x => x.ConfigCode.StartsWith(prefix)))
+            var key = KeyPrefix + serviceName;
+            foreach (var keyValuePair in _appConfig.Where(x => x.ConfigCode == key))
             {
                 _appConfig.Delete(keyValuePair.Key);
             }

@@ -82,5 +82,9 @@ namespace Quabetro.Model.Contracts
     /// </summary>
     public interface IPlayed
     {
+        int ContentId { get; }
+        string PlayType { get; }
+        DateTime StartedOn { get; }
+        DateTime? EndedOn { get; }
     }
 }

@@ -46,12 +46,14 @@ namespace Quabetro.Tests.Core
             {
                 host.AddServiceEndpoint(typeof(ICoreService), new BasicHttpBinding(), address);
                 host.Open();
-                var core = new ChannelFactory<ICoreService>(new BasicHttpBinding(), new EndpointAddress(address)).CreateChannel();
+                var factory = new ChannelFactory<ICoreService>(new BasicHttpBinding(), new EndpointAddress(address));
+                var core = factory.CreateChannel();
 
                 core.PlayerNamedpipeEndpoint(new Uri("net.pipe://localhost/Player/" + Guid.NewGuid()));
                 core.ReportDone("next.png", true);
 
                 Assert.True(published.Wait(10000) && done.Wait(10000));
+                factory.Close();
             }
             Assert.True(initialized && readyEvent.Ready);
         }

@@ -41,6 +41,14 @@ namespace Quabetro.Tests.Data
             Get<IDbUpgrader>().Upgrade();
         }
 
+        /// <summary>
+        /// The composition, for a test that composes more parts over it.
+        /// </summary>
+        public CompositionContainer Container
+        {
+            get { return _container; }
+        }
+
         public T Get<T>()
         {
             return _container.GetExportedValue<T>();

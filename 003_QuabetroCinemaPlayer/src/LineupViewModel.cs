@@ -414,7 +414,7 @@ namespace Quabetro.CinemaPlayer
 
       private void PlayPreviousLineup()
       {
-         --_lineupIndex;
+         _lineupIndex = _lineup.Select(x => x.Lineup.PlayOrder).Where(x => x < _lineupIndex).DefaultIfEmpty(0).Max();
          EvaluateAndPlayNext();
       }
 
@@ -434,7 +434,7 @@ namespace Quabetro.CinemaPlayer
       /// </summary>
       private void HandleMediaGovernorStopped(object sender, PlayInfoEventArgs e)
       {
-         if (e.PlayInfo != null && e.PlayInfo.PlayerState != Player.Contracts.PlayerState.Stopped && e.PlayInfo.PlayerState != Player.Contracts.PlayerState.Broken)
+         if (e.PlayInfo is LineupPlayInfo && e.PlayInfo.PlayerState != Player.Contracts.PlayerState.Stopped && e.PlayInfo.PlayerState != Player.Contracts.PlayerState.Broken)
          {
             LineupPlayInfo info = (LineupPlayInfo)e.PlayInfo;
             _lineup.First(x => x.Lineup.LineupId == info.LineupItem.LineupId).IsPlaying = false;
@@ -538,6 +538,7 @@ namespace Quabetro.CinemaPlayer
 
          if (null != playNow)
          {
+            _lineupIndex = playNow.Lineup.PlayOrder;
             if (!playNow.Lineup.Content.Value.CanPlay(DateTime.Now))
             {
                this.Logger.TraceInformation("Lineup had content {0} in the lineup (ContentId={1}), but CanPlay() function evaluated to false.  Moving on to next lineup item (if any).", playNow.Lineup.Content.Value.Name, playNow.Lineup.Content.Value.ContentId);
@@ -560,7 +561,7 @@ namespace Quabetro.CinemaPlayer
       }
 
       /// <summary>
-      /// Remove: content that is still playable is added back to the list. Delete: the playing
+      /// Add: content that can play now is added to the list. Delete: the playing
       /// entry's id is remembered, the content is dropped, the lineup is reloaded, and the flag is
       /// reapplied to the entry with the same id. Edit: tracked content and any lineup copies are
       /// refreshed in place. Untracked content reloads the whole list, since the edit may have made
@@ -568,7 +569,7 @@ namespace Quabetro.CinemaPlayer
       /// </summary>
       private void HandleEdit(ContentEditedEventArgs e)
       {
-         if (e.EditType == EditType.Remove && e.Content.CanPlay(DateTime.Now))
+         if (e.EditType == EditType.Add && e.Content.CanPlay(DateTime.Now))
          {
             //something downstream decided that this record belongs, so let's yank it back in if it satisfies the ourcondition
 
@@ -581,7 +582,7 @@ namespace Quabetro.CinemaPlayer
             long playingLineupId = -1;
             if (IsPlayingLineup)
             {
-               playingLineupId = Lineup[_lineupIndex].Lineup.LineupId;
+               playingLineupId = Lineup.First(x => x.IsPlaying).Lineup.LineupId;
             }
 
             IContent dB = _content.SingleOrDefault(x => x.ContentId == e.Content.ContentId);
@@ -589,12 +590,13 @@ namespace Quabetro.CinemaPlayer
             {
                _content.Remove(dB);
                LoadLineupList();
-               if (IsPlayingLineup)
+               if (playingLineupId != -1)
                {
                   LineupItem playing = Lineup.SingleOrDefault(x => x.Lineup.LineupId == playingLineupId);
                   if (playing != null)
                   {
                      playing.IsPlaying = true;
+                     _lineupIndex = playing.Lineup.PlayOrder;
                   }
                }
                RaisePropertyChanged("Lineup");

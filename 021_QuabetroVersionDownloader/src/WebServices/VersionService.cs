@@ -31,6 +31,22 @@ namespace Quabetro.VersionDownloader.WebServices
         }
     }
 
+    /// <summary>
+    /// Request of NeedsUpgrading and GetLatestVersion: the calling client. No line reads or fills a member.
+    /// </summary>
+    [MessageContract(WrapperName="QuabetroClient", WrapperNamespace="http://www.vendor.example/ns/2011/07/29/webservices/VersionService_1", IsWrapped=true)]
+    public class QuabetroClient
+    {
+    }
+
+    /// <summary>
+    /// Reply of NeedsUpgrading. No line reads a member.
+    /// </summary>
+    [MessageContract(WrapperName="NeedsUpgradeResult", WrapperNamespace="http://www.vendor.example/ns/2011/07/29/webservices/VersionService_1", IsWrapped=true)]
+    public class NeedsUpgradeResult
+    {
+    }
+
     [GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [ServiceContractAttribute(Namespace = "http://www.vendor.example/ns/2011/07/29/webservices/VersionService_1", ConfigurationName = "WebServices.IVersionService")]
     public interface IVersionService

@@ -1,12 +1,13 @@
 namespace Quabetro.Model.Data
 {
     using Microsoft.Practices.Prism.Events;
+    using MySql.Data.MySqlClient;
 
     using System;
     using System.Collections.Generic;
     using System.ComponentModel.Composition;
     using System.Data;
-    using System.Data.Objects;
+    using System.Data.Entity.Core.Objects;
     using System.Diagnostics;
     using System.Globalization;
     using System.Linq;
@@ -158,7 +159,7 @@ namespace Quabetro.Model.Data
                             {
                                 item.ScheduleImport.StartTimeConflict = new DateTime(conflict.Low);
 
-                                item.ScheduleImport.ScheduleConflictType = conflict.Tag == null
+                                item.ScheduleImport.ScheduleConflictType = conflict.Tag is int
                                                                                ? ScheduleConflictType.FromSelf
                                                                                : ScheduleConflictType.FromDb;
 
@@ -275,14 +276,15 @@ namespace Quabetro.Model.Data
 
                 // The rows are grouped by day of month only. That works because each window lies
                 // inside a single month, and the full date is rebuilt from that window's year and
-                // month.
-                var grp1 = context.Schedule.Where(p => p.StartOn >= prevMonthBegin && p.StartOn <= prevMonthEnd).Select(p => new { p, dt = p.StartOn }).GroupBy(x => new { theDay = x.dt.Day }, x => x.p).Select(g => new { TheDay = g.Key.theDay, Count = g.Count() });
+                // month. The rows are grouped in memory: the MySQL provider's SQL for the grouping
+                // leaves out the day key.
+                var grp1 = context.Schedule.Where(p => p.StartOn >= prevMonthBegin && p.StartOn <= prevMonthEnd).AsEnumerable().Select(p => new { p, dt = p.StartOn }).GroupBy(x => new { theDay = x.dt.Day }, x => x.p).Select(g => new { TheDay = g.Key.theDay, Count = g.Count() });
                 grp1.ForEach(y => tmp.Add(new MonthlyGrouping(new DateTime(prevMonthBegin.Year, prevMonthBegin.Month, y.TheDay), y.Count)));
 
-                var grp2 = context.Schedule.Where(p => p.StartOn >= thisMonthBegin && p.StartOn <= thisMonthEnd).Select(p => new { p, dt = p.StartOn }).GroupBy(x => new { theDay = x.dt.Day }, x => x.p).Select(g => new { TheDay = g.Key.theDay, Count = g.Count() });
+                var grp2 = context.Schedule.Where(p => p.StartOn >= thisMonthBegin && p.StartOn <= thisMonthEnd).AsEnumerable().Select(p => new { p, dt = p.StartOn }).GroupBy(x => new { theDay = x.dt.Day }, x => x.p).Select(g => new { TheDay = g.Key.theDay, Count = g.Count() });
                 grp2.ForEach(y => tmp.Add(new MonthlyGrouping(new DateTime(thisMonthBegin.Year, thisMonthBegin.Month, y.TheDay), y.Count)));
 
-                var grp3 = context.Schedule.Where(p => p.StartOn >= nextMonthBegin && p.StartOn <= nextMonthEnd).Select(p => new { p, dt = p.StartOn }).GroupBy(x => new { theDay = x.dt.Day }, x => x.p).Select(g => new { TheDay = g.Key.theDay, Count = g.Count() });
+                var grp3 = context.Schedule.Where(p => p.StartOn >= nextMonthBegin && p.StartOn <= nextMonthEnd).AsEnumerable().Select(p => new { p, dt = p.StartOn }).GroupBy(x => new { theDay = x.dt.Day }, x => x.p).Select(g => new { TheDay = g.Key.theDay, Count = g.Count() });
                 grp3.ForEach(y => tmp.Add(new MonthlyGrouping(new DateTime(nextMonthBegin.Year, nextMonthBegin.Month, y.TheDay), y.Count)));
 
                 return tmp;
@@ -694,8 +696,8 @@ namespace Quabetro.Model.Data
 
             using (SyvoRiaDbDataHelper helper = new SyvoRiaDbDataHelper(Sql, CommandType.StoredProcedure))
             {
-                helper.AddInputParm("@start", SqlDbType.DateTime, targetRangeStart);
-                helper.AddInputParm("@end", SqlDbType.DateTime, targetRangeEnd);
+                helper.AddInputParm("@start", MySqlDbType.DateTime, targetRangeStart);
+                helper.AddInputParm("@end", MySqlDbType.DateTime, targetRangeEnd);
 
                 // The reader is consumed into a list inside Execute, before the helper is
                 // disposed.

@@ -21,6 +21,8 @@ namespace Quabetro.Video.MediaLooks.Configure
 
     using Microsoft.Practices.Prism.Commands;
 
+    using Utility = Quabetro.Shared.Utility;
+
     /// <summary>
     /// Settings screen for output resolution, logo overlay and audio gain; each choice is saved to
     /// app config and pushed to the player, and replayed when the player reports ready.
@@ -82,7 +84,7 @@ namespace Quabetro.Video.MediaLooks.Configure
             _videoResolutions.Add(new CResInfo(320, 240, 0, 0, 25, MediaLooksPlayout.MLPK_VIDEO, "320x240 QVGA"));
             _videoResolutions.Add(new CResInfo(640, 480, 0, 0, 25, MediaLooksPlayout.MLPK_VIDEO, "640x480 VGA"));
             _videoResolutions.Add(new CResInfo(800, 600, 0, 0, 25, MediaLooksPlayout.MLPK_VIDEO, "800x600 SVGA"));
-            _videoResolutions.Add(new CResInfo(1024, 768, 0, 0, 25, MediaLooksPlayout.MLPK_VIDEO, "800x600 XGA"));
+            _videoResolutions.Add(new CResInfo(1024, 768, 0, 0, 25, MediaLooksPlayout.MLPK_VIDEO, "1024x768 XGA"));
             _videoResolutions.Add(new CResInfo(720, 576, 4, 3, 25, MediaLooksPlayout.MLPK_SDHD_2PASS, "720x576 PAL 4:3"));
             _videoResolutions.Add(new CResInfo(720, 576, 16, 9, 25, MediaLooksPlayout.MLPK_SDHD_2PASS, "720x576 PAL 16:9"));
             _videoResolutions.Add(new CResInfo(720, 480, 4, 3, 29.97, MediaLooksPlayout.MLPK_SDHD_1PASS, "720x480 NTSC (Digital) 4:3"));

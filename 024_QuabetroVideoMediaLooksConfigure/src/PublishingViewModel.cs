@@ -12,6 +12,8 @@ namespace Quabetro.Video.MediaLooks.Configure
     using Quabetro.Player.Contracts;
     using Quabetro.Shared;
 
+    using Utility = Quabetro.Shared.Utility;
+
     /// <summary>
     /// Streaming screen shown under the configure screen; it exists in navigation only when
     /// MediaLooks publishing is enabled.

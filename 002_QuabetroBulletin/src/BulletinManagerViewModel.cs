@@ -17,7 +17,7 @@ namespace Quabetro.Bulletin
 {
     [ViewExport(Id = "D566354C-9EF9-4671-86E2-1C2AD0E3FBB5", ParentId = "396B64CC-754B-4221-BA09-BD5F90262449", RegionName = "MainNavigationRegion", Index = "30",
         TitleKey = "Bulletin_NavTitle", ImageUri="pack://application:,,,/Quabetro.Bulletin;component/Resources/BulletinMainNav.png")]
-    class BulletinManagerViewModel : Quabetro.Shared.ViewModel
+    class BulletinManagerViewModel : ViewModel
     {
         public BulletinManagerViewModel()
         {
@@ -139,11 +139,13 @@ namespace Quabetro.Bulletin
             // Saves first so the picture reflects the current edits. With no selection, Save would
             // open the save-as prompt instead, but Preview is only enabled when Selected is set.
             Save(null, null);
-            Process.Start(BulletinMaker.GenerateBulletinFromRtf(Selected.PathToRtf,Constants.GeneratedImageSizeWidth,Constants.GeneratedImageSizeHeight, Selected.Background));
+            var bulletinImage = BulletinMaker.GenerateBulletinFromRtf(Selected.PathToRtf,Constants.GeneratedImageSizeWidth,Constants.GeneratedImageSizeHeight, Selected.Background);
+            if (bulletinImage != null)
+                Process.Start(bulletinImage);
         }
         private void Delete(object sender, ExecutedRoutedEventArgs executedRoutedEventArgs)
         {
-            Confirm("Confirm Delete", "Delete?", (dialogResult, state) =>
+            Confirm("Delete?", "Confirm Delete", (dialogResult, state) =>
                             {
                                 if(dialogResult == false)
                                 {
@@ -212,6 +214,7 @@ namespace Quabetro.Bulletin
                 return;
             // The background is null, so an opened outside file is shown as it is, and it stays
             // unlinked to any bulletin until saved.
+            Selected = null;
             Rtf.OpenRtf(openDialog.FileName, null);
         }
     }

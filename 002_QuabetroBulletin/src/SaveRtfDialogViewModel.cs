@@ -56,6 +56,8 @@ namespace Quabetro.Bulletin
             // gated by CanSave.
             _cancelCommand = new DelegateCommand(() => CloseWindow(false));
             _acceptCommand = new DelegateCommand(() => CloseWindow(true), this.CanSave);
+            // The view was bound by the base constructor, before the commands were set.
+            this.RaisePropertyChanged(string.Empty);
         }
 
         /// <summary>
@@ -73,8 +75,8 @@ namespace Quabetro.Bulletin
         /// </summary>
         private bool CanSave()
         {
-            // With no existing bulletins, any name is accepted, even an empty one.
-            if (!this._currentBulletins.Any())
+            // With no existing bulletins, any name that is not blank is accepted.
+            if (!this._currentBulletins.Any() && !String.IsNullOrWhiteSpace(this.Name))
             {
                 return true;
             }

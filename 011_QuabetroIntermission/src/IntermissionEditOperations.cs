@@ -36,4 +36,20 @@ namespace Quabetro.Intermission
             throw new System.NotSupportedException();
         }
     }
+
+    /// <summary>
+    /// Checks the radio button whose parameter is the current intermission type; checking it chooses that type.
+    /// </summary>
+    internal class IntermissionTypeCheckedConverter : IValueConverter
+    {
+        public object Convert(object value, System.Type targetType, object parameter, CultureInfo culture)
+        {
+            return Equals(value, parameter);
+        }
+
+        public object ConvertBack(object value, System.Type targetType, object parameter, CultureInfo culture)
+        {
+            return true.Equals(value) ? parameter : Binding.DoNothing;
+        }
+    }
 }

@@ -269,6 +269,7 @@ namespace Quabetro.Intermission
 
         private void IntermissionManagerIntermissionTypeChanged(object sender, EventArgs e)
         {
+            RaisePropertyChanged(() => IntermissionType);
             RaisePropertyChanged(() => ShouldSynopsisCheckboxShow);
             // The publishing alert concerns only auxiliary input; any other type stops here.
             if (_intermissionManager.IntermissionType != IntermissionType.AuxInput) return;
@@ -304,6 +305,15 @@ namespace Quabetro.Intermission
                     _intermissionManager.IntermissionType = IntermissionType.Standard;
                 }
             }
+        }
+
+        /// <summary>
+        /// What plays between shows, as the screen chooses it
+        /// </summary>
+        public IntermissionType IntermissionType
+        {
+            get { return _intermissionManager != null ? _intermissionManager.IntermissionType : IntermissionType.None; }
+            set { _intermissionManager.IntermissionType = value; }
         }
 
         public bool ShouldSynopsisCheckboxShow

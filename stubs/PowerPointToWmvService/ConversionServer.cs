@@ -78,18 +78,17 @@ namespace PowerPointToWmvService
         }
 
         /// <summary>
-        /// The server at the PowerPointToWmvService address of the settings (as the client's), its files beside it
+        /// Serves at the PowerPointToWmvService address of the settings (as the client's), its files beside it, until
+        /// ended; says so on its output once it listens
         /// </summary>
-        public static ConversionServer FromSettings()
-        {
-            return new ConversionServer(new Uri(ConfigurationManager.AppSettings["PowerPointToWmvService"]),
-                                        int.Parse(ConfigurationManager.AppSettings["PowerPointToWmvService.SecondsPerSlide"]));
-        }
-
         public static void Main()
         {
-            using (FromSettings())
+            var address = ConfigurationManager.AppSettings["PowerPointToWmvService"];
+            using (new ConversionServer(new Uri(address), int.Parse(ConfigurationManager.AppSettings["PowerPointToWmvService.SecondsPerSlide"])))
+            {
+                Console.WriteLine("Listening at " + address);
                 Thread.Sleep(Timeout.Infinite);
+            }
         }
 
         public Manifest EnlistConversion(string machineKey)

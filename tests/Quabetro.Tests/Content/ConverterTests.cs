@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using PowerPointToWmvService;
 using Quabetro.Converter.PowerPoint;
 using Quabetro.Converter.PowerPoint.PowerPointServerConverterService;
 using Quabetro.MediaExaminer;
@@ -12,13 +12,28 @@ using ConversionStatus = Quabetro.Converter.PowerPoint.PowerPointServerConverter
 
 namespace Quabetro.Tests.Content
 {
-    // The converter's client against the stand-in conversion server (stubs/PowerPointToWmvService) on this machine,
-    // one for the whole run (the client keeps its connections to it).
-    public class ConverterTests
+    /// <summary>
+    /// The stand-in conversion server (stubs/PowerPointToWmvService) on this machine, in a process of its own
+    /// </summary>
+    public sealed class ConversionServerProcess : IDisposable
+    {
+        private readonly Process _server = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PowerPointToWmvService.exe") + "\"")
+                                                         { UseShellExecute = false, RedirectStandardOutput = true });
+
+        public ConversionServerProcess()
+        {
+            _server.StandardOutput.ReadLine(); // once it listens
+        }
+
+        public void Dispose()
+        {
+            _server.Kill();
+        }
+    }
+
+    public class ConverterTests : IClassFixture<ConversionServerProcess>
     {
         private static readonly string Deck = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content", "deck.pptx");
-
-        private static readonly ConversionServer Server = ConversionServer.FromSettings();
 
         private static PowerPointServiceConverter Converter(CancellationToken token) => new PowerPointServiceConverter(Deck, "machine", TimeSpan.FromMilliseconds(100), token);
 
@@ -37,7 +52,7 @@ namespace Quabetro.Tests.Content
             Assert.Equal(new[] { "Processing", "Done", "Downloading" }, statuses.Skip(1).Distinct());
             using (var helper = new Helper())
             {
-                Assert.Equal(2 * 3, helper.GetDuration(video, out _)); // two slides, three seconds each (test setting)
+                Assert.Equal(2 * 5, helper.GetDuration(video, out _)); // two slides, five seconds each (the server's setting)
                 Assert.Equal(0, helper.GetDuration(Deck, out _)); // what the library refuses as custom content
             }
             File.Delete(video);

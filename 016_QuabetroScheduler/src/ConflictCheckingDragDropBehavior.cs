@@ -45,10 +45,10 @@ namespace Quabetro.Scheduler
                     break;
                 case EditType.Remove:
                     // Every content whose ContentId matches is taken out.
-                    _contents.ForEach(c => { if (e.Content.ContentId != c.ContentId) return; var d = c; _contents.Remove(d); });
+                    _contents.RemoveAll(c => e.Content.ContentId == c.ContentId);
                     break;
                 case EditType.Modify:
-                    _contents.ForEach(c => { if (e.Content.ContentId != c.ContentId) return; var d = c; _contents.Remove(d); });
+                    _contents.RemoveAll(c => e.Content.ContentId == c.ContentId);
                     // Modify replaces rather than updates in place: old entries with the same
                     // ContentId are removed, then the edited content is added.
                     _contents.Add(e.Content);

@@ -8,6 +8,7 @@ using Quabetro.Infrastructure;
 using Quabetro.Infrastructure.Events;
 using Quabetro.Model.Contracts;
 using Quabetro.Scheduler.Contracts;
+using Quabetro.Updater.Contracts;
 using Microsoft.Practices.Prism.Events;
 
 namespace Quabetro.Scheduler
@@ -30,6 +31,9 @@ namespace Quabetro.Scheduler
 
         [Import]
         private AddSystemMessageEvent _addSystemMessageEvent;
+
+        [Import]
+        private ScheduleImportMissingItemsEvent _scheduleImportMissingItemsEvent;
 
         public event EventHandler ScheduleImported;
 
@@ -118,7 +122,8 @@ namespace Quabetro.Scheduler
 
             _addSystemMessageEvent.Publish(new AddSystemMessageEventArgs(SystemMessageSource.Watchdog, Severity.Information, "External schedule has been imported succesfully"));
 
-            return ImportResult.Success;
+            // The controller imports overlapping items too, marking them: they are reported as conflicts.
+            return scheduleItems.Any(x => x.ScheduleConflictType != ScheduleConflictType.None) ? ImportResult.Conflicts : ImportResult.Success;
         }
 
         /// <summary>
@@ -162,6 +167,7 @@ namespace Quabetro.Scheduler
             if (importableItems.Count != scheduleItems.Count())
             {
                 _logger.TraceWarning(String.Format("An unmatched number of scheduled items were discovered: received={0}, parsed={1}", scheduleItems.Count(), importableItems.Count));
+                _scheduleImportMissingItemsEvent.Publish(movieGroups.Select(x => x.Key).Where(id => localContent.All(x => x.GaltetecFilmId != id)).ToArray());
                 return ImportResult.NoMatch;
             }
 
@@ -174,7 +180,8 @@ namespace Quabetro.Scheduler
 
             _addSystemMessageEvent.Publish(new AddSystemMessageEventArgs(SystemMessageSource.Watchdog, Severity.Information, "Galtetec schedule has been imported succesfully"));
 
-            return ImportResult.Success;
+            // The controller imports overlapping items too, marking them: they are reported as conflicts.
+            return scheduleItems.Any(x => x.ScheduleConflictType != ScheduleConflictType.None) ? ImportResult.Conflicts : ImportResult.Success;
         }
         #endregion
     }

@@ -260,6 +260,7 @@ namespace Quabetro.Scheduler
                 _isOnDemandEnabled = value;
                 var schedStatusStr = (_isOnDemandEnabled) ? "User re-enabled the schedule." : "User stopped the schedule.";
                 _logger.TraceInformation(schedStatusStr);
+                IsScheduleEnabledChanged?.Invoke(this, EventArgs.Empty);
 
                 if (_isOnDemandEnabled)
                 {

@@ -34,12 +34,12 @@ namespace Quabetro.Scheduler
       media.AllowDrop = false;
     }
     /// <summary>
-    /// Deletes the dragged appointment through the view model by its parsed id. Drag data that is
-    /// not an Appointment is ignored.
+    /// Deletes the appointment dragged out of the schedule view through the view model by its parsed
+    /// id. Drag data that carries no Appointment is ignored.
     /// </summary>
     private void KillAppointment(object sender, DragEventArgs args)
     {
-      var item = args.Data as Appointment;
+      var item = (args.Data.GetData(ScheduleViewDragDropPayload.PayloadFormat) as ScheduleViewDragDropPayload)?.DraggedAppointment as Appointment;
       if (item == null) return;
       _viewModel.Delete(int.Parse(item.UniqueId));
     }

@@ -21,6 +21,7 @@ using Quabetro.Shared.Advanced;
 using Quabetro.Updater.Contracts;
 using Telerik.Windows.Controls.ScheduleView;
 using Telerik.Windows.Controls.ScheduleView.ICalendar;
+using ImportSource = Quabetro.Scheduler.Contracts.ImportSource;
 
 namespace Quabetro.Scheduler
 {
@@ -978,9 +979,8 @@ namespace Quabetro.Scheduler
             }
 
             int offset =
-                int.Parse(
-                    (_copyForwardViewModel.StartDateTime.GetValueOrDefault() - _copyForwardViewModel.RangeEndDate.GetValueOrDefault()).
-                        TotalDays.ToString());
+                (int)(_copyForwardViewModel.StartDateTime.GetValueOrDefault() - _copyForwardViewModel.RangeEndDate.GetValueOrDefault()).
+                        TotalDays;
          
             IEnumerable<ScheduleConflict> conflicts;
             IEnumerable<ISchedule> collection = _scheduleController.CopyForward(_copyForwardViewModel.RangeStartDate.GetValueOrDefault(), _copyForwardViewModel.RangeEndDate.GetValueOrDefault().AddDays(1).AddSeconds(-1), _copyForwardViewModel.Iterations, offset, out conflicts);

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -10,6 +11,10 @@ namespace Quabetro.Shared.Advanced
     public class Interval
     {
         public Interval(long low, long high) : this(low, high, null)
+        {
+        }
+
+        public Interval(DateTime low, DateTime high) : this(low.Ticks, high.Ticks)
         {
         }
 
@@ -53,6 +58,27 @@ namespace Quabetro.Shared.Advanced
         public IEnumerable<Interval> GetOverlaps(Interval interval)
         {
             return _intervals.Where(interval.Overlaps).OrderBy(x => x.Low).ToArray();
+        }
+
+        /// <summary>
+        /// A copy without the intervals that start where the given one starts: a showing is known
+        /// by its start, as no two showings of a day start together.
+        /// </summary>
+        public IntervalTree Delete(Interval interval)
+        {
+            var copy = new IntervalTree();
+            copy._intervals.AddRange(_intervals.Where(x => x.Low != interval.Low));
+            return copy;
+        }
+
+        /// <summary>
+        /// A copy with the showing that started at old's start moved to newInterval.
+        /// </summary>
+        public IntervalTree Update(Interval old, Interval newInterval)
+        {
+            IntervalTree copy = Delete(old);
+            copy.Add(newInterval);
+            return copy;
         }
     }
 }

@@ -3,9 +3,6 @@ using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.ServiceModel;
 using System.Threading;
 using Microsoft.Practices.Prism.MefExtensions;
 using Microsoft.Practices.ServiceLocation;
@@ -37,24 +34,13 @@ namespace Quabetro.Tests.Core
             var published = new ManualResetEventSlim();
             readyEvent.Subscribe(x => published.Set());
 
-            // WCF hosts the shell's CoreService as it does on the named pipe; Mono here has no pipe channel, so HTTP
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var address = new Uri("http://localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/Core");
-            listener.Stop();
-            using (var host = new ServiceHost(typeof(CoreService)))
-            {
-                host.AddServiceEndpoint(typeof(ICoreService), new BasicHttpBinding(), address);
-                host.Open();
-                var factory = new ChannelFactory<ICoreService>(new BasicHttpBinding(), new EndpointAddress(address));
-                var core = factory.CreateChannel();
+            // The service as WCF creates it for the player's calls (Mono's WCF hosts leave state behind that
+            // breaks later tests: HTTP swaps the configuration, TCP leaves a transaction scope)
+            var core = new CoreService();
+            core.PlayerNamedpipeEndpoint(new Uri("net.pipe://localhost/Player/" + Guid.NewGuid()));
+            core.ReportDone("next.png", true);
 
-                core.PlayerNamedpipeEndpoint(new Uri("net.pipe://localhost/Player/" + Guid.NewGuid()));
-                core.ReportDone("next.png", true);
-
-                Assert.True(published.Wait(10000) && done.Wait(10000));
-                factory.Close();
-            }
+            Assert.True(published.Wait(10000) && done.Wait(10000));
             Assert.True(initialized && readyEvent.Ready);
         }
 

@@ -127,6 +127,7 @@ namespace Quabetro.Tests.Player
             typeof(MediaPlayer).GetField("_timeChanged", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(engine, true);
             raise("EOL");
 
+            SpinWait.SpinUntil(() => { lock (done) return done.Count >= 2; }, 10000);
             Thread.Sleep(500);
             Assert.Equal(2, done.Count);
             Assert.All(done, x => Assert.Equal("trailer.mp4", x.File));

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -47,6 +47,7 @@ namespace Quabetro.Downloader
             var dataPath = Directory.GetParent(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location));
             var fileListener = new FileLogTraceListener
                                    {
+                                       Location = LogFileLocation.Custom,
                                        CustomLocation = Path.Combine(dataPath.FullName, "Logs"),
                                        BaseFileName = "Quabetro.Downloader",
                                        Delimiter = "|",
@@ -107,13 +108,13 @@ namespace Quabetro.Downloader
                 return false;
             }
 
-            var driveLetter = new DriveInfo(destDir.Substring(0, 1));
+            var driveLetter = new DriveInfo(Path.GetPathRoot(Path.GetFullPath(destDir)));
             const long minDiskRequired = (long) 8 * 1024 * 1024 * 1024;
             if (driveLetter.TotalFreeSpace < minDiskRequired)
             {
-                Trace.TraceWarning(@"Not enough space to download movies on drive {0}:\  --> " +
+                Trace.TraceWarning(@"Not enough space to download movies on drive {0}  --> " +
                                    @"At least {1} GB must be free on the staging drive.",
-                                   driveLetter.TotalFreeSpace, minDiskRequired / 1024 / 1024 / 1024);
+                                   driveLetter.Name, minDiskRequired / 1024 / 1024 / 1024);
                 return false;
             }
 
@@ -167,6 +168,7 @@ namespace Quabetro.Downloader
                             into grp
                             select new {grp.Key.OrderNumber, grp.Key.ShipmentNumber};
 
+            var anyShipmentEnded = false;
             foreach (var shipment in shipments)
             {
                 Trace.TraceInformation("Started working on " + shipment.OrderNumber + "-"
@@ -208,9 +210,13 @@ namespace Quabetro.Downloader
                             shipment.OrderNumber, shipment.ShipmentNumber));
                     Trace.TraceInformation("Sent web service END message for order-shipment of " + shipment.OrderNumber + "-" +
                                            shipment.ShipmentNumber);
+                    anyShipmentEnded = true;
                 }
             }
-            Process();
+            if (anyShipmentEnded)
+            {
+                Process();
+            }
         }
 
         private bool Process(OrderItem line, IEnumerable<FileMetadata> data)
@@ -266,6 +272,7 @@ namespace Quabetro.Downloader
             {
                 Trace.TraceWarning("we had some issue processing {0}, {1}, {2} - {3}", line.OrderNumber,
                                              line.ShipmentNumber, line.LineNumber, metadata.FilmTitle);
+                return false;
             }
 
             return true;
@@ -330,6 +337,10 @@ namespace Quabetro.Downloader
             Trace.TraceInformation("Started download of '" + fileMetadata.FilmTitle + "' (" + orderItem.FileName +
                                    ") at " + DateTime.Now);
             DownloadedOrder metadata = Download(orderItem, fileMetadata);
+            if (metadata == null)
+            {
+                return false;
+            }
             Trace.TraceInformation("Just finished setting up the DownloadOrder object: {0} -- {1}", metadata.Md5,
                                    metadata.StagingFilename);
 
@@ -384,9 +395,15 @@ namespace Quabetro.Downloader
         {
             using (SftpDownloader client = GetNewDownloader())
             {
-                string stagingFile = client.GetRemoteFileInfo(orderItem.RemoteFilename).Size + "_" + orderItem.FileName;
+                SftpItem remoteFile = client.GetRemoteFileInfo(orderItem.RemoteFilename);
+                if (remoteFile == null)
+                {
+                    Trace.TraceWarning("Movie '{0}' is not on the SFTP server.", orderItem.RemoteFilename);
+                    return null;
+                }
+                string stagingFile = remoteFile.Size + "_" + orderItem.FileName;
                 string localFilename = GetStagingFilePath(stagingFile);
-                long fileSize = client.GetRemoteFileInfo(orderItem.RemoteFilename).Size;
+                long fileSize = remoteFile.Size;
 
                 ThreadPool.QueueUserWorkItem(MonitorProgress,
                                              new PollingState(fileSize, localFilename, meta.FilmTitle));
@@ -450,6 +467,7 @@ namespace Quabetro.Downloader
                 item.GaltetecLicenseStart = metadata.LicenseStart;
                 item.GaltetecLicenseEnd = metadata.LicenseEnd;
                 item.GaltetecFilmId = metadata.GaltetecFilmId;
+                item.Rating = metadata.Rating;
 
                 quabetroEntities.SaveChanges();
             }
@@ -483,7 +501,7 @@ namespace Quabetro.Downloader
             {
                 string[] scrParts = line.Split('^');
                 int intCheck;
-                if (scrParts.Length > 3 && int.TryParse(scrParts[1], out intCheck) && int.TryParse(scrParts[7], out intCheck))
+                if (scrParts.Length > 14 && int.TryParse(scrParts[1], out intCheck) && int.TryParse(scrParts[7], out intCheck))
                 {
                     string company = scrParts[1];
                     string fileFormat = scrParts[3];
@@ -503,7 +521,7 @@ namespace Quabetro.Downloader
                     int filmNumber;
                     if(!int.TryParse(scrParts[14].Split(new string[]{"\\"}, StringSplitOptions.None)[scrParts[14].Split(new string[]{"\\"}, StringSplitOptions.None).Length -2], out filmNumber)){
                         Trace.TraceError("Unable to parse index 14 of scrParts.  Value attempted was '{0}'", scrParts[14]);
-                        break;
+                        continue;
                     }
                     
                     collection.Add(new FileMetadata(orderNumber, company, title, fileFormat, version, filmApprovalStatus, filmDuration,
@@ -535,7 +553,7 @@ namespace Quabetro.Downloader
             byte[] serverHash = Convert.FromBase64String(File.ReadAllText(serverMd5File));
 
             Trace.TraceInformation("Finished MD5 check for {0} -- Matched={1} ({2})", pathToFile,
-                                   serverHash.Length == hash.Length, DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss tt"));
+                                   hash.SequenceEqual(serverHash), DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss tt"));
             if (serverHash.Length != hash.Length)
             {
                 return false;

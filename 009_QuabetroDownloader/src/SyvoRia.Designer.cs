@@ -1,3 +1,5 @@
+[assembly: global::System.Data.Entity.Core.Objects.DataClasses.EdmSchemaAttribute()]
+
 namespace Quabetro.Downloader
 {
     #region Contexts
@@ -5,7 +7,7 @@ namespace Quabetro.Downloader
     /// <summary>
     /// No Metadata Documentation available.
     /// </summary>
-    public partial class SyvoRiaEntities : global::System.Data.Objects.ObjectContext
+    public partial class SyvoRiaEntities : global::System.Data.Entity.Core.Objects.ObjectContext
     {
     }
 
@@ -18,8 +20,8 @@ namespace Quabetro.Downloader
     /// </summary>
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
     [global::System.Serializable()]
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="SyvoRiaModel", Name="AppConfig")]
-    public partial class AppConfig : global::System.Data.Objects.DataClasses.EntityObject
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="SyvoRiaModel", Name="AppConfig")]
+    public partial class AppConfig : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         /// <summary>
         /// Create a new AppConfig object.
@@ -48,7 +50,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         public global::System.Int32 AppConfigId
         {
             get
@@ -61,7 +63,7 @@ namespace Quabetro.Downloader
                 {
                     OnAppConfigIdChanging(value);
                     ReportPropertyChanging("AppConfigId");
-                    _AppConfigId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _AppConfigId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     ReportPropertyChanged("AppConfigId");
                     OnAppConfigIdChanged();
                 }
@@ -75,7 +77,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         public global::System.String ConfigCode
         {
             get
@@ -86,7 +88,7 @@ namespace Quabetro.Downloader
             {
                 OnConfigCodeChanging(value);
                 ReportPropertyChanging("ConfigCode");
-                _ConfigCode = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                _ConfigCode = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                 ReportPropertyChanged("ConfigCode");
                 OnConfigCodeChanged();
             }
@@ -99,7 +101,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         public global::System.String ConfigValue
         {
             get
@@ -110,7 +112,7 @@ namespace Quabetro.Downloader
             {
                 OnConfigValueChanging(value);
                 ReportPropertyChanging("ConfigValue");
-                _ConfigValue = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                _ConfigValue = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                 ReportPropertyChanged("ConfigValue");
                 OnConfigValueChanged();
             }
@@ -123,7 +125,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         public global::System.String ConfigDescription
         {
             get
@@ -134,7 +136,7 @@ namespace Quabetro.Downloader
             {
                 OnConfigDescriptionChanging(value);
                 ReportPropertyChanging("ConfigDescription");
-                _ConfigDescription = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                _ConfigDescription = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                 ReportPropertyChanged("ConfigDescription");
                 OnConfigDescriptionChanged();
             }
@@ -147,7 +149,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         public global::System.DateTime FirstAdded
         {
             get
@@ -158,7 +160,7 @@ namespace Quabetro.Downloader
             {
                 OnFirstAddedChanging(value);
                 ReportPropertyChanging("FirstAdded");
-                _FirstAdded = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _FirstAdded = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("FirstAdded");
                 OnFirstAddedChanged();
             }
@@ -171,7 +173,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         public global::System.DateTime LastUpdated
         {
             get
@@ -182,7 +184,7 @@ namespace Quabetro.Downloader
             {
                 OnLastUpdatedChanging(value);
                 ReportPropertyChanging("LastUpdated");
-                _LastUpdated = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _LastUpdated = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("LastUpdated");
                 OnLastUpdatedChanged();
             }
@@ -200,8 +202,8 @@ namespace Quabetro.Downloader
     /// </summary>
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
     [global::System.Serializable()]
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="SyvoRiaModel", Name="Content")]
-    public partial class Content : global::System.Data.Objects.DataClasses.EntityObject
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="SyvoRiaModel", Name="Content")]
+    public partial class Content : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         /// <summary>
         /// Create a new Content object.
@@ -226,7 +228,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         public global::System.Int32 ContentId
         {
             get
@@ -239,7 +241,7 @@ namespace Quabetro.Downloader
                 {
                     OnContentIdChanging(value);
                     ReportPropertyChanging("ContentId");
-                    _ContentId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _ContentId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     ReportPropertyChanged("ContentId");
                     OnContentIdChanged();
                 }
@@ -253,7 +255,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.Nullable<global::System.Int32> GaltetecFilmId
         {
             get
@@ -264,7 +266,7 @@ namespace Quabetro.Downloader
             {
                 OnGaltetecFilmIdChanging(value);
                 ReportPropertyChanging("GaltetecFilmId");
-                _GaltetecFilmId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _GaltetecFilmId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("GaltetecFilmId");
                 OnGaltetecFilmIdChanged();
             }
@@ -277,7 +279,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.String GaltetecFilmVersion
         {
             get
@@ -288,7 +290,7 @@ namespace Quabetro.Downloader
             {
                 OnGaltetecFilmVersionChanging(value);
                 ReportPropertyChanging("GaltetecFilmVersion");
-                _GaltetecFilmVersion = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _GaltetecFilmVersion = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("GaltetecFilmVersion");
                 OnGaltetecFilmVersionChanged();
             }
@@ -301,7 +303,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.String GaltetecFilmFormat
         {
             get
@@ -312,7 +314,7 @@ namespace Quabetro.Downloader
             {
                 OnGaltetecFilmFormatChanging(value);
                 ReportPropertyChanging("GaltetecFilmFormat");
-                _GaltetecFilmFormat = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _GaltetecFilmFormat = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("GaltetecFilmFormat");
                 OnGaltetecFilmFormatChanged();
             }
@@ -325,7 +327,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         public global::System.String Name
         {
             get
@@ -336,7 +338,7 @@ namespace Quabetro.Downloader
             {
                 OnNameChanging(value);
                 ReportPropertyChanging("Name");
-                _Name = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                _Name = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                 ReportPropertyChanged("Name");
                 OnNameChanged();
             }
@@ -349,7 +351,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.String Rating
         {
             get
@@ -360,7 +362,7 @@ namespace Quabetro.Downloader
             {
                 OnRatingChanging(value);
                 ReportPropertyChanging("Rating");
-                _Rating = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _Rating = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("Rating");
                 OnRatingChanged();
             }
@@ -373,7 +375,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         public global::System.Int32 DurationInSeconds
         {
             get
@@ -384,7 +386,7 @@ namespace Quabetro.Downloader
             {
                 OnDurationInSecondsChanging(value);
                 ReportPropertyChanging("DurationInSeconds");
-                _DurationInSeconds = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _DurationInSeconds = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("DurationInSeconds");
                 OnDurationInSecondsChanged();
             }
@@ -397,7 +399,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         public global::System.String FilePath
         {
             get
@@ -408,7 +410,7 @@ namespace Quabetro.Downloader
             {
                 OnFilePathChanging(value);
                 ReportPropertyChanging("FilePath");
-                _FilePath = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                _FilePath = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                 ReportPropertyChanged("FilePath");
                 OnFilePathChanged();
             }
@@ -421,7 +423,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.Nullable<global::System.DateTime> GaltetecLicenseStart
         {
             get
@@ -432,7 +434,7 @@ namespace Quabetro.Downloader
             {
                 OnGaltetecLicenseStartChanging(value);
                 ReportPropertyChanging("GaltetecLicenseStart");
-                _GaltetecLicenseStart = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _GaltetecLicenseStart = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("GaltetecLicenseStart");
                 OnGaltetecLicenseStartChanged();
             }
@@ -445,7 +447,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.Nullable<global::System.DateTime> GaltetecLicenseEnd
         {
             get
@@ -456,7 +458,7 @@ namespace Quabetro.Downloader
             {
                 OnGaltetecLicenseEndChanging(value);
                 ReportPropertyChanging("GaltetecLicenseEnd");
-                _GaltetecLicenseEnd = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _GaltetecLicenseEnd = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("GaltetecLicenseEnd");
                 OnGaltetecLicenseEndChanged();
             }
@@ -469,7 +471,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.String FilmArtPath
         {
             get
@@ -480,7 +482,7 @@ namespace Quabetro.Downloader
             {
                 OnFilmArtPathChanging(value);
                 ReportPropertyChanging("FilmArtPath");
-                _FilmArtPath = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _FilmArtPath = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("FilmArtPath");
                 OnFilmArtPathChanged();
             }
@@ -493,7 +495,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.String Synopsis
         {
             get
@@ -504,7 +506,7 @@ namespace Quabetro.Downloader
             {
                 OnSynopsisChanging(value);
                 ReportPropertyChanging("Synopsis");
-                _Synopsis = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _Synopsis = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("Synopsis");
                 OnSynopsisChanged();
             }
@@ -517,7 +519,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.String FileDetails
         {
             get
@@ -528,7 +530,7 @@ namespace Quabetro.Downloader
             {
                 OnFileDetailsChanging(value);
                 ReportPropertyChanging("FileDetails");
-                _FileDetails = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _FileDetails = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("FileDetails");
                 OnFileDetailsChanged();
             }
@@ -546,8 +548,8 @@ namespace Quabetro.Downloader
     /// </summary>
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
     [global::System.Serializable()]
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="SyvoRiaModel", Name="ContentDownloadQueue")]
-    public partial class ContentDownloadQueue : global::System.Data.Objects.DataClasses.EntityObject
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="SyvoRiaModel", Name="ContentDownloadQueue")]
+    public partial class ContentDownloadQueue : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         /// <summary>
         /// Create a new ContentDownloadQueue object.
@@ -578,7 +580,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         public global::System.Int32 Id
         {
             get
@@ -591,7 +593,7 @@ namespace Quabetro.Downloader
                 {
                     OnIdChanging(value);
                     ReportPropertyChanging("Id");
-                    _Id = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _Id = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     ReportPropertyChanged("Id");
                     OnIdChanged();
                 }
@@ -605,7 +607,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         public global::System.Int32 GaltetecFilmId
         {
             get
@@ -616,7 +618,7 @@ namespace Quabetro.Downloader
             {
                 OnGaltetecFilmIdChanging(value);
                 ReportPropertyChanging("GaltetecFilmId");
-                _GaltetecFilmId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _GaltetecFilmId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("GaltetecFilmId");
                 OnGaltetecFilmIdChanged();
             }
@@ -629,7 +631,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.String GaltetecFilmVersion
         {
             get
@@ -640,7 +642,7 @@ namespace Quabetro.Downloader
             {
                 OnGaltetecFilmVersionChanging(value);
                 ReportPropertyChanging("GaltetecFilmVersion");
-                _GaltetecFilmVersion = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _GaltetecFilmVersion = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("GaltetecFilmVersion");
                 OnGaltetecFilmVersionChanged();
             }
@@ -653,7 +655,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.String GaltetecFilmFormat
         {
             get
@@ -664,7 +666,7 @@ namespace Quabetro.Downloader
             {
                 OnGaltetecFilmFormatChanging(value);
                 ReportPropertyChanging("GaltetecFilmFormat");
-                _GaltetecFilmFormat = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _GaltetecFilmFormat = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("GaltetecFilmFormat");
                 OnGaltetecFilmFormatChanged();
             }
@@ -677,7 +679,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         public global::System.String Name
         {
             get
@@ -688,7 +690,7 @@ namespace Quabetro.Downloader
             {
                 OnNameChanging(value);
                 ReportPropertyChanging("Name");
-                _Name = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                _Name = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                 ReportPropertyChanged("Name");
                 OnNameChanged();
             }
@@ -701,7 +703,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.String Rating
         {
             get
@@ -712,7 +714,7 @@ namespace Quabetro.Downloader
             {
                 OnRatingChanging(value);
                 ReportPropertyChanging("Rating");
-                _Rating = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _Rating = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("Rating");
                 OnRatingChanged();
             }
@@ -725,7 +727,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         public global::System.Int32 DurationInSeconds
         {
             get
@@ -736,7 +738,7 @@ namespace Quabetro.Downloader
             {
                 OnDurationInSecondsChanging(value);
                 ReportPropertyChanging("DurationInSeconds");
-                _DurationInSeconds = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _DurationInSeconds = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("DurationInSeconds");
                 OnDurationInSecondsChanged();
             }
@@ -749,7 +751,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         public global::System.String FilePath
         {
             get
@@ -760,7 +762,7 @@ namespace Quabetro.Downloader
             {
                 OnFilePathChanging(value);
                 ReportPropertyChanging("FilePath");
-                _FilePath = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                _FilePath = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                 ReportPropertyChanged("FilePath");
                 OnFilePathChanged();
             }
@@ -773,7 +775,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         public global::System.DateTime GaltetecLicenseStart
         {
             get
@@ -784,7 +786,7 @@ namespace Quabetro.Downloader
             {
                 OnGaltetecLicenseStartChanging(value);
                 ReportPropertyChanging("GaltetecLicenseStart");
-                _GaltetecLicenseStart = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _GaltetecLicenseStart = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("GaltetecLicenseStart");
                 OnGaltetecLicenseStartChanged();
             }
@@ -797,7 +799,7 @@ namespace Quabetro.Downloader
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         public global::System.DateTime GaltetecLicenseEnd
         {
             get
@@ -808,7 +810,7 @@ namespace Quabetro.Downloader
             {
                 OnGaltetecLicenseEndChanging(value);
                 ReportPropertyChanging("GaltetecLicenseEnd");
-                _GaltetecLicenseEnd = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _GaltetecLicenseEnd = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("GaltetecLicenseEnd");
                 OnGaltetecLicenseEndChanged();
             }

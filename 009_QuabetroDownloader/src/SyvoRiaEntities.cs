@@ -1,6 +1,6 @@
 using System;
-using System.Data.EntityClient;
-using System.Data.SqlClient;
+using System.Data.Entity.Core.EntityClient;
+using System.Configuration;
 
 namespace Quabetro.Downloader
 {
@@ -18,19 +18,10 @@ namespace Quabetro.Downloader
 
         private static string MakeConnectionString()
         {
-            var sqlBuilder = new SqlConnectionStringBuilder()
-            {
-                DataSource = ".\\sqlexpress",
-                InitialCatalog = "SyvoRia",
-                IntegratedSecurity = false,
-                UserID = "syvoria_user",
-                Password = "<DB_PASSWORD>"
-            };
-
             var entityBuilder = new EntityConnectionStringBuilder()
             {
-                Provider = "System.Data.SqlClient",
-                ProviderConnectionString = sqlBuilder.ToString(),
+                Provider = "MySql.Data.MySqlClient",
+                ProviderConnectionString = ConfigurationManager.ConnectionStrings["SyvoRia"].ConnectionString,
                 Metadata = @"res://*/SyvoRia.csdl|
                             res://*/SyvoRia.ssdl|
                             res://*/SyvoRia.msl"

@@ -490,7 +490,7 @@ namespace Quabetro.Downloader
             }
         }
 
-        private static IEnumerable<FileMetadata> Parse(string scrFile)
+        internal static IEnumerable<FileMetadata> Parse(string scrFile)
         {
             Trace.TraceInformation("Started parsing SCR file");
             var collection = new List<FileMetadata>();

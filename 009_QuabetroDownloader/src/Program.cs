@@ -47,7 +47,6 @@ namespace Quabetro.Downloader
             var dataPath = Directory.GetParent(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location));
             var fileListener = new FileLogTraceListener
                                    {
-                                       Location = LogFileLocation.Custom,
                                        CustomLocation = Path.Combine(dataPath.FullName, "Logs"),
                                        BaseFileName = "Quabetro.Downloader",
                                        Delimiter = "|",

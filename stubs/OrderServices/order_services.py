@@ -102,8 +102,8 @@ def example_order(data, order):
     """Two films of one shipment, as the orders back end would publish them."""
     shipment_dir = os.path.join(SFTP_ROOT, "usr/quabetro7/Content", order, "1")
     scr, rows = [], ET.Element("NewDataSet")
-    for line, title in (("1", "Example Film One"), ("2", "Example Film Two")):
-        name, film_number = "Film%s.mpg" % line, order + line
+    for line in ("1", "2"):
+        name, film_number, title = "Film%s.mpg" % line, order + line, "Film %s of order %s" % (line, order)
         os.makedirs(os.path.join(shipment_dir, line), exist_ok=True)
         movie = os.urandom(300000 * int(line))
         with open(os.path.join(shipment_dir, line, name), "wb") as f:

@@ -1,29 +1,29 @@
 /*
- * Code-behind for a user control whose markup is one empty list box named lbxDownloads; Export
- * lets MEF supply the view by its own type, and the constructor only loads that markup.
+ * Code-behind for a user control whose markup is one list box named lbxDownloads; it is placed in the
+ * shell's SummaryRegion and shows the downloads of its ProgressViewModel.
  */
 using System.Windows.Controls;
 using System.ComponentModel.Composition;
 using Quabetro.Shared;
-using Quabetro.Shared.Entities;
 using Quabetro.Core.Contracts;
 using System.Windows;
 using Quabetro.Model.Contracts;
 using Microsoft.Practices.Prism.Events;
 using Quabetro.Infrastructure;
-using Quabetro.Shared.FilmContent;
 
 namespace Quabetro.Content.Downloader.Manager
 {
     /// <summary>
     /// Interaction logic for ProgressView.xaml
     /// </summary>
-    [Export]
+    [ViewExport(RegionName = "SummaryRegion")]
     public partial class ProgressView : UserControl
     {
-        public ProgressView()
+        [ImportingConstructor]
+        internal ProgressView(ProgressViewModel viewModel)
         {
             InitializeComponent();
+            DataContext = viewModel;
         }
     }
 }

@@ -68,6 +68,8 @@ namespace Quabetro.Model.Contracts
     {
         int Id { get; }
         string LocalFilePath { get; }
+        string FilmTitle { get; }
+        int PercentDownloaded { get; }
     }
 
     public interface IMessageLog

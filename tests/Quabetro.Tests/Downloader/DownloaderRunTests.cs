@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Xml.Linq;
-using MySql.Data.MySqlClient;
+using Quabetro.Tests.Data;
 using Xunit;
 
 namespace Quabetro.Tests.Downloader
@@ -13,11 +12,17 @@ namespace Quabetro.Tests.Downloader
     /// Quabetro.Downloader.exe run as its own process against this machine's SFTP server (stubs/OpenSSH), the
     /// stand-in orders and film-id services (stubs/OrderServices) and MariaDB, all started by .ci/run.
     /// </summary>
+    [Collection("Database")]
     public class DownloaderRunTests
     {
         private const string OrdersData = "/var/lib/quabetro-orders";
         private const string SftpContent = "/srv/quabetro-sftp/usr/quabetro7/Content/";
         private static readonly string Exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Quabetro.Downloader.exe");
+
+        public DownloaderRunTests(Database db)
+        {
+            db.Clean();
+        }
 
         [Fact]
         public void DownloadsAnOrderOfTwoFilmsIntoStagingAndDatabase()
@@ -26,10 +31,9 @@ namespace Quabetro.Tests.Downloader
             {
                 Assert.True(File.Exists(Path.Combine(staging, "300000_Film1.mpg")));
                 Assert.True(File.Exists(Path.Combine(staging, "600000_Film2.mpg")));
-                Assert.Equal(new[] { "Film 1 of order " + order + " PG 60", "Film 2 of order " + order + " PG 120" },
-                             Query("SELECT CONCAT_WS(' ', Name, Rating, DurationInSeconds) FROM ContentDownloadQueue WHERE GaltetecFilmId IN (@a, @b) ORDER BY Id",
-                                   900000 + int.Parse(order + "1"), 900000 + int.Parse(order + "2")));
-                Assert.Equal(new[] { "99", "100" }, Query("SELECT PercentDownloaded FROM DownloadProgress WHERE FilmTitle = @a ORDER BY Id", "Film 2 of order " + order));
+                Assert.Equal(string.Format("Film 1 of order {0} PG 60 {1}|Film 2 of order {0} PG 120 {2}", order, 900001 + int.Parse(order) * 10, 900002 + int.Parse(order) * 10),
+                             Database.Sql("SELECT GROUP_CONCAT(CONCAT_WS(' ', Name, Rating, DurationInSeconds, GaltetecFilmId) ORDER BY Id SEPARATOR '|') FROM ContentDownloadQueue"));
+                Assert.Equal("99 100", Database.Sql("SELECT GROUP_CONCAT(PercentDownloaded ORDER BY Id SEPARATOR ' ') FROM DownloadProgress WHERE FilmTitle = @p0", "Film 2 of order " + order));
                 Assert.Equal(new[] { "UpdateLineForEndDownload " + order + " 1 1", "UpdateLineForEndDownload " + order + " 1 2", "UpdateOrderForEndDownload 1001 7 " + order + " 1" },
                              updates.Where(u => u.Contains("End")));
                 Assert.Contains("UpdateOrderForBeginDownload 1001 7 " + order + " 1", updates);
@@ -79,29 +83,6 @@ namespace Quabetro.Tests.Downloader
             {
                 Assert.True(process.WaitForExit(120000), program + " did not finish");
                 Assert.Equal(0, process.ExitCode);
-            }
-        }
-
-        private static List<string> Query(string sql, params object[] values)
-        {
-            var connectionString = XDocument.Load(Exe + ".config").Descendants("add").First(a => (string) a.Attribute("name") == "SyvoRia").Attribute("connectionString").Value;
-            using (var connection = new MySqlConnection(connectionString))
-            using (var command = new MySqlCommand(sql, connection))
-            {
-                for (var i = 0; i < values.Length; i++)
-                {
-                    command.Parameters.AddWithValue("@" + (char) ('a' + i), values[i]);
-                }
-                connection.Open();
-                using (var reader = command.ExecuteReader())
-                {
-                    var rows = new List<string>();
-                    while (reader.Read())
-                    {
-                        rows.Add(Convert.ToString(reader[0]));
-                    }
-                    return rows;
-                }
             }
         }
 

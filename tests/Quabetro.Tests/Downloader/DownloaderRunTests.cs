@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using Quabetro.Model.Contracts;
 using Quabetro.Tests.Data;
 using Xunit;
 
@@ -19,9 +20,11 @@ namespace Quabetro.Tests.Downloader
         private const string SftpContent = "/srv/quabetro-sftp/usr/quabetro7/Content/";
         private static readonly string Exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Quabetro.Downloader.exe");
 
+        private readonly Database _db;
+
         public DownloaderRunTests(Database db)
         {
-            db.Clean();
+            _db = db.Clean();
         }
 
         [Fact]
@@ -33,7 +36,9 @@ namespace Quabetro.Tests.Downloader
                 Assert.True(File.Exists(Path.Combine(staging, "600000_Film2.mpg")));
                 Assert.Equal(string.Format("Film 1 of order {0} PG 60 {1}|Film 2 of order {0} PG 120 {2}", order, 900001 + int.Parse(order) * 10, 900002 + int.Parse(order) * 10),
                              Database.Sql("SELECT GROUP_CONCAT(CONCAT_WS(' ', Name, Rating, DurationInSeconds, GaltetecFilmId) ORDER BY Id SEPARATOR '|') FROM ContentDownloadQueue"));
-                Assert.Equal("99 100", Database.Sql("SELECT GROUP_CONCAT(PercentDownloaded ORDER BY Id SEPARATOR ' ') FROM DownloadProgress WHERE FilmTitle = @p0", "Film 2 of order " + order));
+                // the latest progress per file, as the shell reads it (013)
+                Assert.Equal(new[] { "Film 1 of order " + order + " 100", "Film 2 of order " + order + " 100" },
+                             _db.Get<IDownloadProgressController>().GetProgress().Select(p => p.FilmTitle + " " + p.PercentDownloaded).OrderBy(p => p));
                 Assert.Equal(new[] { "UpdateLineForEndDownload " + order + " 1 1", "UpdateLineForEndDownload " + order + " 1 2", "UpdateOrderForEndDownload 1001 7 " + order + " 1" },
                              updates.Where(u => u.Contains("End")));
                 Assert.Contains("UpdateOrderForBeginDownload 1001 7 " + order + " 1", updates);

@@ -287,6 +287,10 @@ namespace Quabetro
 
 		public void Prompt(DialogViewModel viewModel, Action<bool?> afterPrompted = null)
 		{
+			// A dialog's view is bound in the base constructor, before the dialog's own constructor
+			// has set its commands: bind it again now that the view model is complete.
+			viewModel.View.DataContext = null;
+			viewModel.View.DataContext = viewModel;
 			this.ShowPopup(this._popupFactory.CreateCustom(this._translationManager.TranslateString(viewModel.TitleKey), viewModel.View, viewModel, afterPrompted));
 		}
 

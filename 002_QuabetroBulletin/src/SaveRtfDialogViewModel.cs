@@ -56,8 +56,6 @@ namespace Quabetro.Bulletin
             // gated by CanSave.
             _cancelCommand = new DelegateCommand(() => CloseWindow(false));
             _acceptCommand = new DelegateCommand(() => CloseWindow(true), this.CanSave);
-            // The view was bound by the base constructor, before the commands were set.
-            this.RaisePropertyChanged(string.Empty);
         }
 
         /// <summary>

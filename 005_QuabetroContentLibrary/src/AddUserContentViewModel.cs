@@ -26,9 +26,6 @@ namespace Quabetro.ContentLibrary
             this.Duration = duration;
             this._cancelCommand = new DelegateCommand(() => this.CloseWindow(false));
             this._acceptCommand = new DelegateCommand(() => this.CloseWindow(true), () => !string.IsNullOrWhiteSpace(this.FilmName));
-            // The view was bound in the base constructor, where the imports are satisfied, before
-            // the properties above were set.
-            this.RaisePropertyChanged(string.Empty);
         }
 
         [Import(typeof(AddUserContentView))]

@@ -28,9 +28,6 @@ namespace Quabetro.ContentLibrary
             this._cancelCommand = new DelegateCommand(this.Cancel);
             this._acceptCommand = new DelegateCommand(() => this.CloseWindow(true), () => this.ItemToEdit["Name"] == null);
             itemToEdit.PropertyChanged += (sender, e) => this._acceptCommand.RaiseCanExecuteChanged();
-            // The view was bound in the base constructor, where the imports are satisfied, before
-            // the properties above were set.
-            this.RaisePropertyChanged(string.Empty);
         }
 
         [Import(typeof(EditRowView))]

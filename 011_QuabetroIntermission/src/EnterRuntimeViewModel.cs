@@ -24,8 +24,6 @@ namespace Quabetro.Intermission
             _items = items.Select(x => new RuntimeItem(x)).ToList();
             _acceptCommand = new DelegateCommand(() => CloseWindow(true));
             _cancelCommand = new DelegateCommand(() => CloseWindow(false));
-            // The view was bound by the base constructor, before these were set.
-            RaisePropertyChanged(string.Empty);
         }
 
         [Import(typeof(EnterRuntimeView))]

@@ -288,9 +288,13 @@ namespace Quabetro
 		public void Prompt(DialogViewModel viewModel, Action<bool?> afterPrompted = null)
 		{
 			// A dialog's view is bound in the base constructor, before the dialog's own constructor
-			// has set its commands: bind it again now that the view model is complete.
+			// has set its commands and bindings: bind it again now that the view model is complete.
 			viewModel.View.DataContext = null;
 			viewModel.View.DataContext = viewModel;
+			foreach (System.Windows.Input.CommandBinding binding in viewModel.CommandBindings)
+			{
+				if (!viewModel.View.CommandBindings.Contains(binding)) viewModel.View.CommandBindings.Add(binding);
+			}
 			this.ShowPopup(this._popupFactory.CreateCustom(this._translationManager.TranslateString(viewModel.TitleKey), viewModel.View, viewModel, afterPrompted));
 		}
 

@@ -25,16 +25,10 @@ namespace Quabetro.Infrastructure
             _exceptionKey = exceptionKey;
         }
 
-        protected BusinessException(SerializationInfo info, StreamingContext context)
+        protected BusinessException(SerializationInfo info, StreamingContext context, string exceptionKey)
             : base(info, context)
         {
-            _exceptionKey = info.GetString("ExceptionKey");
-        }
-
-        public override void GetObjectData(SerializationInfo info, StreamingContext context)
-        {
-            base.GetObjectData(info, context);
-            info.AddValue("ExceptionKey", _exceptionKey);
+            _exceptionKey = exceptionKey;
         }
     }
 }

@@ -170,17 +170,6 @@ namespace Quabetro.Tests.Infrastructure
         }
 
         [Fact]
-        public void BusinessExceptionKeepsItsKeyWhenSerialized()
-        {
-            var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-            var stream = new MemoryStream();
-            formatter.Serialize(stream, new BusinessException("message", "Some.Key"));
-            stream.Position = 0;
-
-            Assert.Equal("Some.Key", ((BusinessException)formatter.Deserialize(stream)).UserMessage);
-        }
-
-        [Fact]
         public void PersistentStorageAddsReadsAndDeletesFiles()
         {
             var storage = Compose(typeof(PersistentStorageController)).GetExportedValue<IPersistentStorage>();

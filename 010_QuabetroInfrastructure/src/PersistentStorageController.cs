@@ -48,7 +48,7 @@ namespace Quabetro.Infrastructure
             }
             catch (Exception e)
             {
-                _logger.TraceError("Error adding bytes for {0} to isolated storage : {1}", relativeDestinationFileName, e);
+                _logger.TraceError("Error adding bytes to isolated storage : {1}", relativeDestinationFileName, e);
                 throw;
             }
         }

@@ -120,7 +120,7 @@ namespace Quabetro.Infrastructure
         /// <param name="exception">Exception</param>
         protected void Alert(Exception exception)
         {
-            Alert((exception is BusinessException) ? ((BusinessException)exception).UserMessage : exception.ToString());
+            Alert((exception is BusinessException) ? Translate(((BusinessException)exception).UserMessage) : exception.ToString());
             Logger.TraceError(exception.ToString());
         }
 

@@ -158,7 +158,7 @@ namespace Quabetro.TimeChange
             catch (BusinessException exception)
             {
                 // One change a day: the controller refuses a second with a translation key.
-                this.Alert(this.Translate(exception.UserMessage));
+                this.Alert(exception);
             }
         }
 

@@ -23,7 +23,7 @@ namespace Quabetro.ContentLibrary
         public ApplyCouponCodeViewModel()
         {
             this._cancelCommand = new DelegateCommand(() => this.CloseWindow(false));
-            this._acceptCommand = new DelegateCommand(() => this.CloseWindow(true), () => !string.IsNullOrWhiteSpace(this.CouponCode));
+            this._acceptCommand = new DelegateCommand(() => this.CloseWindow(true));
         }
 
         [Import(typeof(ApplyCouponCodeView))]
@@ -45,7 +45,6 @@ namespace Quabetro.ContentLibrary
             {
                 this._couponCode = value;
                 this.RaisePropertyChanged("CouponCode");
-                this._acceptCommand.RaiseCanExecuteChanged();
             }
         }
 

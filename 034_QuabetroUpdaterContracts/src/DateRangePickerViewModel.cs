@@ -24,9 +24,8 @@ namespace Quabetro.Updater.Contracts
         {
             _titleKey = titleKey;
             _cancelCommand = new DelegateCommand(() => CloseWindow(false));
-            _acceptCommand = new DelegateCommand(() => CloseWindow(true), CanAccept);
+            _acceptCommand = new DelegateCommand(() => CloseWindow(true));
             View = view;
-            View.DataContext = this;
         }
 
         public override string TitleKey { get { return _titleKey; } }
@@ -42,7 +41,6 @@ namespace Quabetro.Updater.Contracts
             {
                 _rangeStartDate = value;
                 RaisePropertyChanged("RangeStartDate");
-                _acceptCommand.RaiseCanExecuteChanged();
             }
         }
 
@@ -53,13 +51,7 @@ namespace Quabetro.Updater.Contracts
             {
                 _rangeEndDate = value;
                 RaisePropertyChanged("RangeEndDate");
-                _acceptCommand.RaiseCanExecuteChanged();
             }
-        }
-
-        private bool CanAccept()
-        {
-            return RangeStartDate.HasValue && RangeEndDate.HasValue && RangeEndDate.Value >= RangeStartDate.Value;
         }
     }
 }

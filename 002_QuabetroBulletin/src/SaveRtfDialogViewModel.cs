@@ -73,12 +73,6 @@ namespace Quabetro.Bulletin
         /// </summary>
         private bool CanSave()
         {
-            // With no existing bulletins, any name that is not blank is accepted.
-            if (!this._currentBulletins.Any() && !String.IsNullOrWhiteSpace(this.Name))
-            {
-                return true;
-            }
-
             // empty/ws
             if (String.IsNullOrEmpty(this.Name) || String.IsNullOrWhiteSpace(this.Name))
             {

@@ -180,29 +180,29 @@ namespace Quabetro.Core
             // restarted below all the same.
             try
             {
-                foreach (var fileName in System.IO.Directory.EnumerateFiles(Path.Combine(_windowsServiceManager.ServiceInstallDirectory, "Logs")))
+            foreach (var fileName in System.IO.Directory.EnumerateFiles(Path.Combine(_windowsServiceManager.ServiceInstallDirectory, "Logs")))
+            {
+                // A file can disappear between enumeration and copy; such files are logged and
+                // skipped.
+                if (!File.Exists(fileName))
                 {
-                    // A file can disappear between enumeration and copy; such files are logged and
-                    // skipped.
-                    if (!File.Exists(fileName))
-                    {
-                        _logger.TraceWarning("Could not find log file/path: {0}", fileName);
-                        continue;
-                    }
-
-                    try
-                    {
-                        // Files are copied flat into the folder root without overwrite, so a name
-                        // clash with another source throws and is logged.
-                        File.Copy(fileName, Path.Combine(directory.FullName, Path.GetFileName(fileName)));
-                    }
-                    catch (Exception ex)
-                    {
-                        _logger.TraceError("Error LoadProgramFileLogs {0} --- {1}", directory, ex);
-                    }
-
-
+                    _logger.TraceWarning("Could not find log file/path: {0}", fileName);
+                    continue;
                 }
+
+                try
+                {
+                    // Files are copied flat into the folder root without overwrite, so a name
+                    // clash with another source throws and is logged.
+                    File.Copy(fileName, Path.Combine(directory.FullName, Path.GetFileName(fileName)));
+                }
+                catch (Exception ex)
+                {
+                    _logger.TraceError("Error LoadProgramFileLogs {0} --- {1}", directory, ex);
+                }
+
+
+            }
             }
             catch (Exception ex)
             {

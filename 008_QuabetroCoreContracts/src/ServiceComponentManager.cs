@@ -41,7 +41,7 @@ namespace Quabetro.Core.Contracts
 			using (var stream = assembly.GetManifestResourceStream(resName))
 			{
 				// ReadFully is passed -1 and reads the whole resource stream.
-				Add(new ServiceComponent(Utility.ReadFully(stream, -1), file, isService));
+				Add(new ServiceComponent(stream.ReadFully(-1), file, isService));
 			}
 		}
 

@@ -195,7 +195,7 @@ namespace Quabetro.Infrastructure
         /// <param name="stream">Поток</param>
         /// <param name="initialLength">Размер буфера</param>
         /// <returns>Массив байт</returns>
-        public static byte[] ReadFully(Stream stream, int initialLength = -1)
+        public static byte[] ReadFully(this Stream stream, int initialLength = -1)
         {
             // If we've been passed an unhelpful initial length, just
             // use 32K.
@@ -263,7 +263,7 @@ namespace Quabetro.Infrastructure
         /// <returns>
         /// true if file an locked
         /// </returns>
-        public static bool IsFileLocked(string fileName)
+        public static bool IsFileLocked(this string fileName)
         {
             // Используем стандартный метод  для проверки файлов
             FileStream fs = null;

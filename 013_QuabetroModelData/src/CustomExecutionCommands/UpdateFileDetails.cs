@@ -77,7 +77,7 @@ namespace Quabetro.Model.Data.CustomExecutionCommands {
         }
 
         private void FillMissingHashCode(IContent content) {
-            if (Quabetro.Infrastructure.Utility.IsFileLocked(content.FilePath)) {
+            if (content.FilePath.IsFileLocked()) {
                 return;
             }
             string hashCode;
@@ -94,7 +94,7 @@ namespace Quabetro.Model.Data.CustomExecutionCommands {
         }
 
         private void FillMissingFileDetails(IContent content) {
-            if (Quabetro.Infrastructure.Utility.IsFileLocked(content.FilePath)) {
+            if (content.FilePath.IsFileLocked()) {
                 return;
             }
 

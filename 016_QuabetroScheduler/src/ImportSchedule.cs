@@ -143,6 +143,7 @@ namespace Quabetro.Scheduler
             // logged and dropped.
             var movieGroups = scheduleItems.GroupBy(x => x.FilmId);
             IEnumerable<IContent> localContent = _contentController.GetAllContent();
+            var missingFilmIds = new List<int>();
 
             foreach (var movieGroup in movieGroups)
             {
@@ -150,6 +151,7 @@ namespace Quabetro.Scheduler
                 if (localContentForId == null)
                 {
                     _logger.TraceWarning("We could not find a record for film id '{0}'", movieGroup.Key);
+                    missingFilmIds.Add(movieGroup.Key);
                 }
                 else
                 {
@@ -167,7 +169,7 @@ namespace Quabetro.Scheduler
             if (importableItems.Count != scheduleItems.Count())
             {
                 _logger.TraceWarning(String.Format("An unmatched number of scheduled items were discovered: received={0}, parsed={1}", scheduleItems.Count(), importableItems.Count));
-                _scheduleImportMissingItemsEvent.Publish(movieGroups.Select(x => x.Key).Where(id => localContent.All(x => x.GaltetecFilmId != id)).ToArray());
+                _scheduleImportMissingItemsEvent.Publish(missingFilmIds);
                 return ImportResult.NoMatch;
             }
 

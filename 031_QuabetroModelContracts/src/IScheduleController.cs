@@ -72,12 +72,10 @@ namespace Quabetro.Model.Contracts
         {
             Proposed = proposed;
             Existing = existing;
-            Template = template;
         }
 
         public ISchedule Proposed { get; private set; }
         public ISchedule Existing { get; private set; }
-        public ISchedule Template { get; private set; }
 
         public abstract string ConflictDescription { get; }
 

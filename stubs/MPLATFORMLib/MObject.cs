@@ -1,8 +1,8 @@
 /*
- * Stand-in for what the MediaLooks MPlatform COM objects share: object state, name and properties,
- * the video and audio formats per format type, and devices. The engine is not rebuilt: formats are
- * the ones set on the object; the renderer offers one output device that renders nothing, and the
- * live source has no capture devices, so selecting one fails.
+ * Stand-in for what the MediaLooks MPlatform COM objects share: object state, the video and audio
+ * formats per format type, and devices; a name and properties are taken, not kept. The engine is
+ * not rebuilt: formats are the ones set on the object; the renderer offers one output device that
+ * renders nothing, and the live source has no capture devices, so selecting one fails.
  */
 using System;
 using System.Collections.Generic;
@@ -12,7 +12,6 @@ namespace MPLATFORMLib
 {
     public abstract class MObject
     {
-        private readonly Dictionary<string, string> _props = new Dictionary<string, string>();
         private readonly Dictionary<eMFormatType, M_VID_PROPS> _videoFormats = new Dictionary<eMFormatType, M_VID_PROPS>();
         private readonly Dictionary<eMFormatType, M_AUD_PROPS> _audioFormats = new Dictionary<eMFormatType, M_AUD_PROPS>();
 
@@ -23,11 +22,8 @@ namespace MPLATFORMLib
 
         protected eMState State { get; set; }
 
-        private string _name;
-
         public void ObjectNameSet(string _bsName)
         {
-            _name = _bsName;
         }
 
         public void ObjectStateGet(ref eMState _peState)
@@ -42,7 +38,6 @@ namespace MPLATFORMLib
 
         public void PropsSet(string _bsName, string _bsValue)
         {
-            _props[_bsName] = _bsValue;
         }
 
         public void FormatVideoSet(eMFormatType _eFormatType, ref M_VID_PROPS _pVidProps)

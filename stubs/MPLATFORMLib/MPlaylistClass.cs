@@ -1,8 +1,8 @@
 /*
  * Stand-in for the MediaLooks MPlatform playlist (MPlaylistClass), its items (MItem) and its audio
- * tracks (IMAudioTrack). It keeps the list of items, the background, the item being played and the
- * state that starting, pausing and stopping give it; the position runs with a clock while it runs
- * and follows seeks, and track gains are kept per channel. It decodes and renders nothing, so no
+ * tracks (IMAudioTrack). It keeps the list of items, the item being played and the state that
+ * starting, pausing and stopping give it; the position runs with a clock while it runs and follows
+ * seeks; the background and track gains are taken, not kept. It decodes and renders nothing, so no
  * item reaches its end by itself and OnEvent is never raised here.
  */
 using System;
@@ -22,7 +22,6 @@ namespace MPLATFORMLib
 
         public event IMEvents_OnEventEventHandler OnEvent;
 
-        private MItem _background;
         private MItem Current { get; set; }
 
         public void PreviewEnable(string _bsDevice, int _bAudio, int _bVideo)
@@ -31,7 +30,7 @@ namespace MPLATFORMLib
 
         public void PlaylistBackgroundSet(object _pSource, string _bsPath, string _bsParam, out MItem _ppItem)
         {
-            _ppItem = _background = new MItem(this, _bsPath);
+            _ppItem = new MItem(this, _bsPath);
         }
 
         /// <summary>
@@ -122,12 +121,9 @@ namespace MPLATFORMLib
     {
         private readonly MPlaylistClass _playlist;
 
-        private readonly string _path;
-
         internal MItem(MPlaylistClass playlist, string path)
         {
             _playlist = playlist;
-            _path = path;
         }
 
         /// <summary>
@@ -149,12 +145,8 @@ namespace MPLATFORMLib
 
     internal class AudioTrack : IMAudioTrack
     {
-        private readonly Dictionary<int, double> _gains = new Dictionary<int, double>();
-
         public void TrackGainSet(int _nChannel, double _dblGain, double _dblParam)
         {
-            if (_nChannel == -1) _gains.Clear();
-            _gains[_nChannel] = _dblGain;
         }
     }
 }

@@ -2,6 +2,7 @@
 // calls: the same SOAP contract over basicHttpBinding, an HTTP folder for the upload and the download, and a real
 // conversion of the uploaded presentation: LibreOffice (headless) prints it to PDF, pdftoppm makes an image of each
 // slide, ffmpeg a WMV video showing each slide for SecondsPerSlide seconds. Jobs live in memory and in a temp folder.
+// The service contract is restated here rather than taken from 006: the server runs as a separate process.
 // Settings (its .exe.config): PowerPointToWmvService (the service address), PowerPointToWmvService.SecondsPerSlide.
 using System;
 using System.Collections.Concurrent;
@@ -42,13 +43,11 @@ namespace PowerPointToWmvService
         [OperationContract] ConversionStatus GetConversionStatus(Guid token);
         [OperationContract] Uri GetDownloadUri(Guid token);
         [OperationContract] void Downloaded(Guid token);
-        [OperationContract] Guid? QueryOutstandingManifest(string machineKey);
         [OperationContract(IsOneWay = true)] void AbortConversion(Guid token);
     }
 
     internal class Job
     {
-        public string MachineKey;
         public string Folder;
         public string Video;
         public volatile ConversionStatus Status;
@@ -95,7 +94,7 @@ namespace PowerPointToWmvService
         {
             var token = Guid.NewGuid();
             var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "PowerPointToWmvService", token.ToString())).FullName;
-            _jobs[token] = new Job { MachineKey = machineKey, Folder = folder, Video = Path.Combine(folder, token + ".wmv") };
+            _jobs[token] = new Job { Folder = folder, Video = Path.Combine(folder, token + ".wmv") };
             return new Manifest { Token = token, UploadUri = new Uri(_filesUri, token.ToString()) };
         }
 
@@ -113,11 +112,6 @@ namespace PowerPointToWmvService
         public void Downloaded(Guid token)
         {
             Remove(token);
-        }
-
-        public Guid? QueryOutstandingManifest(string machineKey)
-        {
-            return _jobs.Where(x => x.Value.MachineKey == machineKey).Select(x => (Guid?)x.Key).FirstOrDefault();
         }
 
         public void AbortConversion(Guid token)

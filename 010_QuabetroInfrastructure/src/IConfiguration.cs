@@ -2,16 +2,8 @@ namespace Quabetro.Infrastructure
 {
     public interface IConfiguration
     {
-        void Add(string key, object value);
-
-        object Get(string key);
-
-        bool TryGetValue(string key, out object value);
-
-        object this[string key] { get; set; }
+        object this[string key] { get; }
 
         bool ContainsKey(string key);
-
-        bool ContainsValue(object value);
     }
 }

@@ -1,13 +1,7 @@
-using System.Diagnostics;
-
 namespace Quabetro.Infrastructure
 {
     public interface ILogger
     {
-        void TraceData(TraceEventType traceEventType, object data);
-
-        void TraceData(TraceEventType traceEventType, params object[] data);
-
         void TraceError(string message);
 
         void TraceError(string format, params object[] args);

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 
 namespace Quabetro.Infrastructure.Localization
@@ -9,8 +8,6 @@ namespace Quabetro.Infrastructure.Localization
         event EventHandler LanguageChanged;
 
         CultureInfo CurrentLanguage { get; set; }
-
-        IEnumerable<CultureInfo> Languages { get; }
 
         object Translate(string key);
 

@@ -77,9 +77,9 @@ namespace Quabetro.Tests.Core
             File.WriteAllText(Path.Combine(logs, "programfiles-setup.log"), "installed");
             _db.Content("clip.mp4", 30);
             _db.Get<IAppConfigController>()["CustomerNumber"] = "4711";
-            var container = new CompositionContainer(new TypeCatalog(typeof(SystemArchiver), typeof(WindowsServiceManager), typeof(ILogger).Assembly.GetType("Quabetro.Infrastructure.PersistentStorageController")), _db.Container);
+            var container = new CompositionContainer(new TypeCatalog(typeof(SystemArchiver), typeof(WindowsServiceManager), typeof(PersistentStorageController)), _db.Container);
             container.ComposeExportedValue(Mock.Of<IGetFileLoggerDirectory>(x => x.GetDirectory() == logs));
-            var storage = container.GetExportedValue<IPersistentStorage>();
+            var storage = (PersistentStorageController)container.GetExportedValue<IPersistentStorage>();
             storage.Add(Encoding.ASCII.GetBytes("layout"), "core-test.xml");
             var zip = Path.Combine(Folder, "archive.zip");
             File.Delete(zip);

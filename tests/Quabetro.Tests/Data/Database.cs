@@ -30,7 +30,7 @@ namespace Quabetro.Tests.Data
                 new AssemblyCatalog(Assembly.Load("Quabetro.Model.Data")),
                 new TypeCatalog(typeof(TestLogger), typeof(Configuration), typeof(AppConfiguration), typeof(AddSystemMessageEvent),
                                 typeof(AppConfigValueChangedEvent), typeof(ILogger).Assembly.GetType("Quabetro.Infrastructure.Localization.TranslationManager"))));
-            var configuration = Get<IConfiguration>();
+            var configuration = (Configuration)Get<IConfiguration>();
             foreach (var key in "Player EncryptedContentXmlFile EncryptedContentMsiMetafile Staging".Split(' '))
                 configuration[key] = "unused";
             foreach (var key in "RecycleDelaySeconds ScheduleBufferSeconds PollNewVersionCheckTimeout RemindDays RecyclePeriodInDays ScheduleOverlap.ToleranceSeconds".Split(' '))

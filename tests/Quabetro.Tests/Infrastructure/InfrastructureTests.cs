@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -17,8 +16,6 @@ namespace Quabetro.Tests.Infrastructure
     [Export(typeof(ILogger))]
     public class TestLogger : ILogger
     {
-        public void TraceData(TraceEventType traceEventType, object data) { }
-        public void TraceData(TraceEventType traceEventType, params object[] data) { }
         public void TraceError(string message) { }
         public void TraceError(string format, params object[] args) { }
         public void TraceInformation(string message) { }
@@ -143,15 +140,15 @@ namespace Quabetro.Tests.Infrastructure
             { "RecyclePeriodInDays", "14" }, { "Staging", "staging" }, { "ScheduleOverlap.Allow", "True" }, { "ScheduleOverlap.ToleranceSeconds", "2" }
         };
 
-        private static IAppConfiguration AppConfiguration(string changedKey = null, string changedValue = null)
+        private static AppConfiguration AppConfiguration(string changedKey = null, string changedValue = null)
         {
             var container = Compose(typeof(Quabetro.Infrastructure.Configuration), typeof(AppConfiguration));
-            var configuration = container.GetExportedValue<IConfiguration>();
+            var configuration = (Quabetro.Infrastructure.Configuration)container.GetExportedValue<IConfiguration>();
             foreach (var setting in Settings.Where(x => x.Key != changedKey))
                 configuration[setting.Key] = setting.Value;
             if (changedValue != null)
                 configuration[changedKey] = changedValue;
-            return container.GetExportedValue<IAppConfiguration>();
+            return (AppConfiguration)container.GetExportedValue<IAppConfiguration>();
         }
 
         [Fact]
@@ -172,7 +169,7 @@ namespace Quabetro.Tests.Infrastructure
         [Fact]
         public void PersistentStorageAddsReadsAndDeletesFiles()
         {
-            var storage = Compose(typeof(PersistentStorageController)).GetExportedValue<IPersistentStorage>();
+            var storage = (PersistentStorageController)Compose(typeof(PersistentStorageController)).GetExportedValue<IPersistentStorage>();
             var name = Guid.NewGuid().ToString("N");
             var source = Path.GetTempFileName();
             File.WriteAllText(source, "from a file");

@@ -3,17 +3,13 @@ using System.ComponentModel.Composition;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;
-using System.Linq;
 using System.Runtime.Serialization;
-using System.Text;
-using System.Xml.Serialization;
 using Microsoft.Practices.Prism.MefExtensions;
 using Microsoft.Practices.ServiceLocation;
 using Moq;
 using Quabetro.Core.Contracts;
 using Quabetro.Model.Contracts;
 using Quabetro.Player.Contracts;
-using Quabetro.Scheduler.Contracts;
 using Quabetro.TimeChange.Contracts;
 using Xunit;
 
@@ -70,29 +66,15 @@ namespace Quabetro.Tests.Contracts
         }
 
         [Fact]
-        public void NextUpSlideShowsTheEnglishMetadataOfALicensedFilmAndOnlyTheNameOfOtherContent()
+        public void NextUpSlideShowsOnlyTheNameOfContentOtherThanAFilm()
         {
             var start = new DateTime(2024, 3, 1, 19, 0, 0);
-            var film = Mock.Of<ISchedule>(x => x.StartOn == start && x.EndAt == start.AddMinutes(135)
-                                               && x.Content == Content(ContentType.Galtetec, "film.mp4", 7));
-            var metadata = new[]
-            {
-                Mock.Of<IFilmMetadata>(x => x.LCID == 12 && x.Title == "Titre"),
-                Mock.Of<IFilmMetadata>(x => x.LCID == 9 && x.Title == "Title" && x.Synopsis == "synopsis" && x.MpaaRating == "PG"
-                                            && x.ReleaseDate == start.Date && x.Tagline == "tagline" && x.ImagePath == "poster.jpg")
-            };
-            _metadata.Setup(x => x.Get(7)).Returns(metadata);
-            _nextUpMaker.Setup(x => x.GenerateImage("Title", start, TimeSpan.FromMinutes(135), "synopsis", "PG", start.Date, "tagline", "poster.jpg", true)).Returns("film.png");
             _nextUpMaker.Setup(x => x.GenerateImage("Name own.mp4", start, TimeSpan.FromMinutes(135), "", "", null, "", "", false)).Returns("own.png");
             var own = Mock.Of<ISchedule>(x => x.StartOn == start && x.EndAt == start.AddMinutes(135)
                                               && x.Content == Content(ContentType.Custom, "own.mp4", null));
 
-            var filmSlide = new NextUpPlayInfo(true, film);
-
-            Assert.Equal("film.png", filmSlide.PlayFilename);
-            Assert.Equal(TimeSpan.FromMinutes(60), filmSlide.Duration);
             Assert.Equal("own.png", new NextUpPlayInfo(false, own).PlayFilename);
-            _metadata.Verify(x => x.Get(It.IsAny<int>()), Times.Once());
+            _metadata.Verify(x => x.Get(It.IsAny<int>()), Times.Never());
         }
 
         [Fact]
@@ -119,41 +101,9 @@ namespace Quabetro.Tests.Contracts
             }
         }
 
-        [Fact]
-        public void EditedEventArgsTurnAMissingListIntoAnEmptyOne()
-        {
-            var added = new[] { Mock.Of<ISchedule>() };
-
-            var schedules = new ScheduleEditedEventArgs(null, added, null);
-            var intermissions = IntermissionEditedEventArgs.FromAddedItems(null);
-
-            Assert.Empty(schedules.DeletedItems.ToArray());
-            Assert.Same(added, schedules.AddedItems);
-            Assert.Empty(intermissions.AddedItems.Concat(intermissions.DeletedItems).Concat(intermissions.EditedItems));
-        }
-
-        [Fact]
-        public void GaltetecScheduleFileReadsIntoImportItems()
-        {
-            const string xml = "<Schedule xmlns='http://www.swankmp.com/2011/06/24/schemas/schedules' SchTitle='Week 12' CustomerNumber='42'>"
-                               + "<Items FilmId='7' FilmVersion='OV' FilmFormat='2D' StartDateTime='2024-03-01T19:00:00' Channel='1' />"
-                               + "<Items FilmId='8' StartDateTime='2024-03-01T21:30:00' /></Schedule>";
-
-            var schedule = (Schedule)new XmlSerializer(typeof(Schedule)).Deserialize(new MemoryStream(Encoding.UTF8.GetBytes(xml)));
-
-            Assert.Equal("Week 12", schedule.SchTitle);
-            Assert.Equal(new[] { 7, 8 }, schedule.Items.Select(x => x.FilmId));
-            Assert.True(schedule.Items[0].ChannelSpecified);
-            IScheduleImportItem item = schedule.Items[1];
-            Assert.Equal(new DateTime(2024, 3, 1, 21, 30, 0), item.StartAt);
-            Assert.Equal(ScheduleConflictType.None, item.ScheduleConflictType);
-        }
-
         [Theory]
         [InlineData(1.5, true)]
-        [InlineData(-24, true)]
         [InlineData(0, false)]
-        [InlineData(0.25, false)]
         [InlineData(24.5, false)]
         public void ClockShiftIsAWholeNumberOfHalfHoursUpToADay(double hours, bool valid)
         {

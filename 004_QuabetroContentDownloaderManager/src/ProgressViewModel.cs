@@ -5,10 +5,13 @@
  * shows "Moving into the library" while its file moves and leaves the list when the move is done.
  */
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Threading;
+using Quabetro.Infrastructure;
 using Quabetro.Model.Contracts;
 
 namespace Quabetro.Content.Downloader.Manager
@@ -19,6 +22,7 @@ namespace Quabetro.Content.Downloader.Manager
         readonly IDownloadProgressController _progressController;
         readonly IDownloadContentQueueController _queueController;
         readonly DispatcherTimer _timer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(2) };
+        volatile bool _finished;
 
         [ImportingConstructor]
         public ProgressViewModel(IDownloadProgressController progressController, IDownloadContentQueueController queueController)
@@ -26,9 +30,10 @@ namespace Quabetro.Content.Downloader.Manager
             _progressController = progressController;
             _queueController = queueController;
             Downloads = new ObservableCollection<DownloadInfo>();
-            _queueController.FileMoveStarted += filePath => Find(filePath, x => x.ProgressMessage = "Moving into the library");
-            _queueController.FileMoveEnded += filePath => Find(filePath, x => Downloads.Remove(x));
-            _timer.Tick += (sender, e) => Refresh();
+            _queueController.FileMoveStarted += filePath => DispatcherHelper.CheckBeginInvokeOnUI(() => Find(filePath, x => x.ProgressMessage = "Moving into the library"));
+            _queueController.FileMoveEnded += filePath => DispatcherHelper.CheckBeginInvokeOnUI(() => Find(filePath, x => Downloads.Remove(x)));
+            // off the UI thread, which a film's move into the library would freeze; the list changes on the UI thread
+            _timer.Tick += (sender, e) => Task.Factory.StartNew(Refresh);
             _timer.Start();
         }
 
@@ -36,7 +41,17 @@ namespace Quabetro.Content.Downloader.Manager
 
         public void Refresh()
         {
-            foreach (var progress in _progressController.GetProgress())
+            var rows = _progressController.GetProgress();
+            DispatcherHelper.CheckBeginInvokeOnUI(() => Update(rows));
+
+            // the downloader queues a film before it reports 100 percent
+            if (_finished)
+                _queueController.FlushQueue();
+        }
+
+        void Update(IEnumerable<IDownloadProgress> rows)
+        {
+            foreach (var progress in rows)
             {
                 var item = Downloads.FirstOrDefault(x => x.FilePath == progress.LocalFilePath);
                 if (item == null)
@@ -47,9 +62,7 @@ namespace Quabetro.Content.Downloader.Manager
                 item.Percent = progress.PercentDownloaded;
             }
 
-            // the downloader queues a film before it reports 100 percent
-            if (Downloads.Any(x => x.Percent == 100))
-                _queueController.FlushQueue();
+            _finished = Downloads.Any(x => x.Percent == 100);
         }
 
         void Find(string filePath, Action<DownloadInfo> action)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Quabetro.Content.Downloader.Manager;
+using Quabetro.Infrastructure;
 using Quabetro.Model.Contracts;
 using Xunit;
 
@@ -13,6 +14,7 @@ namespace Quabetro.Tests.Downloader
         [Fact]
         public void ListsTheProgressAndMovesFinishedFilmsIntoTheLibrary()
         {
+            DispatcherHelper.Initialize(); // this thread stands for the UI thread: list changes run at once
             var rows = new List<IDownloadProgress> { new Row("One", "1.mpg", 40), new Row("Two", "2.mpg", 100) };
             var queue = new Queue();
             var viewModel = new ProgressViewModel(new Progress(rows), queue);

@@ -288,9 +288,13 @@ namespace Quabetro
 		public void Prompt(DialogViewModel viewModel, Action<bool?> afterPrompted = null)
 		{
 			// A dialog's view is bound in the base constructor, before the dialog's own constructor
-			// has set its commands and bindings: bind it again now that the view model is complete.
-			viewModel.View.DataContext = null;
-			viewModel.View.DataContext = viewModel;
+			// has set its commands and bindings: bind it again now that the view model is complete
+			// (only a view bound to its dialog; one such as the preview player binds itself).
+			if (viewModel.View.DataContext == viewModel)
+			{
+				viewModel.View.DataContext = null;
+				viewModel.View.DataContext = viewModel;
+			}
 			foreach (System.Windows.Input.CommandBinding binding in viewModel.CommandBindings)
 			{
 				if (!viewModel.View.CommandBindings.Contains(binding)) viewModel.View.CommandBindings.Add(binding);

@@ -13,7 +13,7 @@ using Quabetro.Model.Contracts;
 
 namespace Quabetro.Core
 {
-	[Export]
+	[ViewExport(Id = "E73D8B30-5548-4B08-B400-C56A71CF633C", RegionName = "MainNavigationRegion", TitleKey = "PlaybackReport_Title", Index = "5")]
 	public class PlaybackReportViewModel : ViewModel
 	{
 		[Import]

@@ -21,6 +21,8 @@ namespace Quabetro.Infrastructure
                 Icon = Properties.Resources.SYVORIA,
                 ToolTipText = "Galtetec Digital Media Player",
             };
+            // an icon built in code is only created by ForceCreate; no efficiency mode (it hides the app)
+            _tb.ForceCreate(false);
         }
 
         public void Enable(bool isEnabled)

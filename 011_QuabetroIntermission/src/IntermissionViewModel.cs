@@ -369,7 +369,7 @@ namespace Quabetro.Intermission
 
         private void DeleteFromPlaylist()
         {
-            _intermissionController.Delete(_selectedIntermission.Select(x=>x.Intermission));
+            _intermissionController.Delete(_selectedIntermission.Select(x=>x.Intermission).ToList());
             _deleteSelectedPlayListCommand.RaiseCanExecuteChanged();
             _moveDownCommand.RaiseCanExecuteChanged();
             _moveUpCommand.RaiseCanExecuteChanged();

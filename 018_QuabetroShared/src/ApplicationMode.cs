@@ -7,9 +7,9 @@ namespace Quabetro.Shared
     {
         Standard,
         CinemaPlayer,
+        Film = CinemaPlayer,
         CruiseLinerOperator,
         Client,
-        Film,
         Preview
     }
 }

@@ -138,6 +138,11 @@ namespace Quabetro.Video.MediaLooks.Configure
             _isShowingOverlay = bool.Parse(_appConfigController[ShowOverlayKey]);
             _isOverlayAllowedForUpNext = bool.Parse(_appConfigController[IncludeOverlayOnStaticImageKey]);
             _audioVolumeLevel = int.Parse(_appConfigController[AudioVolumeLevelKey]);
+            // The view is already bound: announce the stored values it shows.
+            RaisePropertyChanged("SelectedVideoResolution");
+            RaisePropertyChanged("IsShowingOverlay");
+            RaisePropertyChanged("IsOverlayAllowedForUpNext");
+            RaisePropertyChanged(AudioVolumeLevelKey);
 
             // The overlay is read from a Player folder beside the running executable, where the
             // player is expected to save the logo.

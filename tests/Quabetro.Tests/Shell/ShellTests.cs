@@ -42,8 +42,28 @@ namespace Quabetro.Tests.Shell
             // no VideoOutput setting here: the MediaLooks settings module is not loaded
             Assert.False(filter.ShouldLoadModule("Quabetro.Video.MediaLooks.Configure.dll", ApplicationMode.Standard));
 
-            foreach (var mode in new[] { ApplicationMode.Client, ApplicationMode.Film, ApplicationMode.Preview })
+            foreach (var mode in new[] { ApplicationMode.Client, ApplicationMode.Preview })
                 Assert.Throws<InvalidOperationException>(() => filter.ShouldLoadModule("Quabetro.Core.dll", mode));
+        }
+
+        [Fact]
+        public void TheFilmModeSettingIsTheCinemaPlayerMode()
+        {
+            // The content library's QA and play checks name the cinema-player mode Film.
+            var configFile = Path.GetTempFileName();
+            File.WriteAllText(configFile, "<configuration><appSettings><add key=\"ApplicationMode\" value=\"CinemaPlayer\" /></appSettings></configuration>");
+            var domain = AppDomain.CreateDomain("Shell", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = configFile });
+            try
+            {
+                domain.DoCallBack(() => AppDomain.CurrentDomain.SetData("film", Shared.Utility.GetApplicationMode() == ApplicationMode.Film));
+                Assert.True((bool)domain.GetData("film"));
+                Assert.True(new FilterDirectoryModules().ShouldLoadModule("Quabetro.CinemaPlayer.dll", ApplicationMode.Film));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                File.Delete(configFile);
+            }
         }
 
         [Fact]

@@ -138,14 +138,8 @@ namespace Quabetro.Scheduler
                 ScheduleViewDragDropPayload payload = e.Options.DropDataObject.GetData(ScheduleViewDragDropPayload.PayloadFormat) as ScheduleViewDragDropPayload;
                 if (payload != null)
                 {
-                    ListBox listBox = (ListBox)sender;
-                    // A new list is assigned as ItemsSource so the ListBox refreshes without
-                    // needing an observable collection.
-                    var items = (listBox.ItemsSource as IEnumerable<IOccurrence>).ToList();
-                    // Only the single DraggedAppointment gets added here, while every appointment
-                    // in DraggedAppointments is removed from the source.
-                    items.Add(payload.DraggedAppointment);
-                    listBox.ItemsSource = items;
+                    // Every appointment in DraggedAppointments is removed from the source; the list
+                    // holds films, so none is added to it (the bound list stays the one shown).
                     (payload.SourceAppointmentsSource as IList).RemoveAll(i => payload.DraggedAppointments.Cast<object>().Contains(i));
 
                 }
@@ -154,12 +148,11 @@ namespace Quabetro.Scheduler
                     var dropHolder = e.Options.DropDataObject.GetData("Appointments") as IList<IOccurrence>;
                     ListBox listBox = (ListBox)sender;
 
-                    var items = (listBox.ItemsSource as IEnumerable<IOccurrence>).ToList();
-                    // Removing and then re-adding moves the first dragged item to the end, which
-                    // avoids a duplicate when it is dropped into its own list.
+                    var items = (IList)listBox.ItemsSource;
+                    // Removing and then re-adding moves the first dragged item to the end of the
+                    // bound list, which avoids a duplicate when it is dropped into its own list.
                     items.Remove(dropHolder[0]);
                     items.Add(dropHolder[0]);
-                    listBox.ItemsSource = items;
                 }
             }
         }

@@ -5,9 +5,12 @@
  * drag distance asks the element's drag query handlers; when they answer yes with a payload, the
  * payload is dragged with DragDrop.DoDragDrop (the drag cue is kept, not drawn). A drop on such an
  * element asks its drop query handlers and, when they answer yes, hands the dropped data to its drop
- * info handlers with DropComplete.
+ * info handlers with DropComplete. The manager's drop targets take every drag it carries out (the
+ * schedule view's too), WPF's Drop event included, whatever WPF's own AllowDrop of the element says.
  */
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 
@@ -66,6 +69,7 @@ namespace Telerik.Windows.Controls.DragDrop
         public static readonly DependencyProperty AllowDropProperty = DependencyProperty.RegisterAttached(
             "AllowDrop", typeof(bool), typeof(RadDragAndDropManager), new PropertyMetadata(false, OnAllowDropChanged));
 
+        private static readonly List<WeakReference> DropTargets = new List<WeakReference>();
         private static UIElement _pressedElement;
         private static Point _pressedAt;
 
@@ -114,9 +118,11 @@ namespace Telerik.Windows.Controls.DragDrop
             element.PreviewMouseLeftButtonDown -= OnPreviewMouseLeftButtonDown;
             element.PreviewMouseMove -= OnPreviewMouseMove;
             element.Drop -= OnDrop;
+            DropTargets.RemoveAll(x => !x.IsAlive || x.Target == element);
             element.AllowDrop = (bool)e.NewValue;
             if (element.AllowDrop)
             {
+                DropTargets.Add(new WeakReference(element));
                 element.PreviewMouseLeftButtonDown += OnPreviewMouseLeftButtonDown;
                 element.PreviewMouseMove += OnPreviewMouseMove;
                 element.Drop += OnDrop;
@@ -147,7 +153,23 @@ namespace Telerik.Windows.Controls.DragDrop
             element.RaiseEvent(query);
             if (query.QueryResult == true && query.Options.Payload != null)
             {
-                System.Windows.DragDrop.DoDragDrop(element, query.Options.Payload, DragDropEffects.Move | DragDropEffects.Copy);
+                DoDragDrop(element, query.Options.Payload);
+            }
+        }
+
+        /// <summary>Drags the data with WPF's drag and drop; for the drag's length WPF's AllowDrop is
+        /// switched on where a drop target of the manager has it off.</summary>
+        internal static DragDropEffects DoDragDrop(DependencyObject source, object data)
+        {
+            var switchedOn = DropTargets.Select(x => x.Target).OfType<UIElement>().Where(x => !x.AllowDrop).ToList();
+            switchedOn.ForEach(x => x.AllowDrop = true);
+            try
+            {
+                return System.Windows.DragDrop.DoDragDrop(source, data, DragDropEffects.Move | DragDropEffects.Copy);
+            }
+            finally
+            {
+                switchedOn.ForEach(x => x.AllowDrop = false);
             }
         }
 

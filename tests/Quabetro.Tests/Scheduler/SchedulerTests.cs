@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;
@@ -18,6 +19,8 @@ using Quabetro.Scheduler.Contracts;
 using Quabetro.Shared;
 using Quabetro.Tests.Data;
 using Quabetro.Updater.Contracts;
+using Telerik.Windows.Controls;
+using Telerik.Windows.Controls.ScheduleView;
 using Xunit;
 
 namespace Quabetro.Tests.Scheduler
@@ -144,6 +147,37 @@ namespace Quabetro.Tests.Scheduler
             Assert.Equal(1, switched);
             governor.PlayOnDemand(later);
             player.Verify(x => x.Play(It.Is<PlayMetaData>(m => m.Filename == later.FilePath)));
+        }
+
+        [Fact]
+        public void TheScheduleViewsDropRulesRefuseAnOverlapAndAMoveOutsideTheLicence()
+        {
+            var feature = _db.Content("Feature", 5400);
+            var trailer = _db.Content("Trailer", 600);
+            Database.Sql("UPDATE Content SET GaltetecLicenseStart = @p0, GaltetecLicenseEnd = @p1 WHERE ContentId = @p2", Day, Day.AddDays(1), trailer.ContentId);
+            var showing = _db.Get<IScheduleController>().AddScheduledItem(trailer, Day.AddHours(10));
+            var shown = new ScheduledContent { DurationInSeconds = 600, Start = showing.StartOn, UniqueId = showing.ScheduleId.ToString() };
+            var schedule = new ObservableCollection<ScheduledContent> { shown };
+            var behavior = new ConflictCheckingDragDropBehavior();
+            Func<IAppointment, DateTime, DragDropState> dropAt = (appointment, start) => new DragDropState
+            {
+                Appointment = appointment, DraggedAppointments = new[] { appointment },
+                DestinationSlots = new[] { new Slot(start, start + appointment.Duration()) }, DestinationAppointmentsSource = schedule
+            };
+
+            // a film of the media list, as the schedule view makes a showing of it where it is dropped
+            var film = new ScheduledContent();
+            film.CopyFrom(new Film { Subject = "Feature", Content = feature, DurationInSeconds = 5400 });
+            Assert.False(behavior.CanDrop(dropAt(film, Day.AddHours(9))));
+            Assert.True(behavior.CanDrop(dropAt(film, Day.AddHours(12))));
+            behavior.Drop(dropAt(film, Day.AddHours(12)));
+            Assert.Equal(new[] { Day.AddHours(10), Day.AddHours(12) }, schedule.Select(x => x.Start));
+            Assert.Equal(Day.AddHours(13.5), film.End);
+
+            // a showing moved: not against its own old place, up to the licence's last day
+            Assert.True(behavior.CanDrop(dropAt(shown, Day.AddHours(10).AddMinutes(5))));
+            Assert.True(behavior.CanDrop(dropAt(shown, Day.AddDays(2).AddMinutes(-1))));
+            Assert.False(behavior.CanDrop(dropAt(shown, Day.AddDays(2))));
         }
 
         [Fact]

@@ -142,9 +142,7 @@ namespace Telerik.Windows.Controls.DragDrop
             {
                 return;
             }
-            var moved = e.GetPosition(element) - _pressedAt;
-            if (Math.Abs(moved.X) < SystemParameters.MinimumHorizontalDragDistance &&
-                Math.Abs(moved.Y) < SystemParameters.MinimumVerticalDragDistance)
+            if (!IsPastDragDistance(e.GetPosition(element) - _pressedAt))
             {
                 return;
             }
@@ -155,6 +153,13 @@ namespace Telerik.Windows.Controls.DragDrop
             {
                 DoDragDrop(element, query.Options.Payload);
             }
+        }
+
+        /// <summary>Whether a move of the mouse with its button pressed starts a drag.</summary>
+        internal static bool IsPastDragDistance(Vector moved)
+        {
+            return Math.Abs(moved.X) >= SystemParameters.MinimumHorizontalDragDistance ||
+                   Math.Abs(moved.Y) >= SystemParameters.MinimumVerticalDragDistance;
         }
 
         /// <summary>Drags the data with WPF's drag and drop; for the drag's length WPF's AllowDrop is

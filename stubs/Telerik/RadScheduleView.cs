@@ -78,6 +78,7 @@ namespace Telerik.Windows.Controls
             _viewDefinitions.CollectionChanged += (s, e) => UpdateVisibleRange();
             UpdateVisibleRange();
         }
+
         public event EventHandler<AppointmentCreatingEventArgs> AppointmentCreating;
         public event EventHandler<AppointmentCreatedEventArgs> AppointmentCreated;
         public event EventHandler<AppointmentDeletingEventArgs> AppointmentDeleting;
@@ -229,8 +230,8 @@ namespace Telerik.Windows.Controls
             var appointments = AppointmentsSource == null ? new List<IAppointment>() : AppointmentsSource.OfType<IAppointment>().ToList();
             var first = range.Start.AddDays(-(((int)range.Start.DayOfWeek - (int)CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek + 7) % 7));
             var slots = month
-                ? Enumerable.Range(0, 42).Select(i => new Slot(first.AddDays(i), first.AddDays(i + 1)))
-                : Enumerable.Range(0, (int)((range.End - range.Start).Ticks / RowLength.Ticks)).Select(i => new Slot(range.Start.Add(TimeSpan.FromTicks(RowLength.Ticks * i)), range.Start.Add(TimeSpan.FromTicks(RowLength.Ticks * (i + 1)))));
+                ? Enumerable.Range(0, 42).Select(i => first.AddDays(i)).Select(day => new Slot(day, day.AddDays(1)))
+                : Enumerable.Range(0, (int)((range.End - range.Start).Ticks / RowLength.Ticks)).Select(i => range.Start.AddTicks(RowLength.Ticks * i)).Select(row => new Slot(row, row + RowLength));
             _title.Text = month ? CurrentDate.ToString("Y") : CurrentDate.ToString("D");
             var panel = month ? (Panel)new UniformGrid { Columns = 7 } : new StackPanel();
             if (month)
@@ -336,9 +337,7 @@ namespace Telerik.Windows.Controls
             {
                 return;
             }
-            var moved = e.GetPosition(this) - _pressedAt;
-            if (Math.Abs(moved.X) < SystemParameters.MinimumHorizontalDragDistance &&
-                Math.Abs(moved.Y) < SystemParameters.MinimumVerticalDragDistance)
+            if (!RadDragAndDropManager.IsPastDragDistance(e.GetPosition(this) - _pressedAt))
             {
                 return;
             }

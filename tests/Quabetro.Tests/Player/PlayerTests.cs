@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition.Hosting;
-using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -17,20 +16,9 @@ namespace Quabetro.Tests.Player
         public void EngineFilterLoadsOnlyTheModuleNamedByVideoOutput()
         {
             // The player's own setting, in a domain of its own as the player has it.
-            var configFile = Path.GetTempFileName();
-            File.WriteAllText(configFile, "<configuration><appSettings><add key=\"VideoOutput\" value=\"Quabetro.Video.MediaLooks.Mplatform.dll\" /></appSettings></configuration>");
-            var domain = AppDomain.CreateDomain("Player", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = configFile });
-            try
-            {
-                domain.DoCallBack(FilterTheEngines);
+            var loads = ConfiguredDomain.Run("VideoOutput", "Quabetro.Video.MediaLooks.Mplatform.dll", FilterTheEngines, "loads");
 
-                Assert.Equal(new[] { true, false, false }, (bool[])domain.GetData("loads"));
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-                File.Delete(configFile);
-            }
+            Assert.Equal(new[] { true, false, false }, (bool[])loads);
         }
 
         private static void FilterTheEngines()

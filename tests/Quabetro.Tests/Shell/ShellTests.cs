@@ -50,20 +50,9 @@ namespace Quabetro.Tests.Shell
         public void TheFilmModeSettingIsTheCinemaPlayerMode()
         {
             // The content library's QA and play checks name the cinema-player mode Film.
-            var configFile = Path.GetTempFileName();
-            File.WriteAllText(configFile, "<configuration><appSettings><add key=\"ApplicationMode\" value=\"CinemaPlayer\" /></appSettings></configuration>");
-            var domain = AppDomain.CreateDomain("Shell", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = configFile });
-            try
-            {
-                domain.DoCallBack(() => AppDomain.CurrentDomain.SetData("film", Shared.Utility.GetApplicationMode() == ApplicationMode.Film));
-                Assert.True((bool)domain.GetData("film"));
-                Assert.True(new FilterDirectoryModules().ShouldLoadModule("Quabetro.CinemaPlayer.dll", ApplicationMode.Film));
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-                File.Delete(configFile);
-            }
+            Assert.True((bool)ConfiguredDomain.Run("ApplicationMode", "CinemaPlayer",
+                () => AppDomain.CurrentDomain.SetData("film", Shared.Utility.GetApplicationMode() == ApplicationMode.Film), "film"));
+            Assert.True(new FilterDirectoryModules().ShouldLoadModule("Quabetro.CinemaPlayer.dll", ApplicationMode.Film));
         }
 
         [Fact]

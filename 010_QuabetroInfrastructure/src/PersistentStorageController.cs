@@ -74,11 +74,13 @@ namespace Quabetro.Infrastructure
 
         public IEnumerable<string> Delete(Func<string, bool> predicate)
         {
-            foreach (string relativeUri in _store.GetFileNames().Where(predicate))
+            // The files go at the call, whether or not the caller reads the names.
+            var deleted = _store.GetFileNames().Where(predicate).ToList();
+            foreach (string relativeUri in deleted)
             {
                 _store.DeleteFile(relativeUri);
-                yield return relativeUri;
             }
+            return deleted;
         }
 
         public IEnumerable<string> GetFiles()

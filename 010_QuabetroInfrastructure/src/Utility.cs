@@ -119,17 +119,27 @@ namespace Quabetro.Infrastructure
 
             private static void MakeDump()
             {
-                using (var mQuabetroFile = new FileStream(_mArgs.path, FileMode.Create))
+                try
                 {
-                    var mCur = Process.GetCurrentProcess();
-                    var mPtr = Marshal.AllocHGlobal(Marshal.SizeOf(_mMei));
-                    Marshal.StructureToPtr(_mMei, mPtr, false);
+                    using (var mQuabetroFile = new FileStream(_mArgs.path, FileMode.Create))
+                    {
+                        var mCur = Process.GetCurrentProcess();
+                        var mPtr = Marshal.AllocHGlobal(Marshal.SizeOf(_mMei));
+                        Marshal.StructureToPtr(_mMei, mPtr, false);
 
-                    _mDumpError = MiniDumpWriteDump(mCur.Handle, mCur.Id, mQuabetroFile.SafeFileHandle.DangerousGetHandle(), _mArgs.type, _mMei.ClientPointers ? mPtr : IntPtr.Zero, IntPtr.Zero, IntPtr.Zero)
-                                      ? 0
-                                      : Marshal.GetLastWin32Error();
+                        // The exception information is passed whenever there are exception pointers; ClientPointers
+                        // stays false because they point into this process.
+                        _mDumpError = MiniDumpWriteDump(mCur.Handle, mCur.Id, mQuabetroFile.SafeFileHandle.DangerousGetHandle(), _mArgs.type, _mMei.ExceptionPointers != IntPtr.Zero ? mPtr : IntPtr.Zero, IntPtr.Zero, IntPtr.Zero)
+                                          ? 0
+                                          : Marshal.GetLastWin32Error();
 
-                    Marshal.FreeHGlobal(mPtr);
+                        Marshal.FreeHGlobal(mPtr);
+                    }
+                }
+                catch (Exception e)
+                {
+                    // A file that cannot be made fails the dump; TryDump then returns false.
+                    _mDumpError = Marshal.GetHRForException(e);
                 }
             }
             #endregion
@@ -246,6 +256,9 @@ namespace Quabetro.Infrastructure
         // Ссылка из библиотеки kernel32.dll
         [DllImport("kernel32.dll", SetLastError = true)]
         static extern IntPtr CreateToolhelp32Snapshot(UInt32 dwFlags, UInt32 th32ProcessID);
+
+        [DllImport("kernel32.dll", SetLastError = true)]
+        static extern bool CloseHandle(IntPtr hObject);
 
         // Ссылка из библиотеки kernel32.dll
         [DllImport("kernel32.dll")]
@@ -516,7 +529,10 @@ namespace Quabetro.Infrastructure
             procInfo.dwSize = (uint)Marshal.SizeOf(typeof(PROCESSENTRY32));
 
             if (!Process32First(hSnapshot, ref procInfo))
+            {
+                CloseHandle(hSnapshot);
                 return null;
+            }
 
             do
             {
@@ -527,12 +543,20 @@ namespace Quabetro.Infrastructure
                     parentPid = ((int)procInfo.th32ParentProcessID);
 
             } while (parentPid == 0 && Process32Next(hSnapshot, ref procInfo));
+            CloseHandle(hSnapshot);
 
             if (parentPid <= 0)
                 return null;
 
             // Получили Pid предка
-            return Process.GetProcessById(parentPid);
+            try
+            {
+                return Process.GetProcessById(parentPid);
+            }
+            catch (ArgumentException)
+            {
+                return null;
+            }
         }
     }
 }

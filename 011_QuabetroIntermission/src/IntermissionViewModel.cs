@@ -76,8 +76,8 @@ namespace Quabetro.Intermission
             // list.
             _collectionViewSource.Source = _content;
             _collectionViewSource.Filter += CollectionViewSourceFilter;
-            // No CanExecute predicate, so this command is always enabled even with nothing
-            // selected.
+            // No CanExecute predicate, so this command is always enabled; with nothing selected
+            // it does nothing.
             _addNextUpToPlaylist = new DelegateCommand(AddNextUpToPlay);
         }
 
@@ -413,17 +413,20 @@ namespace Quabetro.Intermission
         }
         private void AddNextUpToPlay()
         {
+            // Uses only the first selected item; with nothing selected there is nothing to add.
+            if (SelectedContentItems.Count == 0) return;
             var boundSetRuntimes = new List<IContent>();
-            // Uses only the first selected item; with an empty selection this throws.
             boundSetRuntimes.Add(SelectedContentItems[0]);
 
             var vm = new EnterRuntimeViewModel(boundSetRuntimes);
             Prompt(vm, dialogResult =>
             {
-                // Unlike AddToPlaylist, a null dialog result does not cancel here.
-                if (dialogResult == false) return;
-                vm.Items.ForEach(x => ((ISetRuntime)x.MapBackTo).Duration = TimeSpan.FromMinutes(x.Runtime));
-                _intermissionController.AddNextUp((vm.Items[0].MapBackTo).Duration);
+                // As in AddToPlaylist, a cancelled or closed dialog (false or null) adds nothing.
+                if (dialogResult != true) return;
+                // The minutes are written back only to items that take a runtime (bulletins); the
+                // next-up slot gets the minutes entered whatever the item.
+                vm.Items.Where(x => x.MapBackTo is ISetRuntime).ToList().ForEach(x => ((ISetRuntime)x.MapBackTo).Duration = TimeSpan.FromMinutes(x.Runtime));
+                _intermissionController.AddNextUp(TimeSpan.FromMinutes(vm.Items[0].Runtime));
             });
         }
         private void MoveUp()

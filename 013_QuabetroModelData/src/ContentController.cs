@@ -743,8 +743,8 @@ namespace Quabetro.Model.Data
                 var oldArt = current.FilmArtPath;
                 try
                 {
-                    // A missing or empty old art path is skipped without error; oldArt then stays
-                    // null or empty and no art is copied.
+                    // A missing or empty old art path is skipped without error; new art then gets a
+                    // new path, as on insert.
                     if (!string.IsNullOrEmpty(oldArt) && File.Exists(oldArt))
                     {
                         File.SetAttributes(oldArt, FileAttributes.Normal);
@@ -758,6 +758,10 @@ namespace Quabetro.Model.Data
                                  ? MakeProtectedFilename(addGaltetecContentParams.OptionalFilmArtFilename,
                                                          ContentType.Movie)
                                  : null;
+                }
+                if (string.IsNullOrEmpty(oldArt) && !string.IsNullOrEmpty(addGaltetecContentParams.OptionalFilmArtFilename))
+                {
+                    oldArt = MakeProtectedFilename(addGaltetecContentParams.OptionalFilmArtFilename, ContentType.Movie);
                 }
 
                 // Art is copied only when a path is known; when oldArt came from the stored row it

@@ -49,13 +49,12 @@ namespace Quabetro.Model.Data
                 // An empty imagePath clears the stored path, and the old image file is still
                 // deleted below.
                 metadata.ImagePath = fileName;
-                // Saved before the copy; if File.Copy then fails the row points at a file that
-                // does not exist.
-                context.SaveChanges();
+                // Copied before the save; if File.Copy fails the row keeps its old image.
                 if (!string.IsNullOrEmpty(fileName))
                 {
                     File.Copy(imagePath, fileName);
                 }
+                context.SaveChanges();
                 // The old file is removed only after the new path is saved; a failed delete is
                 // logged and does not undo the merge.
                 if (oldImgPath != null)

@@ -291,12 +291,11 @@ namespace Quabetro.Model.Data
         #endregion
 
         /// <summary>
-        /// Throws InvalidOperationException when the stored InsertedAt is null, although the column
-        /// allows null.
+        /// A stored InsertedAt of null, which the column allows, reads as DateTime.MinValue.
         /// </summary>
         System.DateTime IMessageLog.InsertedAt
         {
-            get { return InsertedAt.Value; }
+            get { return InsertedAt.GetValueOrDefault(); }
         }
 
 
@@ -606,12 +605,12 @@ namespace Quabetro.Model.Data
 
 
         /// <summary>
-        /// Throws InvalidOperationException when the stored EndAt is null, although the column
-        /// allows null.
+        /// A stored EndAt of null, which the column allows, reads as the start plus the content's
+        /// duration, the end every schedule is given when it is made.
         /// </summary>
         System.DateTime ISchedule.EndAt
         {
-            get { return EndAt.Value; }
+            get { return EndAt ?? StartOn.AddSeconds(Content.DurationInSeconds); }
             set { EndAt = value; }
         }
 

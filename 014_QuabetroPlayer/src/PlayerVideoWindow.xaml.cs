@@ -4,7 +4,8 @@
  * directly. On load the window fills a non-primary display as a topmost window, unless two
  * configured engines or a failure keep it tiny and hidden on the primary display. ShowQa sizes a
  * popup and starts a pool-thread loop that moves it to a random spot about every 50 seconds. The
- * loop runs until HideQa, called directly or when playback ends, clears _updateQa.
+ * loop runs until HideQa, called directly or when playback ends, clears _updateQa, or a later
+ * ShowQa starts its own loop.
  */
 using System.ComponentModel.Composition;
 using System.ComponentModel;
@@ -24,6 +25,7 @@ namespace Quabetro.Player
     /// Shared by the UI thread and the pool loop, and read and written only under Lock.
     /// </summary>
     private bool _updateQa;
+    private int _qaRun;
     private static readonly object Lock = new object();
     private readonly Random _random = new Random();
 
@@ -51,7 +53,7 @@ namespace Quabetro.Player
         Thread.Sleep(10000);
         lock (Lock)
         {
-          if (!_updateQa)
+          if (!_updateQa || (int)o != _qaRun)
           {
             break;
           }
@@ -83,13 +85,16 @@ namespace Quabetro.Player
       qaPopup.Width = ActualWidth * .25;
       qaPopup.Height = qaPopup.Width * (9.0F / 16.0F);
       UpdatePopup();
+      int run;
       lock (Lock)
       {
         _updateQa = true;
+        run = ++_qaRun;
       }
       // The first placement happens at once; the loop then posts later moves back through
-      // DispatcherHelper so that the popup is only changed on the UI thread.
-      ThreadPool.QueueUserWorkItem(SleepAndUpdatePopupLocation);
+      // DispatcherHelper so that the popup is only changed on the UI thread. A loop of an
+      // earlier ShowQa ends on its next wake.
+      ThreadPool.QueueUserWorkItem(SleepAndUpdatePopupLocation, run);
     }
 
     /// <summary>

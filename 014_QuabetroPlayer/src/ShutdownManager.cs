@@ -28,26 +28,32 @@ namespace Quabetro.Player
         {
             _logger.TraceError(message);
 
-            if (ShuttingDown){return;}
+            lock (_lock)
+            {
+                if (ShuttingDown){return;}
+                ShuttingDown = true;
+            }
 
             // Shutdown is marshalled to the UI thread, because Application.Current must be used
             // from its dispatcher.
             DispatcherHelper.CheckBeginInvokeOnUI(() => Application.Current.Shutdown());
-            ShuttingDown = true;
         }
 
         public void Shutdown(string message)
         {
             _logger.TraceWarning(message);
 
-            if (ShuttingDown) {return;}
+            lock (_lock)
+            {
+                if (ShuttingDown) {return;}
+                ShuttingDown = true;
+            }
 
             DispatcherHelper.CheckBeginInvokeOnUI(() => Application.Current.Shutdown());
-            ShuttingDown = true;
         }
         /// <summary>
-        /// The lock makes each read or write of the flag visible across threads, but a check and
-        /// its set are separate steps.
+        /// The lock makes each read or write of the flag visible across threads; the callers hold
+        /// it across their check and set.
         /// </summary>
         private bool ShuttingDown
         {

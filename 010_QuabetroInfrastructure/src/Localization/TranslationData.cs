@@ -29,7 +29,7 @@ namespace Quabetro.Infrastructure.Localization
             try
             {
                 // If no manager can be resolved, the exception is caught and the object is left
-                // with no manager and no listener.
+                // with no manager and no listener; Value is then null.
                 _translationManager =ServiceLocator.Current.GetInstance<ITranslationManager>();
                 LanguageChangedEventManager.AddListener(_translationManager, this);
             }
@@ -48,7 +48,7 @@ namespace Quabetro.Infrastructure.Localization
         {
             // Translation runs on every read instead of being cached, so a read after a language
             // change yields the new text.
-            get { return _translationManager.Translate(_key); }
+            get { return _translationManager?.Translate(_key); }
         }
 
         #region IWeakEventListener Members

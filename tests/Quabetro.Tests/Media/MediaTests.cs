@@ -37,11 +37,11 @@ namespace Quabetro.Tests.Media
                 Assert.Empty(messages);
 
                 Assert.False(helper.IsVideoFileValid(image, out messages));
-                Assert.Equal(new[] { "Warning: the video has no duration." }, messages);
+                Assert.Equal(new[] { "Rejection: the video has no duration." }, messages);
 
                 File.WriteAllText(rules, "<Rules><codec_name>h264</codec_name></Rules>");
                 Assert.False(helper.IsVideoFileValid(clip, out messages, rules, null));
-                Assert.Equal(new[] { "Warning: codec_name mpeg4 is not allowed." }, messages);
+                Assert.Equal(new[] { "Rejection: codec_name mpeg4 is not allowed." }, messages);
 
                 Assert.False(helper.IsVideoFileValid(rules, out messages));
                 Assert.False(helper.IsVideoFileValid(clip + ".gone", out messages));

@@ -25,7 +25,7 @@ namespace Quabetro.MediaExaminer
     {
         public const string FailedToEvaluate = "Failed to Evaluate";
         public const string Information = "Information";
-        public const string Rejection = "Warning";
+        public const string Rejection = "Rejection";
         public const string Warning = "Warning";
     }
 

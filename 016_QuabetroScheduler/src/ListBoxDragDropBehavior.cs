@@ -149,10 +149,13 @@ namespace Quabetro.Scheduler
                     ListBox listBox = (ListBox)sender;
 
                     var items = (IList)listBox.ItemsSource;
-                    // Removing and then re-adding moves the first dragged item to the end of the
-                    // bound list, which avoids a duplicate when it is dropped into its own list.
-                    items.Remove(dropHolder[0]);
-                    items.Add(dropHolder[0]);
+                    // Removing and then re-adding moves each dragged item to the end of the bound
+                    // list, which avoids a duplicate when it is dropped into its own list.
+                    foreach (var dropped in dropHolder)
+                    {
+                        items.Remove(dropped);
+                        items.Add(dropped);
+                    }
                 }
             }
         }

@@ -133,7 +133,7 @@ namespace Quabetro.Scheduler
         {
             _playerServiceClient.Seek(position);
             // The stopwatch is moved by the seek offset, so it keeps tracking the player position.
-            _stopwatch.Advance(position);
+            _stopwatch.Advance(position - _stopwatch.Elapsed);
             Seeked?.Invoke(this, new SeekedEventArgs(position));
         }
 
@@ -339,7 +339,7 @@ namespace Quabetro.Scheduler
                 if (this.Current != null && this.Current.PlayerState == PlayerState.Playlist
                     && this._intermissionManager.IntermissionType == IntermissionType.NextUp)
                 {
-                    this.PlayIntermission();
+                    this.PlayIntermission(true);
                 }
             }
         }
@@ -468,8 +468,10 @@ namespace Quabetro.Scheduler
         private void PlayIntermission(bool tryToRedrawNextUp = false)
         {
             // Keep the intermission on screen when the type has not changed and something is
-            // already playing, instead of restarting it.
-            if (this._currentIntermissionType == this._intermissionManager.IntermissionType && this.IsPlaying)
+            // already playing, instead of restarting it; a forced redraw of a showing next-up
+            // screen goes on.
+            if (this._currentIntermissionType == this._intermissionManager.IntermissionType && this.IsPlaying
+                && !(tryToRedrawNextUp && this.Current is NextUpPlayInfo))
             {
                 return;
             }
@@ -500,7 +502,7 @@ namespace Quabetro.Scheduler
                     while (!intermission.ContentId.HasValue && !intermission.BulletinId.HasValue)
                     {
                         intermission = _intermissionManager.Next();
-                        if (startId == intermission.IntermissionId)
+                        if (intermission == null || startId == intermission.IntermissionId)
                         {
                             // We've come full circle with no Content/Bulletin (e.g., the only Content/Bulletin we have
                             //   is for a show with an end date in the past) - return without starting playback.

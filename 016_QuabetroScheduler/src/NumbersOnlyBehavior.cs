@@ -108,7 +108,7 @@ namespace Quabetro.Scheduler
         protected override void OnDetaching()
         {
             base.OnDetaching();
-            // KeyUp is not detached here, so its handler stays subscribed after detaching.
+            AssociatedObject.KeyUp -= KeyUp;
             AssociatedObject.KeyDown -= KeyDown;
             AssociatedObject.LostFocus -= LostFocus;
             AssociatedObject.GotFocus -= GotFocus;

@@ -129,6 +129,11 @@ namespace Quabetro.Scheduler
 			// Moving CurrentDate here goes through the two-way binding and reloads the summary for
 			// the selected appointment's day.
 			IAppointment item = radScheduleView.CurrentAppointment;
+			if (item == null)
+			{
+				return;
+			}
+
 			radScheduleView.CurrentDate = item.Start.Date;
 		}
 	}

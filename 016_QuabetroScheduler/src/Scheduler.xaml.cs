@@ -57,7 +57,7 @@ namespace Quabetro.Scheduler
       // bz #5314
       // this workarounds a quick hack in TelerikValueConverter.cs to fix a bug
       if( selectedItem == null || selectedItem.Subject != e.CreatedAppointment.Subject)
-        selectedItem = (Film)media.SelectedItem;
+        selectedItem = media.Items.Cast<Film>().First(x => x.Subject == e.CreatedAppointment.Subject);
       
       // The view model's id is stored on the created appointment so that later deletes and saves
       // can find the item again.

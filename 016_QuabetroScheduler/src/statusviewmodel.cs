@@ -44,11 +44,11 @@ namespace Quabetro.Scheduler
                 RaisePropertyChanged("PlayInfo");
 
 				var doi = value as IContentPlayBack;
-				if (doi != null && doi.Content.FilmMetadata.Value != null)
+				if (doi != null)
 				{
                     // Prefers the metadata entry with LCID 9 if it has an image, otherwise falls
                     // back to the content's art path.
-                    var LC = doi.Content.FilmMetadata.Value.FirstOrDefault(x => x.LCID == 9);
+                    var LC = doi.Content.FilmMetadata.Value?.FirstOrDefault(x => x.LCID == 9);
                     if (LC != null && !string.IsNullOrEmpty(LC.ImagePath))
                     {
                         PathToImageFile = LC.ImagePath;

@@ -34,7 +34,7 @@ namespace Quabetro.Shared
 
         public void OkClick(object sender, RoutedEventArgs e)
         {
-            ClosedDown(this, EventArgs.Empty);
+            ClosedDown?.Invoke(this, EventArgs.Empty);
         }
 
         public FrameworkElement View

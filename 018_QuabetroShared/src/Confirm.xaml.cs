@@ -35,7 +35,7 @@ namespace Quabetro.Shared
         public void OkClick(object sender, RoutedEventArgs e)
         {
             DialogResult = true;
-            ClosedDown(this, EventArgs.Empty);
+            ClosedDown?.Invoke(this, EventArgs.Empty);
         }
 
         public event EventHandler ClosedDown;
@@ -49,7 +49,7 @@ namespace Quabetro.Shared
         public void CancelClick(object sender, RoutedEventArgs e)
         {
             DialogResult = false;
-            ClosedDown(this, EventArgs.Empty);
+            ClosedDown?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>

@@ -46,8 +46,8 @@ namespace Quabetro.Video
 
             axWindowsMediaPlayer1.PlayStateChange += AxWindowsMediaPlayer1PlayStateChange;
 
-            // Starts the watchdog Loop on a pool thread; it runs for the life of the process and
-            // uses Invoke, so it relies on this control's handle.
+            // Starts the watchdog Loop on a pool thread; it runs until this control is disposed
+            // and uses Invoke, so it samples only while this control's handle exists.
             ThreadPool.QueueUserWorkItem(Loop);
         }
 
@@ -259,7 +259,7 @@ namespace Quabetro.Video
 
             _logger.TraceInformation(String.Format("the time now in the ocx is {0}",
                                      axWindowsMediaPlayer1.Ctlcontrols.currentPosition));
-            this.Stopwatch.Advance(timeSpan);
+            this.Stopwatch.Advance(timeSpan - this.Stopwatch.Elapsed);
         }
 
         public bool IsImage
@@ -371,9 +371,13 @@ namespace Quabetro.Video
             // Time of the last health-check log line; it is reset whenever a line is written, so
             // one appears about every 60 seconds.
             DateTime dt = DateTime.Now;
-            while (true)
+            while (!this.IsDisposed)
             {
                 Thread.Sleep(5000);
+                if (!this.IsHandleCreated)
+                {
+                    continue;
+                }
 
                 DateTime now = DateTime.Now;
 
@@ -407,6 +411,10 @@ namespace Quabetro.Video
                     // Samples again five seconds later and acts only if the position is still
                     // close to the duration.
                     Thread.Sleep(5000);
+                    if (!this.IsHandleCreated)
+                    {
+                        continue;
+                    }
                     double position = 0;
                     WMPLib.WMPPlayState newState = WMPLib.WMPPlayState.wmppsUndefined;
                     this.Invoke((MethodInvoker) (() =>
@@ -569,6 +577,10 @@ namespace Quabetro.Video
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                _stopPlaying.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -389,7 +389,8 @@ namespace Quabetro.Video.MediaLooks.Configure
             }
 
             // Runs off the UI thread because the pauses between calls would freeze the screen; the
-            // pauses space the player calls apart, and their order is kept as is.
+            // pauses space the player calls apart, and their order is kept as is. A failing call
+            // ends the replay and is logged.
             Task.Factory.StartNew(() =>
             {
                 Thread.Sleep(300);
@@ -417,7 +418,7 @@ namespace Quabetro.Video.MediaLooks.Configure
                 Thread.Sleep(300);
 
                 _playerService.SetAudioLevel(AudioVolumeLevel, AudioVolumeLevel);
-            });
+            }).ContinueWith(x => Logger.TraceError("Error replaying the settings to the player {0}", x.Exception.InnerException), TaskContinuationOptions.OnlyOnFaulted);
         }
 
         #endregion

@@ -71,11 +71,11 @@ namespace Quabetro.Video.MediaLooks.Configure
                     _appConfig.Add("BitRate", 512.ToString());
                 }
 
-                // Publish is set before Url, so at startup it parses a still-null URL; the real
-                // start happens when PlayerReady reapplies it.
-                Publish = bool.Parse(_appConfig["Publish"]);
+                // Url and BitRate are set before Publish, so a player that is already ready gets
+                // the saved stream at once; otherwise PlayerReady reapplies it.
                 BitRate = int.Parse(_appConfig["BitRate"]);
                 Url = _appConfig["PublishUrl"];
+                Publish = bool.Parse(_appConfig["Publish"]);
                 _playerReadyEvent.Subscribe(PlayerReady, Microsoft.Practices.Prism.Events.ThreadOption.UIThread);
             }
 
@@ -158,7 +158,7 @@ namespace Quabetro.Video.MediaLooks.Configure
                             IsBusy = true;
                             Thread.Sleep(3000);
                             _playerService.Publish(BitRate, null, false);
-                        }).ContinueWith(x => IsBusy = false, TaskScheduler.FromCurrentSynchronizationContext());
+                        }).ContinueWith(FinishPublishUi, TaskScheduler.FromCurrentSynchronizationContext());
                         return;
                     }
 
@@ -199,8 +199,21 @@ namespace Quabetro.Video.MediaLooks.Configure
         {
             IsBusy = false;
 
-            // The note is shown only for the aux-input-with-publish intermission mode.
-            if (_intermissionManager.IntermissionType != IntermissionType.AUX_INPUT_WITH_WMS_PUBLISH)
+            // A player that fails to start or stop the stream is reported, and publishing is
+            // shown and saved as off.
+            if (obj.IsFaulted)
+            {
+                Logger.TraceError("Error Publishing - {0}", obj.Exception.InnerException);
+                ErrorPublish = obj.Exception.InnerException.Message;
+                RaisePropertyChanged("ErrorPublish");
+                _publish = false;
+                _appConfig["Publish"] = bool.FalseString;
+                RaisePropertyChanged("Publish");
+                return;
+            }
+
+            // The note is shown only for the aux-input-with-publish intermission mode, after a start.
+            if (!_publish || _intermissionManager.IntermissionType != IntermissionType.AUX_INPUT_WITH_WMS_PUBLISH)
             {
                 return;
             }

@@ -141,8 +141,9 @@ namespace Quabetro.Video.MediaLooks.Mplatform
         {
             // Switching from local files releases the playlist; staying on the live input keeps
             // the existing objects.
-            if (CurrentSource != ContentSource.ExternalInput)
-                CleanupComplexObjects();
+            if (CurrentSource == ContentSource.ExternalInput)
+                return;
+            CleanupComplexObjects();
 
             try
             {
@@ -152,8 +153,8 @@ namespace Quabetro.Video.MediaLooks.Mplatform
             {
                 if (_logger != null)
                     _logger.TraceError("Can't create MLive object -- Reason: " + ex);
-                // Creation failures are always published as critical errors; execution then goes
-                // on, and a missing renderer throws a NullReferenceException just below.
+                // Creation failures are always published as critical errors; a missing live source
+                // lets the switch go on, a missing renderer ends it below.
                 ConsiderException(ex, true);
             }
 
@@ -168,6 +169,7 @@ namespace Quabetro.Video.MediaLooks.Mplatform
                 if (_logger != null)
                     _logger.TraceError("Can't create MRenderer object -- Reason: " + ex);
                 ConsiderException(ex, true);
+                return;
             }
 
             _mObjRenderer.PropsSet("rate-control", "true");
@@ -309,10 +311,9 @@ namespace Quabetro.Video.MediaLooks.Mplatform
         private void OnDonePlaying(DonePlayingEventArgs args)
         {
             var handler = DonePlaying;
-            // BeginInvoke runs the handlers on a thread-pool thread, so the MPlatform event thread
-            // and the timer are not blocked; it requires exactly one subscriber, because a
-            // multicast delegate throws here.
-            if (handler != null) handler.BeginInvoke(this, args, null, null);
+            // The handlers run on a thread-pool thread, so the MPlatform event thread and the
+            // timer are not blocked.
+            if (handler != null) ThreadPool.QueueUserWorkItem(x => handler(this, args));
         }
 
         private void ConsiderException(Exception ex, bool raiseCriticalError = false)
@@ -566,6 +567,11 @@ namespace Quabetro.Video.MediaLooks.Mplatform
             int count;
             // Gain is applied to the first audio track; only leftChannel is passed on as gain.
             _mObjPlaylist.AudioTracksGetCount(out count);
+            // A clip with no audio track has no gain to set.
+            if (count == 0)
+            {
+                return;
+            }
 
             string trackDescription;
             IMAudioTrack track;

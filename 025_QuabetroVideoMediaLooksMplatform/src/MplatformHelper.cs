@@ -116,7 +116,7 @@ namespace Quabetro.Video.MediaLooks.Mplatform
             var regMplatformClock = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\MediaPlayer\Player\Schemes\mplatform");
             if (regMplatformClock == null)
             {
-                Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\MediaPlayer\Player\Schemes\mplatform");
+                Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\MediaPlayer\Player\Schemes\mplatform").Close();
                 regMplatformClock = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\MediaPlayer\Player\Schemes\mplatform", true);
                 if (regMplatformClock != null)
                 {
@@ -124,6 +124,7 @@ namespace Quabetro.Video.MediaLooks.Mplatform
                     regMplatformClock.Flush();
                 }
             }
+            regMplatformClock?.Close();
 
             //configure live input
             var liveSource = new MLiveClass();

@@ -83,20 +83,33 @@ namespace Quabetro.Tests.Player
         }
 
         [Fact]
-        public void MplatformImageEndsOnceByItsTimer()
+        public void MplatformImageEndsOnceByItsTimerForEachSubscriber()
         {
             IMediaPlayer engine = Engine(new List<Exception>());
             var done = new List<DonePlayingEventArgs>();
             var reported = new ManualResetEventSlim();
+            var alsoReported = new ManualResetEventSlim();
             engine.DonePlaying += (x, y) => { lock (done) done.Add(y); reported.Set(); };
+            engine.DonePlaying += (x, y) => alsoReported.Set();
 
             engine.Play("nextup.png", TimeSpan.FromMilliseconds(200), true);
 
             Assert.True(reported.Wait(5000));
+            Assert.True(alsoReported.Wait(5000));
             Thread.Sleep(500);
             var args = Assert.Single(done);
             Assert.Equal("nextup.png", args.File);
             Assert.True(args.IsImage);
+        }
+
+        [Fact]
+        public void MplatformAudioLevelOfAClipWithoutAudioTracksIsNoError()
+        {
+            var engine = Engine(new List<Exception>());
+            var playlist = typeof(MediaPlayer).GetField("_mObjPlaylist", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(engine);
+            ((System.Collections.IList)playlist.GetType().GetField("_tracks", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(playlist)).Clear();
+
+            ((IMediaPlayer)engine).SetAudioLevel(-10, -10);
         }
 
         [Fact]

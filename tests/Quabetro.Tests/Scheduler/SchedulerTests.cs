@@ -6,6 +6,8 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Serialization;
+using Microsoft.Practices.Prism.MefExtensions;
+using Microsoft.Practices.ServiceLocation;
 using Moq;
 using Quabetro.Core.Contracts;
 using Quabetro.Infrastructure;
@@ -100,20 +102,16 @@ namespace Quabetro.Tests.Scheduler
             Assert.Equal(ImportResult.LocalFilmsNotExtant, Importer().Import(items));
         }
 
-        [Fact]
-        public void GovernorPlaysTheDueShowingKeepsTheNextOneAndPlaysOnDemandOnlyWithTheScheduleOff()
+        /// <summary>
+        /// A governor over the stand-in player and intermission manager, with its own schedule
+        /// controller, so that no other test's edit reaches it.
+        /// </summary>
+        private CompositionContainer Governor(Mock<IPlayerServiceClient> player, IIntermissionManager intermissions, DisableScheduleEvent scheduleSwitch)
         {
-            var now = DateTime.Now;
-            var feature = _db.Content("Feature", 3600);
-            var later = _db.Content("Later", 600);
-            var player = new Mock<IPlayerServiceClient>();
             player.Setup(x => x.Play(It.IsAny<PlayMetaData>())).Returns(new Status());
             var config = new Mock<IAppConfiguration>();
             config.Setup(x => x.ScheduleBufferSeconds).Returns(60);
             config.Setup(x => x.MaxWait).Returns((long)TimeSpan.FromDays(5).TotalMilliseconds);
-            var scheduleSwitch = new DisableScheduleEvent();
-
-            // its own schedule controller, so that no other test's edit reaches this governor
             var container = new CompositionContainer(new TypeCatalog(typeof(MediaGovernor), _db.Get<IScheduleController>().GetType(), _db.Get<IIntermissionController>().GetType()));
             var batch = new CompositionBatch();
             batch.AddExportedValue(_db.Get<IContentController>());
@@ -122,9 +120,21 @@ namespace Quabetro.Tests.Scheduler
             batch.AddExportedValue(_db.Get<ITranslationManager>());
             batch.AddExportedValue(config.Object);
             batch.AddExportedValue(player.Object);
-            batch.AddExportedValue(new Mock<IIntermissionManager>().Object);
+            batch.AddExportedValue(intermissions);
             batch.AddExportedValue(scheduleSwitch);
             container.Compose(batch);
+            return container;
+        }
+
+        [Fact]
+        public void GovernorPlaysTheDueShowingKeepsTheNextOneAndPlaysOnDemandOnlyWithTheScheduleOff()
+        {
+            var now = DateTime.Now;
+            var feature = _db.Content("Feature", 3600);
+            var later = _db.Content("Later", 600);
+            var player = new Mock<IPlayerServiceClient>();
+            var scheduleSwitch = new DisableScheduleEvent();
+            var container = Governor(player, new Mock<IIntermissionManager>().Object, scheduleSwitch);
             var governor = container.GetExportedValue<IMediaGovernor>();
             var schedules = container.GetExportedValue<IScheduleController>();
             schedules.AddScheduledItem(feature, now.AddSeconds(-10));
@@ -147,6 +157,37 @@ namespace Quabetro.Tests.Scheduler
             Assert.Equal(1, switched);
             governor.PlayOnDemand(later);
             player.Verify(x => x.Play(It.Is<PlayMetaData>(m => m.Filename == later.FilePath)));
+        }
+
+        [Fact]
+        public void GovernorRedrawsTheShowingNextUpSlideWhenAskedAndStopsAtARotationThatRunsOut()
+        {
+            var later = _db.Content("Later", 600);
+            var player = new Mock<IPlayerServiceClient>();
+            var intermissions = new Mock<IIntermissionManager>();
+            intermissions.Setup(x => x.IntermissionType).Returns(IntermissionType.NextUp);
+            var scheduleSwitch = new DisableScheduleEvent();
+            var container = Governor(player, intermissions.Object, scheduleSwitch);
+            var slides = new CompositionContainer(container, _db.Container);
+            slides.ComposeExportedValue(Mock.Of<IMakeNextUpTemplate>(x => x.GenerateImage(It.IsAny<string>(), It.IsAny<DateTime>(), It.IsAny<TimeSpan?>(),
+                It.IsAny<string>(), It.IsAny<string>(), It.IsAny<DateTime?>(), It.IsAny<string>(), It.IsAny<string>(), It.IsAny<bool>()) == "nextup.png"));
+            ServiceLocator.SetLocatorProvider(() => new MefServiceLocatorAdapter(slides));
+            var governor = container.GetExportedValue<IMediaGovernor>();
+            container.GetExportedValue<IScheduleController>().AddScheduledItem(later, DateTime.Now.AddHours(2));
+
+            player.Raise(x => x.EndpointInitialized += null, EventArgs.Empty);
+            player.Verify(x => x.Play(It.Is<PlayMetaData>(m => m.Filename == "nextup.png")), Times.Once());
+            // the synopsis switched on while the slide shows: it is drawn again
+            intermissions.Raise(x => x.ShowSynopsisOnNextUpChanged += null, EventArgs.Empty);
+            player.Verify(x => x.Play(It.Is<PlayMetaData>(m => m.Filename == "nextup.png")), Times.Exactly(2));
+
+            // schedule off, playlist on: an entry with nothing to show, then the rotation is empty
+            scheduleSwitch.Publish(true);
+            intermissions.Setup(x => x.IntermissionType).Returns(IntermissionType.Content);
+            intermissions.SetupSequence(x => x.Next()).Returns(Mock.Of<IIntermission>(x => x.IntermissionId == 1)).Returns((IIntermission)null);
+            intermissions.Raise(x => x.IntermissionTypeChanged += null, EventArgs.Empty);
+            Assert.Null(governor.Current);
+            player.Verify(x => x.Play(It.IsAny<PlayMetaData>()), Times.Exactly(2));
         }
 
         [Fact]

@@ -75,7 +75,7 @@ namespace Quabetro
 			var mode = Quabetro.Shared.Utility.GetApplicationMode();
 			var filter = new FilterDirectoryModules();
 
-			foreach (var file in Directory.EnumerateFiles(@"DirectoryModules", "*.dll").Where(file => filter.ShouldLoadModule(Path.GetFileName(file), mode)))
+			foreach (var file in Directory.EnumerateFiles(Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "DirectoryModules"), "*.dll").Where(file => filter.ShouldLoadModule(Path.GetFileName(file), mode)))
 			{
 				this.AggregateCatalog.Catalogs.Add(new AssemblyCatalog(file));
 			}

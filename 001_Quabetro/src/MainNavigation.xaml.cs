@@ -79,7 +79,7 @@ namespace Quabetro
         // published without a Parent and not hidden from main nav. Otherwise
         // InvalidOperationException is thrown.
         var parent = navItems.Items.First(x => x.Me == parentKey);
-        var childItems = navItems.Items.Where(x => x.Parent == parentKey).ToArray();
+        var childItems = g.ToArray();
         var parentNav =
           Items.First(x => x.Me == parentKey);
         var subNaviagationMenu = new SubNaviagationMenu();

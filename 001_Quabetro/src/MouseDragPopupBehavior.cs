@@ -44,8 +44,10 @@ namespace Quabetro
                                       var newMousePosition = AssociatedObject.PointToScreen(e.GetPosition(AssociatedObject));
                                       // For example, old (100,100) and new (105,98) give diff
                                       // (5,-2), so the popup moves 5 right and 2 up, and the new
-                                      // point becomes the base for the next move.
-                                      var diff = newMousePosition - _oldMousePosition;
+                                      // point becomes the base for the next move. The offsets are
+                                      // device-independent, so the screen-pixel diff is converted
+                                      // first (at 150% scaling, 6 pixels move the popup 4 units).
+                                      var diff = PresentationSource.FromVisual(AssociatedObject).CompositionTarget.TransformFromDevice.Transform(newMousePosition - _oldMousePosition);
                                       _oldMousePosition = newMousePosition;
                                       AssociatedObject.HorizontalOffset += diff.X;
                                       AssociatedObject.VerticalOffset += diff.Y;

@@ -20,7 +20,14 @@ namespace Quabetro
                 var exeName = Assembly.GetEntryAssembly().CodeBase;
 
                 var startInfo = new ProcessStartInfo(exeName) {UseShellExecute = true, Verb = "runas"};
-                Process.Start(startInfo);
+                try
+                {
+                    Process.Start(startInfo);
+                }
+                catch (System.ComponentModel.Win32Exception)
+                {
+                    // The user declined the elevation prompt: this instance ends all the same.
+                }
                 System.Environment.Exit(0);
             }
 

@@ -212,6 +212,8 @@ namespace Quabetro.Bulletin
             bi3.BeginInit();
             // The bitmap is read from the picked file path through a file URI.
             bi3.UriSource = new Uri(fd.FileName);
+            // Read whole at EndInit, so the picked file is not kept open while the editor lives.
+            bi3.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
             bi3.EndInit();
 
             if (p != null)

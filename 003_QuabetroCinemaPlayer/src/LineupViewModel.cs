@@ -175,9 +175,23 @@ namespace Quabetro.CinemaPlayer
          RefreshPlaybackNavigation();
       }
 
+      /// <summary>
+      /// The reload builds new items, so, as after a content delete, the playing entry is flagged
+      /// again by its id and the cursor follows its play order.
+      /// </summary>
       private void RefreshDueToDateChange(DateTime dateTime)
       {
+         var playing = _lineup.FirstOrDefault(x => x.IsPlaying);
          LoadLineupList();
+         if (null != playing)
+         {
+            var reloaded = _lineup.FirstOrDefault(x => x.Lineup.LineupId == playing.Lineup.LineupId);
+            if (null != reloaded)
+            {
+               reloaded.IsPlaying = true;
+               _lineupIndex = reloaded.Lineup.PlayOrder;
+            }
+         }
          LoadContentList();
       }
 
@@ -653,7 +667,7 @@ namespace Quabetro.CinemaPlayer
 
       /// <summary>
       /// Called after every playback state change, so that start, previous, next and stop reflect
-      /// the new cursor and flags.
+      /// the new cursor and flags, and add, remove and move the playing state.
       /// </summary>
       private void RefreshPlaybackNavigation()
       {
@@ -661,6 +675,10 @@ namespace Quabetro.CinemaPlayer
          _gotoPreviousLineupItemCommand.RaiseCanExecuteChanged();
          _gotoNextLineupItemCommand.RaiseCanExecuteChanged();
          _stopLineupCommand.RaiseCanExecuteChanged();
+         _addToLineupCommand.RaiseCanExecuteChanged();
+         _removeFromLineupCommand.RaiseCanExecuteChanged();
+         _moveLineupItemUpCommand.RaiseCanExecuteChanged();
+         _moveLineupItemDownCommand.RaiseCanExecuteChanged();
       }
    }
 }

@@ -1,10 +1,11 @@
 /*
  * Coordinates all playback through the player service client. Each play request stores a play-info
  * record in _current, and Play then checks eligibility (QA rules or licence rules), logs the
- * licence window and sends the file metadata to the service. Stop clears _current after asking the
- * service to stop, and SetCompleted clears it when playback finishes. Both raise events that carry
- * the previous play info, which the lineup view model uses to reset or advance. A non-null
- * _current is what IsPlaying and the shutdown warning rely on.
+ * licence window and sends the file metadata to the service; a refused request clears _current
+ * again. Stop clears _current after asking the service to stop, and SetCompleted clears it when
+ * playback finishes. Both raise events that carry the previous play info, which the lineup view
+ * model uses to reset or advance. A non-null _current is what IsPlaying and the shutdown warning
+ * rely on.
  */
 using System;
 using System.ComponentModel.Composition;
@@ -137,6 +138,7 @@ namespace Quabetro.CinemaPlayer
             else
             {
                _logger.TraceWarning("\tWe could not play the requested content ({0}, {1}).  Reason: 'canPlay' evaluated to 'false'.", content.Name, content.ContentId);
+               _current = null;
             }
          }
          catch (Exception e)
@@ -212,8 +214,8 @@ namespace Quabetro.CinemaPlayer
       #region IRequestShutdownPrompt Members
 
       /// <summary>
-      /// True whenever a play info is stored, from the play request until Stop or SetCompleted
-      /// clears it.
+      /// True whenever a play info is stored, from the play request until a refusal, Stop or
+      /// SetCompleted clears it.
       /// </summary>
       public bool IsPlaying
       {

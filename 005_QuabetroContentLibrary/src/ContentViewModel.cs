@@ -224,8 +224,8 @@ namespace Quabetro.ContentLibrary
         #endregion
 
         /// <summary>
-        /// Removes each deselected item from _selectedItems and then re-checks play, delete and
-        /// edit availability.
+        /// Removes each deselected item from _selectedItems and then re-checks play, delete, edit
+        /// and QA availability.
         /// </summary>
         public void RemoveSelectedItems(IList removedItems)
         {

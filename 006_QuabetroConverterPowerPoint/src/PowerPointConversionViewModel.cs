@@ -189,21 +189,23 @@ namespace Quabetro.Converter.PowerPoint
             Task.Factory.StartNew(() => _converter.ConvertToWmv(), _cancellationTokenSource.Token).
                 ContinueWith(OnPptConversionDone, _cancellationTokenSource.Token).ContinueWith(Reset, TaskScheduler.FromCurrentSynchronizationContext());
 
-            // Refreshed after IsBusy became true, so upload disables and cancel enables.
+            // Refreshed after IsBusy became true, so browse and upload disable and cancel enables.
+            _browseForFileCommand.RaiseCanExecuteChanged();
             _uploadFileCommand.RaiseCanExecuteChanged();
             _cancelCommand.RaiseCanExecuteChanged();
         }
 
         /// <summary>
-        /// Maps each status string to a progress image and a translated message. ToUpper makes the
-        /// match case-insensitive: the converter sends enum names such as "Processing" and literals
-        /// such as "Uploading", which become "PROCESSING" and "UPLOADING" to match the constants.
+        /// Maps each status string to a progress image and a translated message. ToUpperInvariant
+        /// makes the match case-insensitive in any culture (a Turkish ToUpper gives a dotted I):
+        /// the converter sends enum names such as "Processing" and literals such as "Uploading",
+        /// which become "PROCESSING" and "UPLOADING" to match the constants.
         /// </summary>
         private void Poll(object sender, PowerPointServiceConverter.PollingEventArgs e)
         {
             ConversionFlag = e.Status;
             Logger.TraceInformation("PPT conversion polling message received of '{0}'.", e.Status);
-            switch (e.Status.ToUpper())
+            switch (e.Status.ToUpperInvariant())
             {
                 case ConversionFeedbackMessages.Error:
                     Logger.TraceError("Error message returned from PPT Converter.");
@@ -314,12 +316,20 @@ namespace Quabetro.Converter.PowerPoint
         /// </summary>
         private void Reset(Task task)
         {
+            // A fault in OnPptConversionDone (measuring or adding the file) is shown as a failure.
+            if (task.IsFaulted)
+            {
+                Logger.TraceWarning("Exception thrown while loading the converted file: {0}", task.Exception.ToString());
+                ProgressImage = _errorImageSource;
+                ProgressMessage = Translate("QuabetroConverterPowerPoint_ConversionFailed");
+            }
             IsBusy = false;
             PathToPpt = string.Empty;
             CustomContentName = string.Empty;
             _converter.PollEvent -= Poll;
             _converter.Dispose();
             _converter = null;
+            _browseForFileCommand.RaiseCanExecuteChanged();
             _uploadFileCommand.RaiseCanExecuteChanged();
             _cancelCommand.RaiseCanExecuteChanged();
         }

@@ -23,7 +23,7 @@ namespace Quabetro.Core
 
 		private void Button_Click(object sender, RoutedEventArgs e)
 		{
-			for (var i = 0; i < pnlReportControlArea.Children.Count; i++)
+			for (var i = pnlReportControlArea.Children.Count - 1; i >= 0; i--)
 			{
 				var x = pnlReportControlArea.Children[i];
 				pnlReportControlArea.Children.Remove(x);

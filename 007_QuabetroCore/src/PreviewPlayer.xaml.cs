@@ -203,11 +203,12 @@ namespace Quabetro.Core
 
 
         /// <summary>
-        /// Detaches the governor handlers so a discarded control is not torn down later, and closes
-        /// every preview implementation, not just the one shown.
+        /// Detaches the governor handlers so a discarded control is not torn down later, stops the
+        /// slider's timer, and closes every preview implementation, not just the one shown.
         /// </summary>
         private void PreviewPlayerUnloaded(object sender, RoutedEventArgs e)
         {
+            _timer.Stop();
             _mediaGovernor.StoppedPlaying -= OnMediaGovernorNotPlaying;
             _mediaGovernor.DonePlaying -= OnMediaGovernorNotPlaying;
 

@@ -87,9 +87,11 @@ namespace Quabetro.Core
             if (serviceController != null && serviceController.Status != ServiceControllerStatus.Stopped)
             {
                 returnValue = true;
-                // ServiceController.Stop only requests the stop and does not wait for the Stopped
-                // status.
+                // ServiceController.Stop only requests the stop, so the Stopped status is awaited
+                // (up to 10 seconds, as CleanLogDirectory does) before the files are replaced; a
+                // service that does not stop throws here, before any file is touched.
                 serviceController.Stop();
+                serviceController.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(10));
             }
 
             // First throws if no component has IsService set. That happens after any stop request
@@ -173,7 +175,7 @@ namespace Quabetro.Core
             }
 
             _logger.TraceInformation("\t{0} is in a status of {1} ", serviceName, service.Status);
-            var isRunning = false;
+            var isRunning = service.Status == ServiceControllerStatus.Running;
             if (service.Status != ServiceControllerStatus.Running)
             {
                 try

@@ -76,6 +76,7 @@ namespace Quabetro.Tests.CinemaPlayer
 
             governor.PlayOnDemand(_db.Get<IContentController>().GetById(expired.ContentId));
             _player.Verify(x => x.Play(It.IsAny<PlayMetaData>()), Times.Never());
+            Assert.False(governor.IsPlaying);
 
             governor.PlayOnDemand(custom);
             governor.StopCurrentPlayback();

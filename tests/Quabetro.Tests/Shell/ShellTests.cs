@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading;
 using Microsoft.Practices.Prism.MefExtensions;
 using Microsoft.Practices.ServiceLocation;
@@ -44,6 +45,32 @@ namespace Quabetro.Tests.Shell
 
             foreach (var mode in new[] { ApplicationMode.Client, ApplicationMode.Preview })
                 Assert.Throws<InvalidOperationException>(() => filter.ShouldLoadModule("Quabetro.Core.dll", mode));
+        }
+
+        [Fact]
+        public void ModulesAreLoadedFromBesideTheShellWhateverTheWorkingFolder()
+        {
+            var shell = typeof(FilterDirectoryModules).Assembly;
+            var modules = Path.Combine(Path.GetDirectoryName(shell.Location), "DirectoryModules");
+            var module = Path.Combine(modules, "Quabetro.Scheduler.Contracts.dll");
+            var bootstrapper = (MefBootstrapper)FormatterServices.GetUninitializedObject(shell.GetType("Quabetro.Bootstrapper"));
+            var catalog = new AggregateCatalog();
+            typeof(MefBootstrapper).GetProperty("AggregateCatalog", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(bootstrapper, catalog);
+            var workingFolder = Directory.GetCurrentDirectory();
+            Directory.CreateDirectory(modules);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Quabetro.Scheduler.Contracts.dll"), module, true);
+            Directory.SetCurrentDirectory(Path.GetTempPath()); // as from a shortcut or autostart
+            try
+            {
+                typeof(MefBootstrapper).GetMethod("ConfigureAggregateCatalog", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bootstrapper, null);
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(workingFolder);
+                Directory.Delete(modules, true);
+            }
+
+            Assert.Contains(catalog.Catalogs, x => (x as AssemblyCatalog)?.Assembly.GetName().Name == "Quabetro.Scheduler.Contracts");
         }
 
         [Fact]

@@ -175,33 +175,22 @@ namespace Quabetro.CinemaPlayer
          RefreshPlaybackNavigation();
       }
 
-      /// <summary>
-      /// The reload builds new items, so, as after a content delete, the playing entry is flagged
-      /// again by its id and the cursor follows its play order.
-      /// </summary>
       private void RefreshDueToDateChange(DateTime dateTime)
       {
-         var playing = _lineup.FirstOrDefault(x => x.IsPlaying);
          LoadLineupList();
-         if (null != playing)
-         {
-            var reloaded = _lineup.FirstOrDefault(x => x.Lineup.LineupId == playing.Lineup.LineupId);
-            if (null != reloaded)
-            {
-               reloaded.IsPlaying = true;
-               _lineupIndex = reloaded.Lineup.PlayOrder;
-            }
-         }
          LoadContentList();
       }
 
       /// <summary>
       /// Rebuilds the bound lineup from the controller. Entries whose content cannot play at this
       /// moment are removed from the controller as well, not just hidden. A null lineup leaves the
-      /// list empty, and the Lineup change notification is then not raised.
+      /// list empty, and the Lineup change notification is then not raised. The reload builds new
+      /// items, so the playing entry, if it is still listed, is flagged again by its id and the
+      /// cursor follows its play order.
       /// </summary>
       private void LoadLineupList()
       {
+         var playing = _lineup.FirstOrDefault(x => x.IsPlaying);
          _lineup.Clear();
 
          DateTime now = DateTime.Now;
@@ -218,6 +207,13 @@ namespace Quabetro.CinemaPlayer
             {
                _lineup.Add(new LineupItem(item));
             }
+         }
+
+         var reloaded = null == playing ? null : _lineup.FirstOrDefault(x => x.Lineup.LineupId == playing.Lineup.LineupId);
+         if (null != reloaded)
+         {
+            reloaded.IsPlaying = true;
+            _lineupIndex = reloaded.Lineup.PlayOrder;
          }
 
          RaisePropertyChanged("Lineup");
@@ -593,26 +589,12 @@ namespace Quabetro.CinemaPlayer
 
          if (e.EditType == EditType.Delete)
          {
-            long playingLineupId = -1;
-            if (IsPlayingLineup)
-            {
-               playingLineupId = Lineup.First(x => x.IsPlaying).Lineup.LineupId;
-            }
-
             IContent dB = _content.SingleOrDefault(x => x.ContentId == e.Content.ContentId);
             if (dB != null)
             {
                _content.Remove(dB);
+               // The reload keeps the playing entry flagged.
                LoadLineupList();
-               if (playingLineupId != -1)
-               {
-                  LineupItem playing = Lineup.SingleOrDefault(x => x.Lineup.LineupId == playingLineupId);
-                  if (playing != null)
-                  {
-                     playing.IsPlaying = true;
-                     _lineupIndex = playing.Lineup.PlayOrder;
-                  }
-               }
                RaisePropertyChanged("Lineup");
             }
             return;

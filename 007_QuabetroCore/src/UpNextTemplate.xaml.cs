@@ -92,7 +92,7 @@ namespace Quabetro.Core
             _mediaGovernor.DonePlaying += MediaGovernorOnDonePlaying;
         }
 
-        public string GenerateImage(string title, DateTime startsAt, TimeSpan? runningTime, string summary1,
+        public string GenerateImage(string title, DateTime startsAt, TimeSpan? runningTime, string summary,
             string mpaaRating, DateTime? releaseDate, string tagLine, string pathToFile, bool includeSmallerContent = false)
         {
             ServiceLocator.Current.GetInstance<ILogger>().TraceInformation("Making next up image for '{0}', which starts at {1}", title, startsAt);
@@ -120,7 +120,7 @@ namespace Quabetro.Core
 
             var filename = Infrastructure.Utility.GetTemporaryFilename(".png");
 
-            Action makeImage = () => MakeImage(title, startsAt, runningTime, summary1, uri, filename, mpaaRating, tagLine, releaseDate, includeSmallerContent);
+            Action makeImage = () => MakeImage(title, startsAt, runningTime, summary, uri, filename, mpaaRating, tagLine, releaseDate, includeSmallerContent);
             if (DispatcherHelper.UIDispatcher.CheckAccess())
             {
                 // being called on the UI thread, just execute now

@@ -168,8 +168,8 @@ namespace Quabetro.Core
             {
                 // The lookup time is two seconds after the start: 20:00:00 queries from 20:00:02.
                 // The -1 is passed as given.
-                var nextScheduleTime = (DateTime?) startsAt.Value.AddSeconds(2);
-                next = _scheduleController.GetFirstScheduledItem(-1, nextScheduleTime.Value);
+                var nextScheduleTime = startsAt.Value.AddSeconds(2);
+                next = _scheduleController.GetFirstScheduledItem(-1, nextScheduleTime);
             }
 
             var upNext = new UpNextTemplate

@@ -175,7 +175,7 @@ namespace Quabetro.Core
             var upNext = new UpNextTemplate
                          {
                              Title = { Text = title },
-                             image1 = { Source = new BitmapImage(uri) },
+                             posterImage = { Source = new BitmapImage(uri) },
                              Scheduled = { Text = startingAt },
                              summary = { Text = summary },
                              txtRunningTime = { Text = suffix },

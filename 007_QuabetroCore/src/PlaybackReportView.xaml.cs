@@ -25,8 +25,8 @@ namespace Quabetro.Core
 		{
 			for (var i = pnlReportControlArea.Children.Count - 1; i >= 0; i--)
 			{
-				var x = pnlReportControlArea.Children[i];
-				pnlReportControlArea.Children.Remove(x);
+				var child = pnlReportControlArea.Children[i];
+				pnlReportControlArea.Children.Remove(child);
 			}
 
 			// DataContext must be a PlaybackReportViewModel, or this cast throws.
@@ -59,8 +59,8 @@ namespace Quabetro.Core
 			}
 
 			var id = sc.Content.ContentId;
-			var val = sc.IsSelected;
-			if (!val)
+			var isSelected = sc.IsSelected;
+			if (!isSelected)
 			{
 				if(Debugger.IsAttached)
 					Debugger.Break();	
@@ -68,7 +68,7 @@ namespace Quabetro.Core
 			
 
 			var vm = (PlaybackReportViewModel)DataContext;
-			vm.NotifyContentItemToggled(id, val);
+			vm.NotifyContentItemToggled(id, isSelected);
 		}
 	}
 }

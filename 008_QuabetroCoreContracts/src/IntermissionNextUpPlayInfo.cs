@@ -60,9 +60,9 @@ namespace Quabetro.Core.Contracts
 			// synopsis, tagline and art.
 			if (schedule.Content.ContentType == ContentType.Film)
 			{
-				var c = (IFilmMetadataController)ServiceLocator.Current.GetInstance(typeof(IFilmMetadataController));
+				var filmMetadataController = (IFilmMetadataController)ServiceLocator.Current.GetInstance(typeof(IFilmMetadataController));
 				// A film must carry GaltetecFilmId; Value throws when it is null.
-				var metalist = c.Get(schedule.Content.GaltetecFilmId.Value);
+				var metalist = filmMetadataController.Get(schedule.Content.GaltetecFilmId.Value);
 				// Picks the metadata entry whose LCID is 9. When none matches, it falls back to
 				// the content's own name, synopsis and art.
 				var meta = metalist.FirstOrDefault(x => x.LCID == 9);

@@ -61,8 +61,8 @@ namespace Quabetro.Core.Contracts
 
 			if (schedule.Content.ContentType == ContentType.Film)
 			{
-				var c = (IFilmMetadataController)ServiceLocator.Current.GetInstance(typeof(IFilmMetadataController));
-				var metalist = c.Get(schedule.Content.GaltetecFilmId.Value);
+				var filmMetadataController = (IFilmMetadataController)ServiceLocator.Current.GetInstance(typeof(IFilmMetadataController));
+				var metalist = filmMetadataController.Get(schedule.Content.GaltetecFilmId.Value);
 				// An LCID of 9 selects one metadata entry. With no match it uses the content's
 				// name, synopsis and art.
 				var meta = metalist.FirstOrDefault(x => x.LCID == 9);

@@ -125,9 +125,9 @@ namespace Quabetro.Core.Contracts
 
 			if (schedule.Content.ContentType == ContentType.Film)
 			{
-				var c = (IFilmMetadataController)ServiceLocator.Current.GetInstance(typeof(IFilmMetadataController));
+				var filmMetadataController = (IFilmMetadataController)ServiceLocator.Current.GetInstance(typeof(IFilmMetadataController));
 				// Throws when a film has no GaltetecFilmId.
-				var metalist = c.Get(schedule.Content.GaltetecFilmId.Value);
+				var metalist = filmMetadataController.Get(schedule.Content.GaltetecFilmId.Value);
 				var meta = metalist.FirstOrDefault(x => x.LCID == 9);
 
 				if (meta != null)

@@ -51,8 +51,8 @@ namespace Quabetro.Core.Contracts
 
 			string title;
 			var synopsis = string.Empty;
-			var ratingImagePagePath = string.Empty;
-			var promoImagePagePath = string.Empty;
+			var mpaaRating = string.Empty;
+			var posterPath = string.Empty;
 			var tagLine = string.Empty;
 			DateTime? releaseDate = null;
 
@@ -71,8 +71,8 @@ namespace Quabetro.Core.Contracts
 				{
 					title = meta.Title;
 					synopsis = meta.Synopsis;
-					ratingImagePagePath = meta.MpaaRating;
-					promoImagePagePath = meta.ImagePath;
+					mpaaRating = meta.MpaaRating;
+					posterPath = meta.ImagePath;
 					releaseDate = meta.ReleaseDate;
 					tagLine = meta.Tagline;
 				}
@@ -80,7 +80,7 @@ namespace Quabetro.Core.Contracts
 				{
 					title = schedule.Content.Name;
 					synopsis = schedule.Content.Synopsis;
-					promoImagePagePath = schedule.Content.FilmArtPath;
+					posterPath = schedule.Content.FilmArtPath;
 				}
 			}
 			else
@@ -90,9 +90,9 @@ namespace Quabetro.Core.Contracts
 
 			// Running time is the slot length. For example, StartOn 19:00 and EndAt 21:15 give
 			// 2:15.
-			var showTimes = schedule.EndAt.Subtract(schedule.StartOn);
+			var runningTime = schedule.EndAt.Subtract(schedule.StartOn);
 			var makeNextUp = ServiceLocator.Current.GetInstance<IMakeNextUpTemplate>();
-			return makeNextUp.GenerateImage(title, schedule.StartOn, showTimes, synopsis, ratingImagePagePath, releaseDate, tagLine, promoImagePagePath, showSynopsisOnNextUp);
+			return makeNextUp.GenerateImage(title, schedule.StartOn, runningTime, synopsis, mpaaRating, releaseDate, tagLine, posterPath, showSynopsisOnNextUp);
 		}
 	}
 }

@@ -54,8 +54,8 @@ namespace Quabetro.Core.Contracts
 
 			string title;
 			var synopsis = string.Empty;
-			var ratingImagePagePath = string.Empty;
-			var promoImagePagePath = string.Empty;
+			var mpaaRating = string.Empty;
+			var posterPath = string.Empty;
 			var tagLine = string.Empty;
 			DateTime? releaseDate = null;
 
@@ -71,8 +71,8 @@ namespace Quabetro.Core.Contracts
 				{
 					title = meta.Title;
 					synopsis = meta.Synopsis;
-					ratingImagePagePath = meta.MpaaRating;
-					promoImagePagePath = meta.ImagePath;
+					mpaaRating = meta.MpaaRating;
+					posterPath = meta.ImagePath;
 					releaseDate = meta.ReleaseDate;
 					tagLine = meta.Tagline;
 				}
@@ -80,7 +80,7 @@ namespace Quabetro.Core.Contracts
 				{
 					title = schedule.Content.Name;
 					synopsis = schedule.Content.Synopsis;
-					promoImagePagePath = schedule.Content.FilmArtPath;
+					posterPath = schedule.Content.FilmArtPath;
 				}
 			}
 			else
@@ -89,9 +89,9 @@ namespace Quabetro.Core.Contracts
 			}
 
 			// For example, StartOn 14:00 and EndAt 16:30 give a running time of 2:30.
-			var showTimes = schedule.EndAt.Subtract(schedule.StartOn);
+			var runningTime = schedule.EndAt.Subtract(schedule.StartOn);
 			var imageMaker = ServiceLocator.Current.GetInstance<IMakeNextUpTemplate>();
-			return imageMaker.GenerateImage(title, schedule.StartOn, showTimes, synopsis, ratingImagePagePath, releaseDate, tagLine, promoImagePagePath, showSynopsisOnNextUp);
+			return imageMaker.GenerateImage(title, schedule.StartOn, runningTime, synopsis, mpaaRating, releaseDate, tagLine, posterPath, showSynopsisOnNextUp);
 		}
 	}
 }

@@ -118,8 +118,8 @@ namespace Quabetro.Core.Contracts
 
 			string title;
 			var synopsis = string.Empty;
-			var ratingImagePagePath = string.Empty;
-			var promoImagePagePath = string.Empty;
+			var mpaaRating = string.Empty;
+			var posterPath = string.Empty;
 			var tagLine = string.Empty;
 			DateTime? releaseDate = null;
 
@@ -134,8 +134,8 @@ namespace Quabetro.Core.Contracts
 				{
 					title = meta.Title;
 					synopsis = meta.Synopsis;
-					ratingImagePagePath = meta.MpaaRating;
-					promoImagePagePath = meta.ImagePath;
+					mpaaRating = meta.MpaaRating;
+					posterPath = meta.ImagePath;
 					releaseDate = meta.ReleaseDate;
 					tagLine = meta.Tagline;
 				}
@@ -143,7 +143,7 @@ namespace Quabetro.Core.Contracts
 				{
 					title = schedule.Content.Name;
 					synopsis = schedule.Content.Synopsis;
-					promoImagePagePath = schedule.Content.FilmArtPath;
+					posterPath = schedule.Content.FilmArtPath;
 				}
 			}
 			else
@@ -153,9 +153,9 @@ namespace Quabetro.Core.Contracts
 
 			// Running time is EndAt minus StartOn. A schedule that ends before it starts gives a
 			// negative span.
-			var showTimes = schedule.EndAt.Subtract(schedule.StartOn);
+			var runningTime = schedule.EndAt.Subtract(schedule.StartOn);
 			var imageMaker = ServiceLocator.Current.GetInstance<IMakeNextUpTemplate>();
-			return imageMaker.GenerateImage(title, schedule.StartOn, showTimes, synopsis, ratingImagePagePath, releaseDate, tagLine, promoImagePagePath, showSynopsisOnNextUp);
+			return imageMaker.GenerateImage(title, schedule.StartOn, runningTime, synopsis, mpaaRating, releaseDate, tagLine, posterPath, showSynopsisOnNextUp);
 		}
 	}
 }

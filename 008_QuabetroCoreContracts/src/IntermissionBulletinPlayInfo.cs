@@ -23,9 +23,9 @@ namespace Quabetro.Core.Contracts
 			// BulletinId must be set; Make only builds this kind when it is.
 			var bulletin = bulletinController.GetBulletin(intermission.BulletinId.Value);
 
-			var m = ServiceLocator.Current.GetInstance<IMakeBulletin>();
+			var bulletinMaker = ServiceLocator.Current.GetInstance<IMakeBulletin>();
 			// Always rendered at 1280 by 720, whatever the output size.
-			_playFilename = m.GenerateBulletinFromRtf(
+			_playFilename = bulletinMaker.GenerateBulletinFromRtf(
 				bulletin.PathToRtf,
 				1280,
 				720,

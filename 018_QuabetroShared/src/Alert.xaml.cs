@@ -29,7 +29,7 @@ namespace Quabetro.Shared
 
         public string ConfirmMessage
         {
-            set { title.Text = value; }
+            set { message.Text = value; }
         }
 
         public void OkClick(object sender, RoutedEventArgs e)

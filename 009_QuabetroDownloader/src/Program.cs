@@ -225,18 +225,17 @@ namespace Quabetro.Downloader
                                    + line.LineNumber);
 
             // Web service call --> Update order-shipment as BEGIN
-            OrderItem item = line;
             string result = MakeWsCallAndClose(ADEBSSTL.ServiceSoapClient.CreateNew(),
                                                x => x.UpdateOrderForBeginDownload(_connInfo.CustomerNumber, _connInfo.QuabetroId,
-                                                                                  item.OrderNumber,
-                                                                                  item.ShipmentNumber));
-            Trace.TraceInformation("Sent web service BEGIN message for order-shipment of " + item.OrderNumber + "-" +
-                                   item.ShipmentNumber + " and return value = " + result);
+                                                                                  line.OrderNumber,
+                                                                                  line.ShipmentNumber));
+            Trace.TraceInformation("Sent web service BEGIN message for order-shipment of " + line.OrderNumber + "-" +
+                                   line.ShipmentNumber + " and return value = " + result);
 
-            FileMetadata metadata = data.FirstOrDefault(x => x.UniqueId == item.UniqueId);
+            FileMetadata metadata = data.FirstOrDefault(x => x.UniqueId == line.UniqueId);
             if (metadata == null)
             {
-                Trace.TraceInformation("We do not have anything in the scr that maps to the filename " + item.FileName +
+                Trace.TraceInformation("We do not have anything in the scr that maps to the filename " + line.FileName +
                                  "so we can't process it ");
                 return false;
             }
@@ -511,7 +510,7 @@ namespace Quabetro.Downloader
                     string filmRating = scrParts[8];
                     DateTime licenseStart = DateTime.Parse(scrParts[9]);
                     DateTime licenseEnd = DateTime.Parse(scrParts[10]);
-                    string spaceText = scrParts[13].ToString();
+                    string spaceText = scrParts[13];
                     
                     var localPath = scrParts[scrParts.Length - 1].Split(new[] {'\\'}, StringSplitOptions.RemoveEmptyEntries);
 

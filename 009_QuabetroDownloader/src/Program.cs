@@ -107,13 +107,13 @@ namespace Quabetro.Downloader
                 return false;
             }
 
-            var driveLetter = new DriveInfo(Path.GetPathRoot(Path.GetFullPath(destDir)));
+            var stagingDrive = new DriveInfo(Path.GetPathRoot(Path.GetFullPath(destDir)));
             const long minDiskRequired = (long) 8 * 1024 * 1024 * 1024;
-            if (driveLetter.TotalFreeSpace < minDiskRequired)
+            if (stagingDrive.TotalFreeSpace < minDiskRequired)
             {
                 Trace.TraceWarning(@"Not enough space to download movies on drive {0}  --> " +
                                    @"At least {1} GB must be free on the staging drive.",
-                                   driveLetter.Name, minDiskRequired / 1024 / 1024 / 1024);
+                                   stagingDrive.Name, minDiskRequired / 1024 / 1024 / 1024);
                 return false;
             }
 
@@ -334,29 +334,29 @@ namespace Quabetro.Downloader
             // Perform actual download/MD5 check of movie
             Trace.TraceInformation("Started download of '" + fileMetadata.FilmTitle + "' (" + orderItem.FileName +
                                    ") at " + DateTime.Now);
-            DownloadedOrder metadata = Download(orderItem, fileMetadata);
-            if (metadata == null)
+            DownloadedOrder downloadedOrder = Download(orderItem, fileMetadata);
+            if (downloadedOrder == null)
             {
                 return false;
             }
-            Trace.TraceInformation("Just finished setting up the DownloadOrder object: {0} -- {1}", metadata.Md5,
-                                   metadata.StagingFilename);
+            Trace.TraceInformation("Just finished setting up the DownloadOrder object: {0} -- {1}", downloadedOrder.Md5,
+                                   downloadedOrder.StagingFilename);
 
             Trace.TraceInformation("Finished download of '" + fileMetadata.FilmTitle + "' (" + orderItem.FileName +
                                    ") at " + DateTime.Now);
-            Trace.TraceInformation("Started MD5 verification of " + metadata.StagingFilename);
+            Trace.TraceInformation("Started MD5 verification of " + downloadedOrder.StagingFilename);
 
-            SaveProgress(fileMetadata.FilmTitle, metadata.StagingFilename, 99);
+            SaveProgress(fileMetadata.FilmTitle, downloadedOrder.StagingFilename, 99);
 
             // MD5 check and final processing (if successful)
-            if (DoMd5Check(metadata.Md5, metadata.StagingFilename))
+            if (DoMd5Check(downloadedOrder.Md5, downloadedOrder.StagingFilename))
             {
                 Trace.TraceInformation("MD5 finished and verified file " + orderItem.FileName);
                 try
                 {
-                    if (File.Exists(metadata.Md5))
+                    if (File.Exists(downloadedOrder.Md5))
                     {
-                        File.Delete(metadata.Md5);
+                        File.Delete(downloadedOrder.Md5);
                     }
                 }
                 catch (Exception ex)
@@ -364,7 +364,7 @@ namespace Quabetro.Downloader
                     Trace.TraceWarning("Exception thrown during process of deleting the MD5 file: {0}", ex.Message);
                 }
 
-                AddFilmToDatabase(fileMetadata, metadata.StagingFilename);
+                AddFilmToDatabase(fileMetadata, downloadedOrder.StagingFilename);
                 Trace.TraceInformation("Added information to ContentDownloadQueue for film '" + fileMetadata.FilmTitle + "'");
 
                 // Web service call --> Update the line as END
@@ -373,18 +373,18 @@ namespace Quabetro.Downloader
                                                                    orderItem.ShipmentNumber,
                                                                    orderItem.LineNumber));
                 Trace.TraceInformation("Sent web service END message for line of " + orderItem.LineNumber);
-                SaveProgress(fileMetadata.FilmTitle, metadata.StagingFilename, 100);
+                SaveProgress(fileMetadata.FilmTitle, downloadedOrder.StagingFilename, 100);
                 return true;
             }
             Trace.TraceWarning("MD5 check of downloaded movie failed --> Deleting staging copies of movie and MD5, and returning 'false'.");
-            if (File.Exists(metadata.Md5))
+            if (File.Exists(downloadedOrder.Md5))
             {
-                File.Delete(metadata.Md5);
+                File.Delete(downloadedOrder.Md5);
             }
 
-            if (File.Exists(metadata.StagingFilename))
+            if (File.Exists(downloadedOrder.StagingFilename))
             {
-                File.Delete(metadata.StagingFilename);
+                File.Delete(downloadedOrder.StagingFilename);
             }
             return false;
         }
@@ -512,10 +512,10 @@ namespace Quabetro.Downloader
                     DateTime licenseEnd = DateTime.Parse(scrParts[10]);
                     string spaceText = scrParts[13];
                     
-                    var localPath = scrParts[scrParts.Length - 1].Split(new[] {'\\'}, StringSplitOptions.RemoveEmptyEntries);
+                    var localPathParts = scrParts[scrParts.Length - 1].Split(new[] {'\\'}, StringSplitOptions.RemoveEmptyEntries);
 
-                    int orderNumber = int.Parse(localPath[1]);
-                    int lineNumber = int.Parse(localPath[2]);
+                    int orderNumber = int.Parse(localPathParts[1]);
+                    int lineNumber = int.Parse(localPathParts[2]);
                     int filmNumber;
                     if(!int.TryParse(scrParts[14].Split(new string[]{"\\"}, StringSplitOptions.None)[scrParts[14].Split(new string[]{"\\"}, StringSplitOptions.None).Length -2], out filmNumber)){
                         Trace.TraceError("Unable to parse index 14 of scrParts.  Value attempted was '{0}'", scrParts[14]);
@@ -609,13 +609,13 @@ namespace Quabetro.Downloader
             }
         }
 
-        private static TR MakeWsCallAndClose<T, TR>(T t, Func<T, TR> func) where T : ICommunicationObject
+        private static TR MakeWsCallAndClose<T, TR>(T client, Func<T, TR> func) where T : ICommunicationObject
         {
             Exception exception = null;
             TR result = default(TR);
             try
             {
-                result = func.Invoke(t);
+                result = func.Invoke(client);
             }
             catch (Exception ex)
             {
@@ -625,11 +625,11 @@ namespace Quabetro.Downloader
             {
                 if (exception == null)
                 {
-                    t.Close();
+                    client.Close();
                 }
                 else
                 {
-                    t.Abort();
+                    client.Abort();
                 }
             }
             if (exception != null)
@@ -637,12 +637,12 @@ namespace Quabetro.Downloader
             return result;
         }
 
-        private static void MakeWsCallAndClose<T>(T t, Action<T> action) where T : ICommunicationObject
+        private static void MakeWsCallAndClose<T>(T client, Action<T> action) where T : ICommunicationObject
         {
             Exception exception = null;
             try
             {
-                action.Invoke(t);
+                action.Invoke(client);
             }
             catch (Exception ex)
             {
@@ -652,11 +652,11 @@ namespace Quabetro.Downloader
             {
                 if (exception == null)
                 {
-                    t.Close();
+                    client.Close();
                 }
                 else
                 {
-                    t.Abort();
+                    client.Abort();
                 }
             }
 

@@ -53,7 +53,7 @@ namespace Quabetro.Downloader
         {
             if (_client != null)
             {
-                if (_client.State != (SftpState) 2)
+                if (_client.State != SftpState.Disconnected)
                     _client.Disconnect();
                 _client.Dispose();
                 _client = null;

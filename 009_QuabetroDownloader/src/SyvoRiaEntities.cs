@@ -8,12 +8,12 @@ namespace Quabetro.Downloader
     {
         static SyvoRiaEntities()
         {
-            ConnectionStringBuilder = new Lazy<string>(MakeConnectionString);
+            LazyConnectionString = new Lazy<string>(MakeConnectionString);
         }
 
         public static SyvoRiaEntities CreateNew()
         {
-            return new SyvoRiaEntities(ConnectionStringBuilder.Value);
+            return new SyvoRiaEntities(LazyConnectionString.Value);
         }
 
         private static string MakeConnectionString()
@@ -31,6 +31,6 @@ namespace Quabetro.Downloader
 
         }
 
-        private static readonly Lazy<string> ConnectionStringBuilder;
+        private static readonly Lazy<string> LazyConnectionString;
     }
 }

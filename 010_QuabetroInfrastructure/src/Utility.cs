@@ -94,13 +94,13 @@ namespace Quabetro.Infrastructure
             /// trys to dump.
             /// </summary>        
             /// <returns>true if no error thrown, false otherwise</returns>
-            public static Boolean TryDump(String quabetroPath,
-                                                   MiniDumpType quabetroType)
+            public static Boolean TryDump(String dumpPath,
+                                                   MiniDumpType dumpType)
             {
                 Thread thread;
 
-                _mArgs.path = quabetroPath;
-                _mArgs.type = quabetroType;
+                _mArgs.path = dumpPath;
+                _mArgs.type = dumpType;
 
 
                 // use the pointers from the current exception
@@ -121,19 +121,19 @@ namespace Quabetro.Infrastructure
             {
                 try
                 {
-                    using (var mQuabetroFile = new FileStream(_mArgs.path, FileMode.Create))
+                    using (var dumpFile = new FileStream(_mArgs.path, FileMode.Create))
                     {
-                        var mCur = Process.GetCurrentProcess();
-                        var mPtr = Marshal.AllocHGlobal(Marshal.SizeOf(_mMei));
-                        Marshal.StructureToPtr(_mMei, mPtr, false);
+                        var currentProcess = Process.GetCurrentProcess();
+                        var exceptionInfoPtr = Marshal.AllocHGlobal(Marshal.SizeOf(_mMei));
+                        Marshal.StructureToPtr(_mMei, exceptionInfoPtr, false);
 
                         // The exception information is passed whenever there are exception pointers; ClientPointers
                         // stays false because they point into this process.
-                        _mDumpError = MiniDumpWriteDump(mCur.Handle, mCur.Id, mQuabetroFile.SafeFileHandle.DangerousGetHandle(), _mArgs.type, _mMei.ExceptionPointers != IntPtr.Zero ? mPtr : IntPtr.Zero, IntPtr.Zero, IntPtr.Zero)
+                        _mDumpError = MiniDumpWriteDump(currentProcess.Handle, currentProcess.Id, dumpFile.SafeFileHandle.DangerousGetHandle(), _mArgs.type, _mMei.ExceptionPointers != IntPtr.Zero ? exceptionInfoPtr : IntPtr.Zero, IntPtr.Zero, IntPtr.Zero)
                                           ? 0
                                           : Marshal.GetLastWin32Error();
 
-                        Marshal.FreeHGlobal(mPtr);
+                        Marshal.FreeHGlobal(exceptionInfoPtr);
                     }
                 }
                 catch (Exception e)

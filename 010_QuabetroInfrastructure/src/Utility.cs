@@ -179,15 +179,15 @@ namespace Quabetro.Infrastructure
         /// <param name="input">
         /// Date
         /// </param>
-        /// <param name="date1">
+        /// <param name="start">
         /// Date from
         /// </param>
-        /// <param name="date2">
+        /// <param name="end">
         /// Date to
         /// </param>
-        public static bool Between(this DateTime input, DateTime date1, DateTime date2)
+        public static bool Between(this DateTime input, DateTime start, DateTime end)
         {
-            return (input >= date1) && (input <= date2);
+            return (input >= start) && (input <= end);
         }
 
         public static string ToHexString(this Byte[] bits)
@@ -376,8 +376,8 @@ namespace Quabetro.Infrastructure
         /// <returns>true - data is valid</returns>
         public static bool IsValidXml(byte[] xml, Stream embeddedResource, out IEnumerable<string> errors)
         {
-            var tmp = new List<string>();
-            errors = tmp;
+            var errorList = new List<string>();
+            errors = errorList;
 
             try
             {
@@ -385,15 +385,15 @@ namespace Quabetro.Infrastructure
                 var settings = new XmlReaderSettings();
                 settings.Schemas.Add(schema);
                 settings.ValidationType = ValidationType.Schema;
-                var m = new MemoryStream(xml);
-                m.Position = 0;
+                var xmlStream = new MemoryStream(xml);
+                xmlStream.Position = 0;
 
-                using (var reader = XmlReader.Create(m, settings))
+                using (var reader = XmlReader.Create(xmlStream, settings))
                 {
                     var doc = new XmlDocument();
                     doc.Load(reader);
                     ValidationEventHandler eventHandler =
-                        (sender, args) => tmp.Add(string.Format(@"{0} - {1}", args.Severity, args.Message));
+                        (sender, args) => errorList.Add(string.Format(@"{0} - {1}", args.Severity, args.Message));
                     doc.Validate(eventHandler);
                 }
 
@@ -401,7 +401,7 @@ namespace Quabetro.Infrastructure
             }
             catch (Exception e)
             {
-                tmp.Add(e.ToString());
+                errorList.Add(e.ToString());
                 return false;
             }
         }

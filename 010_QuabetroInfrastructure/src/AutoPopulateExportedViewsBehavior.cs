@@ -87,8 +87,7 @@ namespace Quabetro.Infrastructure
                             bool dontShowInMainNav;
                             bool.TryParse(v.Metadata.DontShowInMainNav, out dontShowInMainNav);
 
-                            var viewModel2 = v.Value as ViewModel;
-                            if (!dontShowInMainNav && viewModel2 != null && !viewModel2.ShouldIncludeInNavigation)
+                            if (!dontShowInMainNav && viewModel != null && !viewModel.ShouldIncludeInNavigation)
                             {
                                 dontShowInMainNav = true;
                             }

@@ -52,12 +52,12 @@ namespace Quabetro.Infrastructure
                 }
 
                 var injectMainNavigationItemEventArgsGroupedByParent = new List<InjectMainNavigationItemEventArgs>();
-                foreach (Lazy<object, IViewRegionRegistration> v in registeredViews)
+                foreach (Lazy<object, IViewRegionRegistration> registeredView in registeredViews)
                 {
-                    if (v.Metadata.RegionName == Region.Name)
+                    if (registeredView.Metadata.RegionName == Region.Name)
                     {
                         UIElement viewToAdd;
-                        var viewModel = v.Value as ViewModel;
+                        var viewModel = registeredView.Value as ViewModel;
                         if (viewModel != null)
                         {
                             if (viewModel.View == null)
@@ -67,7 +67,7 @@ namespace Quabetro.Infrastructure
                         }
                         else
                         {
-                            var view = v.Value as UIElement;
+                            var view = registeredView.Value as UIElement;
                             if (view == null)
                                 throw new InvalidOperationException("must have a ViewModel or UIElement");
 
@@ -77,15 +77,15 @@ namespace Quabetro.Infrastructure
                         if (Region.Name == "MainNavigationRegion")
                         {
                             Guid? parentId = null;
-                            if (v.Metadata.ParentId != null)
+                            if (registeredView.Metadata.ParentId != null)
                             {
-                                parentId = new Guid(v.Metadata.ParentId);
+                                parentId = new Guid(registeredView.Metadata.ParentId);
                             }
 
-                            int index = int.Parse(v.Metadata.Index);
+                            int index = int.Parse(registeredView.Metadata.Index);
 
                             bool dontShowInMainNav;
-                            bool.TryParse(v.Metadata.DontShowInMainNav, out dontShowInMainNav);
+                            bool.TryParse(registeredView.Metadata.DontShowInMainNav, out dontShowInMainNav);
 
                             if (!dontShowInMainNav && viewModel != null && !viewModel.ShouldIncludeInNavigation)
                             {
@@ -93,8 +93,8 @@ namespace Quabetro.Infrastructure
                             }
 
                             var injectMainNavigationItemEventArgs = new InjectMainNavigationItemEventArgs(viewToAdd,
-                                v.Metadata.TitleKey,
-                                v.Metadata.ImageUri, new Guid(v.Metadata.Id),
+                                registeredView.Metadata.TitleKey,
+                                registeredView.Metadata.ImageUri, new Guid(registeredView.Metadata.Id),
                                 parentId, index, dontShowInMainNav);
 
                             InjectMainNavigationItemEvent.Publish(injectMainNavigationItemEventArgs);

@@ -25,16 +25,16 @@ namespace Quabetro.Infrastructure.Localization
             get
             {
                 var managerType = typeof(LanguageChangedEventManager);
-                var m = (LanguageChangedEventManager)GetCurrentManager(managerType);
+                var manager = (LanguageChangedEventManager)GetCurrentManager(managerType);
 
                 // at first use, create and register a new manager
-                if (m == null)
+                if (manager == null)
                 {
-                    m = new LanguageChangedEventManager();
-                    SetCurrentManager(managerType, m);
+                    manager = new LanguageChangedEventManager();
+                    SetCurrentManager(managerType, manager);
                 }
 
-                return m;
+                return manager;
             }
         }
 

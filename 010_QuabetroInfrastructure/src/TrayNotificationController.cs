@@ -11,23 +11,23 @@ namespace Quabetro.Infrastructure
     [Export(typeof(ITrayNotificationController))]
     internal class TrayNotificationController : ITrayNotificationController
     {
-        private readonly TaskbarIcon _tb;
+        private readonly TaskbarIcon _taskbarIcon;
         private bool _isEnabled = true;
 
         private TrayNotificationController()
         {
-            _tb = new TaskbarIcon
+            _taskbarIcon = new TaskbarIcon
             {
                 Icon = Properties.Resources.SYVORIA,
                 ToolTipText = "Galtetec Digital Media Player",
             };
             // an icon built in code is only created by ForceCreate; no efficiency mode (it hides the app)
-            _tb.ForceCreate(false);
+            _taskbarIcon.ForceCreate(false);
         }
 
         public void Enable(bool isEnabled)
         {
-            _tb.Visibility = isEnabled ? Visibility.Visible : Visibility.Collapsed;
+            _taskbarIcon.Visibility = isEnabled ? Visibility.Visible : Visibility.Collapsed;
             _isEnabled = isEnabled;
         }
 
@@ -45,16 +45,16 @@ namespace Quabetro.Infrastructure
                     return;
                 }
                 // show a warning
-                string icon = isError
+                string iconUri = isError
                                        ? "pack://application:,,,/Quabetro.Infrastructure;component/Resources/Icons/Error.ico"
                                        : "pack://application:,,,/Quabetro.Infrastructure;component/Resources/Images/GaltetecToast.png";
-                var ctrl = new FancyBalloon
+                var balloon = new FancyBalloon
                 {
                     BalloonTitle = title,
                     BalloonText = message,
-                    IconImageSource = new BitmapImage(new Uri(icon))
+                    IconImageSource = new BitmapImage(new Uri(iconUri))
                 };
-                _tb.ShowCustomBalloon(ctrl, PopupAnimation.Slide, 10000); // 10 seconds
+                _taskbarIcon.ShowCustomBalloon(balloon, PopupAnimation.Slide, 10000); // 10 seconds
             });
         }
     }

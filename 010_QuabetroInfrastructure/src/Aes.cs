@@ -81,13 +81,12 @@ namespace Quabetro.Infrastructure
                 keyBytes = password.GetBytes(keySize/8);
             }
 
-            var symmetricKey = new RijndaelManaged {Mode = CipherMode.CBC};
             // Generate decryptor from the existing key bytes and initialization 
             // vector. Key size will be defined based on the number of the key 
             // bytes.
-            using (RijndaelManaged myRijndael = symmetricKey)
+            using (var symmetricKey = new RijndaelManaged {Mode = CipherMode.CBC})
             {
-                using (ICryptoTransform decryptor = myRijndael.CreateDecryptor(keyBytes, initVectorBytes))
+                using (ICryptoTransform decryptor = symmetricKey.CreateDecryptor(keyBytes, initVectorBytes))
                 {
                     using (var memoryStream = new MemoryStream(cipherTextBytes))
                     {

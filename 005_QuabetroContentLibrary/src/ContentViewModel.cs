@@ -309,18 +309,18 @@ namespace Quabetro.ContentLibrary
 
         private void HandleStartedPlaying(object sender, EventArgs e)
         {
-            ((DelegateCommandBase)this._playSelectedContentCommand).RaiseCanExecuteChanged();
-            ((DelegateCommandBase)this._deleteSelectionCommand).RaiseCanExecuteChanged();
-            ((DelegateCommandBase)this._editSelectionCommand).RaiseCanExecuteChanged();
-            ((DelegateCommandBase)this._qaSelectedContentCommand).RaiseCanExecuteChanged();
+            this._playSelectedContentCommand.RaiseCanExecuteChanged();
+            this._deleteSelectionCommand.RaiseCanExecuteChanged();
+            this._editSelectionCommand.RaiseCanExecuteChanged();
+            this._qaSelectedContentCommand.RaiseCanExecuteChanged();
         }
 
         private void HandlePlaybackEnded(object sender, PlayInfoEventArgs e)
         {
-            ((DelegateCommandBase)this._playSelectedContentCommand).RaiseCanExecuteChanged();
-            ((DelegateCommandBase)this._deleteSelectionCommand).RaiseCanExecuteChanged();
-            ((DelegateCommandBase)this._editSelectionCommand).RaiseCanExecuteChanged();
-            ((DelegateCommandBase)this._qaSelectedContentCommand).RaiseCanExecuteChanged();
+            this._playSelectedContentCommand.RaiseCanExecuteChanged();
+            this._deleteSelectionCommand.RaiseCanExecuteChanged();
+            this._editSelectionCommand.RaiseCanExecuteChanged();
+            this._qaSelectedContentCommand.RaiseCanExecuteChanged();
         }
 
         private void HandleDisableScheduleEvent(bool obj)
@@ -595,7 +595,7 @@ namespace Quabetro.ContentLibrary
             else
             {
                 this.Logger.TraceError("We had an error deleting {0}", obj.Exception.InnerException);
-                this.Alert((Exception)obj.Exception.InnerException);
+                this.Alert(obj.Exception.InnerException);
             }
 
             // The selection is cleared on both success and failure, so delete stays disabled until

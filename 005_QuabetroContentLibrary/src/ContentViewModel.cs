@@ -323,7 +323,7 @@ namespace Quabetro.ContentLibrary
             this._qaSelectedContentCommand.RaiseCanExecuteChanged();
         }
 
-        private void HandleDisableScheduleEvent(bool obj)
+        private void HandleDisableScheduleEvent(bool isOnDemandEnabled)
         {
             this._playSelectedContentCommand.RaiseCanExecuteChanged();
         }
@@ -577,13 +577,13 @@ namespace Quabetro.ContentLibrary
             Task.Factory.StartNew(this.Delete).ContinueWith(this.AfterDeleted, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
-        private void AfterDeleted(Task<ScheduleDeleteInfo> obj)
+        private void AfterDeleted(Task<ScheduleDeleteInfo> task)
         {
-            if (obj.Exception == null)
+            if (task.Exception == null)
             {
                 // Removes only the contents the controller reports as deleted, matched by
                 // ContentId, so the local list reflects what actually happened.
-                foreach (IContent content in obj.Result.Contents)
+                foreach (IContent content in task.Result.Contents)
                 {
                     IContent toRemove = this.Content.FirstOrDefault(x => x.ContentId == content.ContentId);
                     if (toRemove != null)
@@ -594,8 +594,8 @@ namespace Quabetro.ContentLibrary
             }
             else
             {
-                this.Logger.TraceError("We had an error deleting {0}", obj.Exception.InnerException);
-                this.Alert(obj.Exception.InnerException);
+                this.Logger.TraceError("We had an error deleting {0}", task.Exception.InnerException);
+                this.Alert(task.Exception.InnerException);
             }
 
             // The selection is cleared on both success and failure, so delete stays disabled until

@@ -250,8 +250,8 @@ namespace Quabetro.Intermission
             }
             
             PlayListContent.Clear();
-            foreach (var i in _intermissionController.GetAllIntermissions())
-                PlayListContent.Add(new PlayListItem(i));
+            foreach (var intermission in _intermissionController.GetAllIntermissions())
+                PlayListContent.Add(new PlayListItem(intermission));
         }
         
 
@@ -441,8 +441,8 @@ namespace Quabetro.Intermission
 
         private void HandleEdit(IntermissionEditedEventArgs e)
         {
-            foreach (var i in e.AddedItems)
-                PlayListContent.Add(new PlayListItem(i));
+            foreach (var intermission in e.AddedItems)
+                PlayListContent.Add(new PlayListItem(intermission));
 
             foreach (var intermission in e.DeletedItems)
             {
@@ -487,8 +487,8 @@ namespace Quabetro.Intermission
 
                         // Playlist entries pointing at the same content are refreshed so both
                         // lists show the edit.
-                        foreach (var i in PlayListContent.Where(x => x.Intermission.Content.Value.ContentId == found.ContentId))
-                            i.Intermission.Content.Value.Refresh(e.Content);
+                        foreach (var playListItem in PlayListContent.Where(x => x.Intermission.Content.Value.ContentId == found.ContentId))
+                            playListItem.Intermission.Content.Value.Refresh(e.Content);
                     }
                 }
             }
@@ -506,13 +506,13 @@ namespace Quabetro.Intermission
 
             // Bulletins are found by implementing ISetRuntime; the Cast assumes every such item in
             // _content is a BulletinImageContent.
-            var bulletinConents = _content.Where(x => x.GetType().GetInterfaces().Contains(typeof (ISetRuntime)))
+            var bulletinContents = _content.Where(x => x.GetType().GetInterfaces().Contains(typeof (ISetRuntime)))
                 .Cast<BulletinImageContent>();
             // Removals are applied before additions, so a batch that removes and re-adds a
             // bulletin ends up with it present.
             foreach (int id in removedBulletinIds)
             {
-                var item = bulletinConents.FirstOrDefault(x => x.Bulletin.Id == id);
+                var item = bulletinContents.FirstOrDefault(x => x.Bulletin.Id == id);
                 if (item != null)
                 {
                     _content.Remove(item);

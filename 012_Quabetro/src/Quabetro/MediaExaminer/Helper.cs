@@ -177,14 +177,14 @@ namespace Quabetro.MediaExaminer
                             messages = innerMessages;
                             return 0;
                         }
-                        decimal d;
+                        decimal seconds;
                         // Duration is divided by 1,000,000 to give the whole-second result. The
                         // string round trip uses the current culture on both sides, and if parsing
-                        // fails d stays zero.
-                        decimal.TryParse(((decimal)this._converter.AVPrope.FileStreamInfo.Duration / 1000000).ToString(), out d);
+                        // fails seconds stays zero.
+                        decimal.TryParse(((decimal)this._converter.AVPrope.FileStreamInfo.Duration / 1000000).ToString(), out seconds);
                         // Halves round up: 12,500,000 becomes 12.5 and then 13, while 12,400,000
                         // becomes 12.4 and then 12.
-                        var rounded = Math.Round(d, 0, MidpointRounding.AwayFromZero);
+                        var rounded = Math.Round(seconds, 0, MidpointRounding.AwayFromZero);
                         // This fails only when the rounded value is outside int range, and
                         // TryParse then leaves result at 0.
                         if (!int.TryParse(rounded.ToString(), out result))

@@ -446,20 +446,17 @@ namespace Quabetro.Intermission
 
             foreach (var intermission in e.DeletedItems)
             {
-                // Copied into a local so each lambda captures the current item.
-                var temp = intermission;
-                var listItem = PlayListContent.FirstOrDefault(x => x.Intermission.IntermissionId == temp.IntermissionId);
+                var listItem = PlayListContent.FirstOrDefault(x => x.Intermission.IntermissionId == intermission.IntermissionId);
                 if (listItem != null) PlayListContent.Remove(listItem);
             }
 
             foreach(var intermission in e.EditedItems)
             {
-                var intermissionTemp = intermission;
-                var current = PlayListContent.FirstOrDefault(x => x.Intermission.IntermissionId == intermissionTemp.IntermissionId);
+                var current = PlayListContent.FirstOrDefault(x => x.Intermission.IntermissionId == intermission.IntermissionId);
                 // Only PlayOrder is copied across; other changed fields are not applied to the
                 // displayed item.
                 if (current != null)
-                    current.Intermission.PlayOrder = intermissionTemp.PlayOrder;
+                    current.Intermission.PlayOrder = intermission.PlayOrder;
             }
         }
 

@@ -55,7 +55,7 @@ namespace Quabetro.Bulletin
                 // An empty or null background falls back to white. A colour name or hex string
                 // that ColorConverter cannot parse throws and ends in the catch, so the result is
                 // null.
-                var background0 = new Grid
+                var grid = new Grid
                 {
                     Width = width,
                     Height = height,
@@ -63,40 +63,40 @@ namespace Quabetro.Bulletin
                     MinHeight = height,
                     Background =!string.IsNullOrEmpty(background) ?  new SolidColorBrush((Color) ColorConverter.ConvertFromString(background)) : Brushes.White,     
                 };
-                var canvas = new FixedPage
+                var page = new FixedPage
                 {
                     Width = width,
                     Height = height,
                     MinWidth = width,
                     MinHeight = height,
-                    Background = background0.Background
+                    Background = grid.Background
 
                 };
-                background0.Children.Add(canvas);
+                grid.Children.Add(page);
                 var rtb = new RichTextBox
                 {
                     Width = width,
                     Height = height,
                     MinWidth = width,
                     MinHeight = height,
-                    Background = background0.Background
+                    Background = grid.Background
                 };
-                canvas.Children.Add(rtb);
+                page.Children.Add(rtb);
                 var range = new TextRange(rtb.Document.ContentStart, rtb.Document.ContentEnd);
                 using (var fs = new FileStream(rtfFile,FileMode.Open))
                 {
                     range.Load(fs, DataFormats.Rtf);
                 }
-                rtb.Document.Background = background0.Background;
+                rtb.Document.Background = grid.Background;
 
                 // The tree is never shown in a window, so it is measured and arranged by hand.
                 // Without this, Render would draw an unlaid-out, empty visual.
-                background0.Measure(new Size
+                grid.Measure(new Size
                                         {
                                             Width = width,
                                             Height = height
                                         });
-                background0.Arrange(
+                grid.Arrange(
                     new Rect(new Size
                                  {
                                      Width = width,
@@ -107,7 +107,7 @@ namespace Quabetro.Bulletin
                                  (width, height, 96, 96, PixelFormats.Pbgra32);
                 // 96 DPI makes one device-independent unit equal one pixel, so a width of 800
                 // gives an 800-pixel-wide image.
-                bitmap.Render(background0);
+                bitmap.Render(grid);
 
                 //Once we have a BitmapSource, we can then generate the PNG data and save it to a file.
                 PngBitmapEncoder encoder = new PngBitmapEncoder();

@@ -28,28 +28,28 @@ namespace Quabetro.Bulletin
                 _previewCommand = new DelegateCommand(Preview, () => Selected != null
                                                                     && _selectedItems.Count == 1);
                 //rtf
-                var saveCommand = new CommandBinding(ApplicationCommands.Save, Save);
+                var binding = new CommandBinding(ApplicationCommands.Save, Save);
                 // Each binding is registered at class level and also on the instance, so the
                 // toolbar's routed commands reach these handlers.
-                CommandManager.RegisterClassCommandBinding(typeof(BulletinManagerViewModel), saveCommand);
-                CommandBindings.Add(saveCommand);
+                CommandManager.RegisterClassCommandBinding(typeof(BulletinManagerViewModel), binding);
+                CommandBindings.Add(binding);
 
-                saveCommand = new CommandBinding(ApplicationCommands.SaveAs, SaveRtfAs);
-                CommandManager.RegisterClassCommandBinding(typeof(BulletinManagerViewModel), saveCommand);
-                CommandBindings.Add(saveCommand);
+                binding = new CommandBinding(ApplicationCommands.SaveAs, SaveRtfAs);
+                CommandManager.RegisterClassCommandBinding(typeof(BulletinManagerViewModel), binding);
+                CommandBindings.Add(binding);
 
-                saveCommand = new CommandBinding(ApplicationCommands.New, NewRtf);
-                CommandManager.RegisterClassCommandBinding(typeof(BulletinManagerViewModel), saveCommand);
-                CommandBindings.Add(saveCommand);
+                binding = new CommandBinding(ApplicationCommands.New, NewRtf);
+                CommandManager.RegisterClassCommandBinding(typeof(BulletinManagerViewModel), binding);
+                CommandBindings.Add(binding);
 
-                saveCommand = new CommandBinding(ApplicationCommands.Open, OpenRtf);
-                CommandManager.RegisterClassCommandBinding(typeof(BulletinManagerViewModel), saveCommand);
-                CommandBindings.Add(saveCommand);
+                binding = new CommandBinding(ApplicationCommands.Open, OpenRtf);
+                CommandManager.RegisterClassCommandBinding(typeof(BulletinManagerViewModel), binding);
+                CommandBindings.Add(binding);
 
                 // Delete is enabled only while at least one list item is selected.
-                saveCommand = new CommandBinding(ApplicationCommands.Delete, Delete, (sender, args) => args.CanExecute = _selectedItems.Any());
-                CommandManager.RegisterClassCommandBinding(typeof(BulletinManagerViewModel), saveCommand);
-                CommandBindings.Add(saveCommand);
+                binding = new CommandBinding(ApplicationCommands.Delete, Delete, (sender, args) => args.CanExecute = _selectedItems.Any());
+                CommandManager.RegisterClassCommandBinding(typeof(BulletinManagerViewModel), binding);
+                CommandBindings.Add(binding);
             }
         }
 
@@ -209,8 +209,8 @@ namespace Quabetro.Bulletin
                                      Title="Open Rich Text File",
                                      Filter="Rtf (*.rtf)|*.rtf"
                                  };
-            var b = openDialog.ShowDialog();
-            if(true != b)
+            var result = openDialog.ShowDialog();
+            if(true != result)
                 return;
             // The background is null, so an opened outside file is shown as it is, and it stays
             // unlinked to any bulletin until saved.

@@ -58,9 +58,9 @@ namespace Quabetro.Bulletin
             // The text colour is applied to whatever is selected when the picker changes; unlike
             // the background handler, nothing is stored in RtfBackground, since the colour becomes
             // formatting of the selected text.
-            this.colorPickerText.SelectedColorChanged += (x, y) =>
+            this.colorPickerText.SelectedColorChanged += (sender, e) =>
             {
-                this.richTextBox.Selection.ApplyPropertyValue(TextElement.ForegroundProperty, new SolidColorBrush(y.NewValue));
+                this.richTextBox.Selection.ApplyPropertyValue(TextElement.ForegroundProperty, new SolidColorBrush(e.NewValue));
             };
 
             // The three services are resolved from the service locator here, so they are set as
@@ -105,8 +105,8 @@ namespace Quabetro.Bulletin
             // RtfBackground, and the caller stores it and passes it back to OpenRtf.
             using (var fs = File.Create(path))
             {
-                var strRange = new TextRange(this.richTextBox.Document.ContentStart, this.richTextBox.Document.ContentEnd);
-                strRange.Save(fs, DataFormats.Rtf);
+                var range = new TextRange(this.richTextBox.Document.ContentStart, this.richTextBox.Document.ContentEnd);
+                range.Save(fs, DataFormats.Rtf);
             }
         }
 
@@ -119,7 +119,7 @@ namespace Quabetro.Bulletin
         {
             // One range spanning the whole document is reused by both loads below, so each load
             // replaces all current content rather than inserting at the caret.
-            var strRange = new TextRange(this.richTextBox.Document.ContentStart, this.richTextBox.Document.ContentEnd);
+            var range = new TextRange(this.richTextBox.Document.ContentStart, this.richTextBox.Document.ContentEnd);
             var fileError = false;
             // The first load acts as a probe: any exception, such as a missing file or content
             // that is not valid RTF, is swallowed, a translated error box is shown, and the method
@@ -128,7 +128,7 @@ namespace Quabetro.Bulletin
             {
                 using (var fs = new FileStream(pathToRtf, FileMode.Open))
                 {
-                    strRange.Load(fs, DataFormats.Rtf);
+                    range.Load(fs, DataFormats.Rtf);
                 }
             }
             catch
@@ -152,7 +152,7 @@ namespace Quabetro.Bulletin
             // must open twice in order to work with img. for some reason can't set background first, then open...
             using (var fs = new FileStream(pathToRtf, FileMode.Open))
             {
-                strRange.Load(fs, DataFormats.Rtf);
+                range.Load(fs, DataFormats.Rtf);
             }
 
             // An empty or null colour string gives a transparent page instead of a parse attempt.
@@ -205,23 +205,23 @@ namespace Quabetro.Bulletin
             // Splitting at the selection start puts the image on its own new paragraph; Paragraph
             // is null when the returned position is not inside one, and the image is then not
             // inserted.
-            var p = this.richTextBox.Selection.Start.InsertParagraphBreak().Paragraph;
+            var paragraph = this.richTextBox.Selection.Start.InsertParagraphBreak().Paragraph;
 
-            var bi3 = new System.Windows.Media.Imaging.BitmapImage();
+            var bitmap = new System.Windows.Media.Imaging.BitmapImage();
             // BitmapImage.UriSource must be in a BeginInit/EndInit block.
-            bi3.BeginInit();
+            bitmap.BeginInit();
             // The bitmap is read from the picked file path through a file URI.
-            bi3.UriSource = new Uri(fd.FileName);
+            bitmap.UriSource = new Uri(fd.FileName);
             // Read whole at EndInit, so the picked file is not kept open while the editor lives.
-            bi3.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
-            bi3.EndInit();
+            bitmap.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
+            bitmap.EndInit();
 
-            if (p != null)
+            if (paragraph != null)
             {
                 // Adding a UIElement to an inline collection wraps it in an InlineUIContainer,
                 // which is the element type the Helper searches for when attaching the resize
                 // adorner.
-                p.Inlines.Add(new Image { Source = bi3 });
+                paragraph.Inlines.Add(new Image { Source = bitmap });
             }
         }
 

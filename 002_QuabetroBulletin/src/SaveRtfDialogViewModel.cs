@@ -82,9 +82,9 @@ namespace Quabetro.Bulletin
             // Example: with an existing bulletin named Weekly, typing ' weekly ' trims to
             // 'weekly', matches under the invariant ignore-case comparison and disables accept,
             // while 'Weekly 2' is accepted.
-            var temp = this.Name.Trim();
+            var trimmedName = this.Name.Trim();
 
-            return !this._currentBulletins.Any(x => x.Name.Equals(temp, StringComparison.InvariantCultureIgnoreCase));
+            return !this._currentBulletins.Any(x => x.Name.Equals(trimmedName, StringComparison.InvariantCultureIgnoreCase));
         }
 
         #region public properties

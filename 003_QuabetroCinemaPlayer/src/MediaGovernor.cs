@@ -25,7 +25,7 @@ namespace Quabetro.CinemaPlayer
       #region Imports and member classes
 
       [Import] private IPlayerServiceClient _playerServiceClient;
-      [Import] private ITranslationManager _transationMangager;
+      [Import] private ITranslationManager _translationManager;
       [Import] private AddSystemMessageEvent _addSystemMessage;
       [Import] private ILogger _logger;
 
@@ -95,12 +95,12 @@ namespace Quabetro.CinemaPlayer
       /// </summary>
       void Play(bool isQa = false)
       {
-         var type = string.Empty;
+         var metadata = string.Empty;
          var content = ((IContentPlayBack)_current).Content;
 
          if (null != _current && null != content)
          {
-            type = content.Name;
+            metadata = content.Name;
          }
 
          PlayMetaData data = new PlayMetaData
@@ -108,12 +108,12 @@ namespace Quabetro.CinemaPlayer
             Filename = content.FilePath,
             Duration = content.Duration,
             PlayerState = _current.PlayerState,
-            Metadata = type
+            Metadata = metadata
          };
 
          try
          {
-            bool can = isQa ? content.CanQa(DateTime.Now) : content.CanPlay(DateTime.Now);
+            bool canPlay = isQa ? content.CanQa(DateTime.Now) : content.CanPlay(DateTime.Now);
 
             string message = string.Format("Received request to play '{0}'{1}on {2}", content.Name, isQa ? " in 'quality assurance' mode " : " ", DateTime.Now);
             // A licence range is logged only when a licence start is present; content without one
@@ -128,7 +128,7 @@ namespace Quabetro.CinemaPlayer
             }
             _logger.TraceInformation(message);
 
-            if (can)
+            if (canPlay)
             {
                _playerServiceClient.Play(data);
 
@@ -252,7 +252,7 @@ namespace Quabetro.CinemaPlayer
 
                   if (null != contentPlayback.Content)
                   {
-                      return string.Format((string)this._transationMangager.Translate("MediaGovenor.LocalizedWarningMessage"),
+                      return string.Format((string)this._translationManager.Translate("MediaGovenor.LocalizedWarningMessage"),
                           contentPlayback.Content.Name);
                   }
               }

@@ -65,7 +65,7 @@ namespace Quabetro.CinemaPlayer
       /// Playback cursor measured in play-order values, not list positions; it is compared against
       /// each item's PlayOrder.
       /// </summary>
-      private int _lineupIndex;
+      private int _playOrderCursor;
       private IContent _selectedContent;
 
       private readonly ObservableCollection<LineupItem> _lineup = new ObservableCollection<LineupItem>();
@@ -84,7 +84,7 @@ namespace Quabetro.CinemaPlayer
          // the cursor below zero.
          _gotoPreviousLineupItemCommand = new DelegateCommand(PlayPreviousLineup, () =>
          {
-            return _lineupIndex > 0;
+            return _playOrderCursor > 0;
          });
          _gotoNextLineupItemCommand = new DelegateCommand(PlayNextLineup, CanPlayNextLineup);
 
@@ -123,9 +123,9 @@ namespace Quabetro.CinemaPlayer
 
          // Edits may be raised off the UI thread; HandleEdit changes bound ObservableCollections,
          // so it is marshalled to the UI dispatcher.
-         _contentController.ContentEdited += (x, y) =>
+         _contentController.ContentEdited += (sender, e) =>
          {
-            DispatcherHelper.CheckBeginInvokeOnUI(() => HandleEdit(y));
+            DispatcherHelper.CheckBeginInvokeOnUI(() => HandleEdit(e));
          };
 
          LoadLineupList();
@@ -213,7 +213,7 @@ namespace Quabetro.CinemaPlayer
          if (null != reloaded)
          {
             reloaded.IsPlaying = true;
-            _lineupIndex = reloaded.Lineup.PlayOrder;
+            _playOrderCursor = reloaded.Lineup.PlayOrder;
          }
 
          RaisePropertyChanged("Lineup");
@@ -411,20 +411,20 @@ namespace Quabetro.CinemaPlayer
       /// </summary>
       private void StartLineup()
       {
-         _lineupIndex = 0;
+         _playOrderCursor = 0;
 
          EvaluateAndPlayNext();
       }
 
       private void PlayNextLineup()
       {
-         ++_lineupIndex;
+         ++_playOrderCursor;
          EvaluateAndPlayNext();
       }
 
       private void PlayPreviousLineup()
       {
-         _lineupIndex = _lineup.Select(x => x.Lineup.PlayOrder).Where(x => x < _lineupIndex).DefaultIfEmpty(0).Max();
+         _playOrderCursor = _lineup.Select(x => x.Lineup.PlayOrder).Where(x => x < _playOrderCursor).DefaultIfEmpty(0).Max();
          EvaluateAndPlayNext();
       }
 
@@ -434,7 +434,7 @@ namespace Quabetro.CinemaPlayer
       /// </summary>
       private bool CanPlayNextLineup()
       {
-         return _lineup.Any(x => x.Lineup.PlayOrder > _lineupIndex);
+         return _lineup.Any(x => x.Lineup.PlayOrder > _playOrderCursor);
       }
 
       /// <summary>
@@ -469,12 +469,12 @@ namespace Quabetro.CinemaPlayer
       {
          _lineupController.MoveDown(SelectedLineupItem.Lineup.LineupId);
 
-         LineupItem tempItem = SelectedLineupItem;
+         LineupItem movedItem = SelectedLineupItem;
          _lineup.Clear();
          _lineupController.GetLineup().ForEach(x => _lineup.Add(new LineupItem(x)));
          SelectedLineupItem = null;
 
-         foreach (LineupItem item in _lineup.Where(item => tempItem.Lineup.LineupId == item.Lineup.LineupId))
+         foreach (LineupItem item in _lineup.Where(item => movedItem.Lineup.LineupId == item.Lineup.LineupId))
          {
             SelectedLineupItem = item;
             break;
@@ -495,12 +495,12 @@ namespace Quabetro.CinemaPlayer
       {
          _lineupController.MoveUp(SelectedLineupItem.Lineup.LineupId);
 
-         LineupItem tempItem = SelectedLineupItem;
+         LineupItem movedItem = SelectedLineupItem;
          _lineup.Clear();
          _lineupController.GetLineup().ForEach(x => _lineup.Add(new LineupItem(x)));
          SelectedLineupItem = null;
 
-         foreach (LineupItem item in _lineup.Where(item => tempItem.Lineup.LineupId == item.Lineup.LineupId))
+         foreach (LineupItem item in _lineup.Where(item => movedItem.Lineup.LineupId == item.Lineup.LineupId))
          {
             SelectedLineupItem = item;
             break;
@@ -544,11 +544,11 @@ namespace Quabetro.CinemaPlayer
       private void EvaluateAndPlayNext()
       {
          _lineup.ForEach(x => x.IsPlaying = false);
-         var playNow = _lineup.Where(x => x.Lineup.PlayOrder >= _lineupIndex).OrderBy(x => x.Lineup.PlayOrder).FirstOrDefault();
+         var playNow = _lineup.Where(x => x.Lineup.PlayOrder >= _playOrderCursor).OrderBy(x => x.Lineup.PlayOrder).FirstOrDefault();
 
          if (null != playNow)
          {
-            _lineupIndex = playNow.Lineup.PlayOrder;
+            _playOrderCursor = playNow.Lineup.PlayOrder;
             if (!playNow.Lineup.Content.Value.CanPlay(DateTime.Now))
             {
                this.Logger.TraceInformation("Lineup had content {0} in the lineup (ContentId={1}), but CanPlay() function evaluated to false.  Moving on to next lineup item (if any).", playNow.Lineup.Content.Value.Name, playNow.Lineup.Content.Value.ContentId);
@@ -589,10 +589,10 @@ namespace Quabetro.CinemaPlayer
 
          if (e.EditType == EditType.Delete)
          {
-            IContent dB = _content.SingleOrDefault(x => x.ContentId == e.Content.ContentId);
-            if (dB != null)
+            IContent tracked = _content.SingleOrDefault(x => x.ContentId == e.Content.ContentId);
+            if (tracked != null)
             {
-               _content.Remove(dB);
+               _content.Remove(tracked);
                // The reload keeps the playing entry flagged.
                LoadLineupList();
                RaisePropertyChanged("Lineup");
@@ -601,15 +601,15 @@ namespace Quabetro.CinemaPlayer
          }
          if (e.EditType == EditType.Edit)
          {
-            IContent dB = _content.SingleOrDefault(x => x.ContentId == e.Content.ContentId);
+            IContent tracked = _content.SingleOrDefault(x => x.ContentId == e.Content.ContentId);
 
-            //if contentviewmodel is null, then we're not tracking it in this view
-            if (dB != null)
+            //if tracked is null, then we're not tracking it in this view
+            if (tracked != null)
             {
-               dB.Refresh(e.Content);
+               tracked.Refresh(e.Content);
 
                //update any entry in the lineup to reflect the change
-               Lineup.Where(x => x.Lineup.Content.Value.ContentId == dB.ContentId).ForEach(x => x.Lineup.Content.Value.Refresh(e.Content));
+               Lineup.Where(x => x.Lineup.Content.Value.ContentId == tracked.ContentId).ForEach(x => x.Lineup.Content.Value.Refresh(e.Content));
                return;
             }
 

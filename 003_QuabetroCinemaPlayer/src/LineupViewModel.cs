@@ -157,8 +157,7 @@ namespace Quabetro.CinemaPlayer
             if (allContentIds.All(x => x != currentContentId))
             {
                this.Logger.TraceWarning("LineupViewModel -- Found a lineup entry (id={0}) which linked to a non-existant content record (id={1}).  This lineup entry was removed.", item.LineupId, currentContentId);
-               var lineup = item;
-               _lineupController.Remove(lineup.LineupId);
+               _lineupController.Remove(item.LineupId);
             }
          });
       }

@@ -257,7 +257,7 @@ namespace Quabetro
 		private IntPtr HwndSourceHook(IntPtr hwnd, int msg, IntPtr wparam, IntPtr lparam, ref bool handled)
 		{
 			// listen for drive mount/unmount
-			if (msg == 0x0219)
+			if (msg == DeviceVolumeMonitor.WM_DEVICECHANGE)
 			{
 				var @event = (DeviceVolumeMonitor.DeviceEvent)wparam.ToInt32();
 

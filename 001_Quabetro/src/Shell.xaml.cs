@@ -125,8 +125,8 @@ namespace Quabetro
 				return;
 			}
 
-			var @base = obj.Items.OrderBy(x => x.Index);
-			foreach (var args in @base.Where(x => !x.Parent.HasValue))
+			var orderedItems = obj.Items.OrderBy(x => x.Index);
+			foreach (var args in orderedItems.Where(x => !x.Parent.HasValue))
 			{
 				var menuItem = new MenuItem();
 				var binding = new Binding("Value") { Source = new TranslationData(args.Name) };
@@ -135,12 +135,10 @@ namespace Quabetro
 				
 				var root = args;
 
-				var items = @base.Where(
+				var items = orderedItems.Where(
 					x =>
 					{
-						var p = x.Parent;
-						var m = root.Me;
-						return p != null && (p.HasValue == false || p == m);
+						return x.Parent != null && (x.Parent.HasValue == false || x.Parent == root.Me);
 					}).ToArray();
 
 				if (items.None())

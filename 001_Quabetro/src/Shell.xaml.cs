@@ -72,7 +72,7 @@ namespace Quabetro
 		[ImportMany(typeof(IRequestShutdownPrompt))]
 		public IEnumerable<IRequestShutdownPrompt> RequestShutdownObjects { get; private set; }
 
-		private readonly Queue<IPopup> _callbacks = new Queue<IPopup>();
+		private readonly Queue<IPopup> _popupQueue = new Queue<IPopup>();
 
 		private IPopup _currentPopup;
 
@@ -315,19 +315,19 @@ namespace Quabetro
 			Infrastructure.DispatcherHelper.CheckBeginInvokeOnUI(
 				() =>
 					{
-						this._callbacks.Enqueue(popup);
+						this._popupQueue.Enqueue(popup);
 						this.ShowPopup();
 					});
 		}
 
 		private void ShowPopup()
 		{
-			if (this._currentPopup != null || !this._callbacks.Any())
+			if (this._currentPopup != null || !this._popupQueue.Any())
 			{
 				return;
 			}
 
-			this._currentPopup = this._callbacks.Dequeue();
+			this._currentPopup = this._popupQueue.Dequeue();
 
 			var current = this._currentPopup;
 

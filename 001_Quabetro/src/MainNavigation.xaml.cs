@@ -97,25 +97,25 @@ namespace Quabetro
         {
           // Copied so each command captures its own child; in C# 4 the foreach variable is shared
           // across iterations.
-          var child1 = child;
+          var childItem = child;
           var command = new DelegateCommand(() =>
                                             {
                                               var region = _regionManager.GetRegion("MainNavigationRegion");
-                                              region.ShowInRegion(child1.UiElement, child1.Name);
+                                              region.ShowInRegion(childItem.UiElement, childItem.Name);
                                             });
-          subNaviagationMenu.Items.Add(new NavigationItem(child1.Name, command, child1.ImageUri, child1.Me, child1.Index));
+          subNaviagationMenu.Items.Add(new NavigationItem(childItem.Name, command, childItem.ImageUri, childItem.Me, childItem.Index));
         }
 
-        var parentm = new DelegateCommand(() =>
+        var showSubmenuCommand = new DelegateCommand(() =>
                                           {
                                             var region = _regionManager.GetRegion("SubNavigationRegion");
                                             region.ShowInRegion(subNaviagationMenu);
-                                            var regionM = _regionManager.GetRegion("MainNavigationRegion");
-                                            regionM.ShowInRegion(parent.UiElement, parent.Name);
+                                            var mainRegion = _regionManager.GetRegion("MainNavigationRegion");
+                                            mainRegion.ShowInRegion(parent.UiElement, parent.Name);
                                           });
         // Replaces the command set when the parent was added, so clicking the parent now shows
         // both the submenu and the parent's view.
-        parentNav.ShowViewCommand = parentm;
+        parentNav.ShowViewCommand = showSubmenuCommand;
       }
     }
 
@@ -133,13 +133,13 @@ namespace Quabetro
       // submenus built when the done event fires.
       if (!obj.Parent.HasValue && !obj.DontShowInMainNav)
       {
-        var reigon = _regionManager.GetRegion("MainNavigationRegion");
+        var region = _regionManager.GetRegion("MainNavigationRegion");
         // The region is looked up once, when the item is added, and the command captures it.
-        var dlg = new DelegateCommand(() =>
+        var command = new DelegateCommand(() =>
                                       {
-                                        reigon.ShowInRegion(obj.UiElement, obj.Name);
+                                        region.ShowInRegion(obj.UiElement, obj.Name);
                                       });
-        var navigationItem = new NavigationItem(obj.Name, dlg, obj.ImageUri, obj.Me, obj.Index);
+        var navigationItem = new NavigationItem(obj.Name, command, obj.ImageUri, obj.Me, obj.Index);
         Items.Add(navigationItem);
       }
     }

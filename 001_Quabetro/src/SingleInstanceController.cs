@@ -37,11 +37,11 @@ namespace Quabetro
             {
                 Alogger.TraceInformation("Got Quabetro mutex");
 
-                SplashScreen ss = null;
+                SplashScreen splashScreen = null;
                 if (!Debugger.IsAttached)
                 {
-                    ss = new SplashScreen("splashscreen.png");
-                    ss.Show(true, true);
+                    splashScreen = new SplashScreen("splashscreen.png");
+                    splashScreen.Show(true, true);
                 }
 
                 int count = 0;
@@ -57,9 +57,9 @@ namespace Quabetro
                     }
                 }
 
-                if (ss != null)
+                if (splashScreen != null)
                 {
-                    ss.Close(TimeSpan.FromMilliseconds(1500));
+                    splashScreen.Close(TimeSpan.FromMilliseconds(1500));
                 }
 
                 new App().Run();
@@ -75,9 +75,9 @@ namespace Quabetro
 
             try
             {
-                using (var sqlConnection1 = new MySql.Data.MySqlClient.MySqlConnection(Quabetro.Infrastructure.Constants.ConnectionString))
+                using (var connection = new MySql.Data.MySqlClient.MySqlConnection(Quabetro.Infrastructure.Constants.ConnectionString))
 				{
-                    sqlConnection1.Open();
+                    connection.Open();
                     dbOpen = true;
                 }
             }
@@ -92,11 +92,11 @@ namespace Quabetro
         private static bool IsRunningAsAdministrator()
         {
             // Get current Windows user
-            var wi = WindowsIdentity.GetCurrent();
-            var wp = new WindowsPrincipal(wi);
+            var identity = WindowsIdentity.GetCurrent();
+            var principal = new WindowsPrincipal(identity);
 
             // Return TRUE if user is in role "Administrator"
-            return wp.IsInRole(WindowsBuiltInRole.Administrator);
+            return principal.IsInRole(WindowsBuiltInRole.Administrator);
         }
     }
 }

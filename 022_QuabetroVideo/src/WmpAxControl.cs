@@ -334,7 +334,7 @@ namespace Quabetro.Video
         /// Reloads only items longer than five seconds that are neither playing nor past position
         /// zero after the five-second wait; shorter items are left alone.
         /// </summary>
-        void CheckAgain(Task obj)
+        void CheckAgain(Task task)
         {
             try
             {
@@ -370,7 +370,7 @@ namespace Quabetro.Video
         {
             // Time of the last health-check log line; it is reset whenever a line is written, so
             // one appears about every 60 seconds.
-            DateTime dt = DateTime.Now;
+            DateTime lastHealthLog = DateTime.Now;
             while (!this.IsDisposed)
             {
                 Thread.Sleep(5000);
@@ -392,10 +392,10 @@ namespace Quabetro.Video
                                                      initialPosition = axWindowsMediaPlayer1.Ctlcontrols.currentPosition;
                                                  }));
 
-                if (now.Subtract(dt).TotalSeconds > 60)
+                if (now.Subtract(lastHealthLog).TotalSeconds > 60)
                 {
                     _logger.TraceInformation("healthcheck: wmpocx.playState = {0}, Position = {1}, Duration = {3}, File = {2} ", initialState, initialPosition, this.File, this.Duration);
-                    dt = now;
+                    lastHealthLog = now;
                 }
 
                 TimeSpan duration = this.Duration;

@@ -195,16 +195,16 @@ namespace Quabetro.Video.MediaLooks.Configure
             }
         }
 
-        private void FinishPublishUi(Task obj)
+        private void FinishPublishUi(Task task)
         {
             IsBusy = false;
 
             // A player that fails to start or stop the stream is reported, and publishing is
             // shown and saved as off.
-            if (obj.IsFaulted)
+            if (task.IsFaulted)
             {
-                Logger.TraceError("Error Publishing - {0}", obj.Exception.InnerException);
-                ErrorPublish = obj.Exception.InnerException.Message;
+                Logger.TraceError("Error Publishing - {0}", task.Exception.InnerException);
+                ErrorPublish = task.Exception.InnerException.Message;
                 RaisePropertyChanged("ErrorPublish");
                 _publish = false;
                 _appConfig["Publish"] = bool.FalseString;

@@ -48,12 +48,12 @@ namespace Quabetro.Video.MediaLooks.Mplatform
         /// EOL events and the image timer run on other threads. MinValue makes the first EOL look
         /// long past.
         /// </summary>
-        private long _last;
+        private long _lastDoneTicks;
 
         public MediaPlayer()
         {
             _fileToPlay = String.Empty;
-            _last = DateTime.MinValue.Ticks;
+            _lastDoneTicks = DateTime.MinValue.Ticks;
 
             _videoFormats = new List<string>();
             _audioFormats = new List<string>();
@@ -205,10 +205,10 @@ namespace Quabetro.Video.MediaLooks.Mplatform
         private void SetAudioFormat(int audioFormatIndex)
         {
             SelectedAudioFormatIndex = audioFormatIndex;
-            var mVidProps = new M_AUD_PROPS();
+            var mAudProps = new M_AUD_PROPS();
             string formatDescription = null;
-            _mObjPlaylist.FormatAudioGetByIndex(eMFormatType.eMFT_Convert, SelectedAudioFormatIndex, out mVidProps, out formatDescription);
-            _mObjPlaylist.FormatAudioSet(eMFormatType.eMFT_Convert, ref mVidProps);
+            _mObjPlaylist.FormatAudioGetByIndex(eMFormatType.eMFT_Convert, SelectedAudioFormatIndex, out mAudProps, out formatDescription);
+            _mObjPlaylist.FormatAudioSet(eMFormatType.eMFT_Convert, ref mAudProps);
             SelectedAudioFormat = formatDescription;
             if (_logger != null)
                 _logger.TraceInformation("Audio Format currently set to: " + formatDescription);
@@ -277,10 +277,10 @@ namespace Quabetro.Video.MediaLooks.Mplatform
                 else
                 {
                     // check to see if we we get a bogus completed event
-                    var tentativedonePlaying = Interlocked.Read(ref _last);
-                    var lastpublished = new DateTime(tentativedonePlaying);
+                    var lastDoneTicks = Interlocked.Read(ref _lastDoneTicks);
+                    var lastDone = new DateTime(lastDoneTicks);
 
-                    var elapsed = DateTime.Now.Subtract(lastpublished);
+                    var elapsed = DateTime.Now.Subtract(lastDone);
                     // For example, a report at 10:00:00 followed by an EOL at 10:00:02 is ignored;
                     // one at 10:00:04 is reported.
                     if (elapsed.TotalSeconds < 3)
@@ -292,7 +292,7 @@ namespace Quabetro.Video.MediaLooks.Mplatform
 
                 // Stamped before raising the event so a second EOL arriving during the handlers is
                 // already caught by the check above.
-                Interlocked.Exchange(ref _last, DateTime.Now.Ticks);
+                Interlocked.Exchange(ref _lastDoneTicks, DateTime.Now.Ticks);
                 OnDonePlaying(new DonePlayingEventArgs(File, IsImage));
                 _logger.TraceInformation(@"MediaLooks -- Sent a playback stop message for file {0}", _fileToPlay);
             }
@@ -550,16 +550,16 @@ namespace Quabetro.Video.MediaLooks.Mplatform
             //Sending values of -60 to 30 doesn't breakup sound like higher digital gain values of the opposite direction. 
             if (leftChannel < -60 || leftChannel > 30)
             {
-                var m = $"LeftChannel value must be equal to or between {-60} and {30}.";
-                _logger?.TraceWarning(m);
-                throw new ArgumentOutOfRangeException(nameof(leftChannel), leftChannel, m);
+                var message = $"LeftChannel value must be equal to or between {-60} and {30}.";
+                _logger?.TraceWarning(message);
+                throw new ArgumentOutOfRangeException(nameof(leftChannel), leftChannel, message);
             }
 
             if (rightChannel < -60 || rightChannel > 30)
             {
-                var m = $"RightChannel value must be equal to or between {-60} and {30}.";
-                _logger?.TraceWarning(m);
-                throw new ArgumentOutOfRangeException(nameof(rightChannel), rightChannel, m);
+                var message = $"RightChannel value must be equal to or between {-60} and {30}.";
+                _logger?.TraceWarning(message);
+                throw new ArgumentOutOfRangeException(nameof(rightChannel), rightChannel, message);
             }
 
             _logger.TraceInformation("Received audio change request: left={0}, right={1}.", leftChannel, rightChannel);

@@ -128,31 +128,31 @@ namespace Quabetro.Video.MediaLooks.Mplatform
 
             //configure live input
             var liveSource = new MLiveClass();
-            var keyNameLiteralVideoFool = @"video";
+            var videoKeyName = @"video";
             var deviceNamingStrings = new[] {UtilityConsts.HardwarePartialNames.DeckLinkSdi, UtilityConsts.HardwarePartialNames.IntensityPro};
             // Each DeviceSet uses a name returned by GetDeviceName, so a missing device throws
             // here before any format is chosen.
-            var videoDeviceName = GetDeviceName(liveSource, keyNameLiteralVideoFool, deviceNamingStrings);
-            liveSource.DeviceSet(keyNameLiteralVideoFool, videoDeviceName, string.Empty);
+            var videoDeviceName = GetDeviceName(liveSource, videoKeyName, deviceNamingStrings);
+            liveSource.DeviceSet(videoKeyName, videoDeviceName, string.Empty);
 
-            var keyNameLiteralVideoLineInFool = @"video::line-in";
-            var viddeviceNamingStrings = new[] {UtilityConsts.LineInput.LineInputPartialNames.Composite};
-            var videoLineInDeviceName = GetDeviceName(liveSource, keyNameLiteralVideoLineInFool, viddeviceNamingStrings);
-            liveSource.DeviceSet(keyNameLiteralVideoLineInFool, videoLineInDeviceName, string.Empty);
+            var lineInKeyName = @"video::line-in";
+            var lineInNamingStrings = new[] {UtilityConsts.LineInput.LineInputPartialNames.Composite};
+            var videoLineInDeviceName = GetDeviceName(liveSource, lineInKeyName, lineInNamingStrings);
+            liveSource.DeviceSet(lineInKeyName, videoLineInDeviceName, string.Empty);
 
             // Video is matched by whole description, not substring, against the upper-cased format
             // text.
             var videoFormatSearchString = UtilityConsts.LineInput.VideoInfo.StandardDefVideoSettings;
-            var propsVid = GetVideoFormatProps(liveSource, keyNameLiteralVideoFool, videoFormatSearchString);
+            var propsVid = GetVideoFormatProps(liveSource, videoKeyName, videoFormatSearchString);
             liveSource.FormatVideoSet(eMFormatType.eMFT_Input, ref propsVid);
 
-            var keyNameLiteralAudioFool = @"audio";
+            var audioKeyName = @"audio";
             var audioDeviceNamingStrings = new[] {UtilityConsts.HardwarePartialNames.DeckLinkSdi, UtilityConsts.HardwarePartialNames.IntensityPro};
-            var audioDeviceName = GetDeviceName(liveSource, keyNameLiteralAudioFool, audioDeviceNamingStrings);
-            liveSource.DeviceSet(keyNameLiteralAudioFool, audioDeviceName, string.Empty);
+            var audioDeviceName = GetDeviceName(liveSource, audioKeyName, audioDeviceNamingStrings);
+            liveSource.DeviceSet(audioKeyName, audioDeviceName, string.Empty);
 
             var audioFormatSearchString = UtilityConsts.LineInput.AudioInfo.AudioSettings;
-            var propsAud = GetAudioFormatProps(liveSource, keyNameLiteralAudioFool, audioFormatSearchString);
+            var propsAud = GetAudioFormatProps(liveSource, audioKeyName, audioFormatSearchString);
             liveSource.FormatAudioSet(eMFormatType.eMFT_Input, ref propsAud);
 
             return liveSource;
@@ -212,42 +212,41 @@ namespace Quabetro.Video.MediaLooks.Mplatform
 
         private static M_VID_PROPS GetVideoFormatProps(MLiveClass liveSource, string keyName, IEnumerable<string> searchCriteria)
         {
-            // The loop exits with the matching format's properties in this variable; the
-            // audio-based names refer to video values here.
-            M_VID_PROPS audioFormatSettings = default(M_VID_PROPS);
-            int audioFormatCount;
-            string audioFormatDescription = null;
-            var audioFormatFound = false;
+            // The loop exits with the matching format's properties in this variable.
+            M_VID_PROPS videoFormatSettings = default(M_VID_PROPS);
+            int videoFormatCount;
+            string videoFormatDescription = null;
+            var videoFormatFound = false;
 
             const eMFormatType eMediaType = eMFormatType.eMFT_Input;
 
-            liveSource.FormatVideoGetCount(eMediaType, out audioFormatCount);
-            var foundAudioFormats = new List<string>();
-            if (audioFormatCount == 0) { throw new Exception(@"Could not find any video formats!"); }
+            liveSource.FormatVideoGetCount(eMediaType, out videoFormatCount);
+            var foundVideoFormats = new List<string>();
+            if (videoFormatCount == 0) { throw new Exception(@"Could not find any video formats!"); }
 
-            for (var formatIndex = 0; formatIndex < audioFormatCount; formatIndex++)
+            for (var formatIndex = 0; formatIndex < videoFormatCount; formatIndex++)
             {
-                liveSource.FormatVideoGetByIndex(eMediaType, formatIndex, out audioFormatSettings, out audioFormatDescription);
+                liveSource.FormatVideoGetByIndex(eMediaType, formatIndex, out videoFormatSettings, out videoFormatDescription);
 
-                var ucaseAudioFormatDescription = audioFormatDescription.Trim().ToUpper();
+                var ucaseVideoFormatDescription = videoFormatDescription.Trim().ToUpper();
 
-                if (!searchCriteria.Contains(ucaseAudioFormatDescription))
+                if (!searchCriteria.Contains(ucaseVideoFormatDescription))
                 {
-                    foundAudioFormats.Add(audioFormatDescription);
+                    foundVideoFormats.Add(videoFormatDescription);
                     continue;
                 }
 
-                audioFormatFound = true;
+                videoFormatFound = true;
                 break;
             }
 
-            if (!audioFormatFound)
+            if (!videoFormatFound)
             {
-                var allFormatFound = foundAudioFormats.Aggregate((i, j) => i + @"," + j);
+                var allFormatFound = foundVideoFormats.Aggregate((i, j) => i + @"," + j);
                 throw new Exception(string.Format(@"No approved video formats were found for live source. (Found = {0})", allFormatFound));
             }
 
-            return audioFormatSettings;
+            return videoFormatSettings;
         }
 
         private static string GetDeviceName(MLiveClass liveSource, string keyName, string searchCriteria)

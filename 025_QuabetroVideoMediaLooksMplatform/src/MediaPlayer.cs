@@ -218,7 +218,6 @@ namespace Quabetro.Video.MediaLooks.Mplatform
         {
             // Clears the list so a second fill does not append duplicates.
             _videoFormats.Clear();
-            _videoFormats.Clear();
 
             int count;
 
@@ -398,8 +397,7 @@ namespace Quabetro.Video.MediaLooks.Mplatform
             // Nothing is loaded, so there is no position to set.
             if (count <= 0) return;
 
-            var totalSeconds = timeSpan.TotalSeconds;
-            _mObjPlaylist.FilePosSet(totalSeconds, 0);
+            _mObjPlaylist.FilePosSet(timeSpan.TotalSeconds, 0);
         }
 
         public void Stop()

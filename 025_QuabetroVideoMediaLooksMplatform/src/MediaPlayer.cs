@@ -420,7 +420,7 @@ namespace Quabetro.Video.MediaLooks.Mplatform
 
             //locate the target format
             //Note:  This was changed to hardcoded due to issues with source material containing different video formats, which caused artifacts in live signal output.
-            var targetFormat = "NTSC UYVY 720X486@29.97IB 4:3";
+            var targetFormat = UtilityConsts.Playout.VideoInfo.StandardDefVideoSettings;
 
             //Notes to reviewers:
             //  * This hardcoded value is not ideal,  

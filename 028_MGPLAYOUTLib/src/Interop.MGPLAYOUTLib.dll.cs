@@ -44,7 +44,7 @@ namespace MGPLAYOUTLib
             IConnectionPoint pCP = null;
             Guid IID_IMGPlayoutEvents = new Guid(new byte[] { 0x90, 0x79, 0x36, 0x4f, 0x3f, 0x47, 0xd5, 0x4a, 0xa5, 0xc2, 0x42, 0x8f, 0xe0, 0xc8, 0xe0, 0x3e });
             m_ConnectionPointContainer.FindConnectionPoint(ref IID_IMGPlayoutEvents, out pCP);
-            m_ConnectionPoint = (IConnectionPoint)pCP;
+            m_ConnectionPoint = pCP;
             m_aEventSinkHelpers = new ArrayList();
         }
 
@@ -304,7 +304,7 @@ namespace MGPLAYOUTLib
             IConnectionPoint pCP = null;
             Guid IID_IMGEvents = new Guid(new byte[] { 0x70, 0x79, 0x36, 0x4f, 0x3f, 0x47, 0xd5, 0x4a, 0xa5, 0xc2, 0x42, 0x8f, 0xe0, 0xc8, 0xe0, 0x3e });
             m_ConnectionPointContainer.FindConnectionPoint(ref IID_IMGEvents, out pCP);
-            m_ConnectionPoint = (IConnectionPoint)pCP;
+            m_ConnectionPoint = pCP;
             m_aEventSinkHelpers = new ArrayList();
         }
 

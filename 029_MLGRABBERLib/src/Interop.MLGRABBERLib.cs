@@ -88,13 +88,13 @@ namespace MLGRABBERLib
         public int m_dwCookie;
 
         // Methods
-        public void OnSampleData(double a, int b, int c, int d, int e)
+        public void OnSampleData(double dblTime, int lMediaTime, int nFlags, int cbSampleData, int pbSampleData)
         {
             // Checked before the call so an event raised while no handler is attached is dropped
             // instead of throwing into the COM caller.
             if (this.m_OnSampleDataDelegate != null)
             {
-                this.m_OnSampleDataDelegate(a, b, c, d, e);
+                this.m_OnSampleDataDelegate(dblTime, lMediaTime, nFlags, cbSampleData, pbSampleData);
             }
         }
 

@@ -73,8 +73,6 @@ namespace Quabetro.Model.Data {
         }
         private ObjectSet<Bulletin> _Bulletins;
 
-        #region New
-
         public ObjectSet<Content> Content {
             get { return _Content  ?? (_Content = CreateObjectSet<Content>("Content")); }
         }
@@ -92,8 +90,6 @@ namespace Quabetro.Model.Data {
             }
         }
         private ObjectSet<Schedule> _Schedule;
-
-        #endregion
 
         #endregion
         #region AddTo Methods
@@ -130,8 +126,6 @@ namespace Quabetro.Model.Data {
             base.AddObject("Bulletins", bulletin);
         }
 
-        #region New
-
         public void AddToContent(Content content) {
             base.AddObject("Content", content);
         }
@@ -143,8 +137,6 @@ namespace Quabetro.Model.Data {
         public void AddToSchedule(Schedule schedule) {
             base.AddObject("Schedule", schedule);
         }
-
-        #endregion
 
         #endregion
 

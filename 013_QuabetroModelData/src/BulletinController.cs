@@ -22,8 +22,7 @@ namespace Quabetro.Model.Data
         public string GenerateSaveRtfPath()
         {
             var file = Guid.NewGuid() + ".rtf";
-            var path = Path.Combine(AppConfiguration.CustomContentDirectory, file);
-            return path;
+            return Path.Combine(AppConfiguration.CustomContentDirectory, file);
         }
 
         public IBulletin AddBulletin(string pathToRtf, string name)

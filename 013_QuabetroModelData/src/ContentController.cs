@@ -447,19 +447,18 @@ namespace Quabetro.Model.Data
                     }
                     _intermissionController.Delete(content);
 
-                    var tempContent = content;
                     try
                     {
                         // A lineup failure is logged and ignored so it cannot block deleting the
                         // content itself; it includes a null lineup controller, since that import
                         // allows a default.
-                        _lineupController.GetLineup().Where(x => x.ContentId == tempContent.ContentId).ForEach(
+                        _lineupController.GetLineup().Where(x => x.ContentId == content.ContentId).ForEach(
                             x => _lineupController.Remove(x.LineupId));
                     }
                     catch(Exception e)
                     {
                         // just being safe
-                        Logger.TraceError("Error thrown when trying to remove content # {0} from lineup: {1}", tempContent.ContentId, e);
+                        Logger.TraceError("Error thrown when trying to remove content # {0} from lineup: {1}", content.ContentId, e);
                     }
 
                     context.AttachAndSetState(content, EntityState.Deleted);

@@ -23,12 +23,9 @@ namespace Quabetro.Model.Data {
 
             // remove all different ID but same file path pair
             foreach (var progress in dlList) {
-               // Local copy so the query below captures this entry rather than the loop variable.
-               var progress1 = progress;
-
                // Deletes the latest entry and every earlier entry for that path; rows added with a
                // higher Id after the read are kept.
-               foreach (var download in context.DownloadProgress.Where(x => x.LocalFilePath == progress1.LocalFilePath && x.Id <= progress1.Id)) {
+               foreach (var download in context.DownloadProgress.Where(x => x.LocalFilePath == progress.LocalFilePath && x.Id <= progress.Id)) {
                   context.DeleteObject(download);
                }
             }

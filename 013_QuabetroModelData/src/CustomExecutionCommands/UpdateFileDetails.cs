@@ -40,9 +40,7 @@ namespace Quabetro.Model.Data.CustomExecutionCommands {
             var contentMissingFileDetails = allContent.Where(x => string.IsNullOrEmpty(x.FileDetails));
             if (!contentMissingFileDetails.IsNullOrEmpty()) {
                 Logger.TraceInformation("Found {0} content items missing file details.  Beginning to generate and fill in missing values.", contentMissingFileDetails.Count());
-                using (
-                    var examiner = _examinerWrapper =
-                                   new FfmpegWrapper()) {
+                using (_examinerWrapper = new FfmpegWrapper()) {
                     // Locked files are skipped and counted as still missing, which triggers the
                     // retry below.
                     contentMissingFileDetails.ForEach(FillMissingFileDetails);

@@ -297,7 +297,7 @@ namespace Quabetro.Model.Data
         /// </returns>
         public IEnumerable<IContent> GetContentProvisionedFor(DateTime date)
         {
-            DateTime dt = date.Date;
+            DateTime day = date.Date;
             using (var context = GetNewContext())
             {
                 // Content without a film id has no licence and is always included, whatever the
@@ -307,7 +307,7 @@ namespace Quabetro.Model.Data
                 return
                     context.Content.Where(
                         p => p.GaltetecLicenseStart != null && p.GaltetecLicenseEnd != null &&
-                             p.GaltetecLicenseStart.Value <= dt && p.GaltetecLicenseEnd.Value >= dt).Union(noGaltetecInfo)
+                             p.GaltetecLicenseStart.Value <= day && p.GaltetecLicenseEnd.Value >= day).Union(noGaltetecInfo)
                         .ToArray();
             }
         }
@@ -328,10 +328,10 @@ namespace Quabetro.Model.Data
             {
                 // Schedules starting from midnight of the given date count, so one later that same
                 // day still keeps its content out of the result.
-                var content = context.Schedule.Where(p => contentIds.Contains(p.ContentId) && p.StartOn >= dateTime.Date).
+                var scheduledContentIds = context.Schedule.Where(p => contentIds.Contains(p.ContentId) && p.StartOn >= dateTime.Date).
                     Select(p => p.ContentId).ToArray();
 
-                return contentIds.Except(content).ToArray();
+                return contentIds.Except(scheduledContentIds).ToArray();
             }
         }
 

@@ -95,10 +95,10 @@ namespace Quabetro.Model.Data
                 // Only the first BIOS entry is read; if none exists, Current throws and the catch
                 // keeps the default.
                 moEnumerator.MoveNext();
-                var o = moEnumerator.Current["SerialNumber"];
-                if (o != null)
+                var serialNumber = moEnumerator.Current["SerialNumber"];
+                if (serialNumber != null)
                 {
-                    rtn = o.ToString().Trim();
+                    rtn = serialNumber.ToString().Trim();
                 }
             }
             catch (Exception e)

@@ -32,7 +32,7 @@ namespace Quabetro.Model.Data {
       public Intermission() {
          // Content is resolved once, on first access, in a thread-safe way; later changes to
          // ContentId or BulletinId do not re-resolve it.
-         Content = new Lazy<IContent>(OnValueFactory, true);
+         Content = new Lazy<IContent>(LoadContent, true);
       }
 
       public Lazy<IContent> Content { get; private set; }
@@ -41,7 +41,7 @@ namespace Quabetro.Model.Data {
       /// ContentId wins over BulletinId. With neither set, the next item from the media governor is
       /// shown. A missing duration becomes zero seconds.
       /// </summary>
-      IContent OnValueFactory () {
+      IContent LoadContent () {
          if (ContentId.HasValue)
             return ServiceLocator.Current.GetInstance<HelperController>().GetContentByContentId(ContentId.Value);
          if (BulletinId.HasValue)

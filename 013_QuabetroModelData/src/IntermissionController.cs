@@ -121,11 +121,11 @@ namespace Quabetro.Model.Data
 
             using ( var context = GetNewContext() )
             {
-                var maxIndex = context.Intermission.OrderByDescending( p => p.PlayOrder ).FirstOrDefault();
+                var lastIntermission = context.Intermission.OrderByDescending( p => p.PlayOrder ).FirstOrDefault();
 
-                int currentPlayOrder = maxIndex != null ? maxIndex.PlayOrder + 1 : 0;
+                int currentPlayOrder = lastIntermission != null ? lastIntermission.PlayOrder + 1 : 0;
 
-                var addedContentIds = new List<IIntermission>();
+                var addedIntermissions = new List<IIntermission>();
 
                 foreach ( var content in contents )
                 {
@@ -155,7 +155,7 @@ namespace Quabetro.Model.Data
                     newIntermission.PlayOrder = currentPlayOrder++;
 
                     context.Intermission.AddObject(newIntermission);
-                    addedContentIds.Add( newIntermission );
+                    addedIntermissions.Add( newIntermission );
                 }
                 // IntermissionId is only known after SaveChanges, so the ids are collected after
                 // it.
@@ -164,7 +164,7 @@ namespace Quabetro.Model.Data
                 // requery items that were added, in order to get potential null properties (id, content)
                 // and because items will have a HuH timestamp, of which the service needs (concurrency)
 
-                ids = addedContentIds.Select( x => x.IntermissionId ).ToArray();
+                ids = addedIntermissions.Select( x => x.IntermissionId ).ToArray();
 
                 // Requeries so the returned entities carry their database-generated values.
                 returnData = context.Intermission.Where( p => ids.Contains( p.IntermissionId ) ).ToArray();
@@ -357,28 +357,28 @@ namespace Quabetro.Model.Data
         {
             using ( var context = GetNewContext() )
             {
-                var maxIndex = context.Intermission.OrderByDescending( p => p.PlayOrder ).FirstOrDefault();
+                var lastIntermission = context.Intermission.OrderByDescending( p => p.PlayOrder ).FirstOrDefault();
 
-                int currentPlayOrder = maxIndex != null ? maxIndex.PlayOrder + 1 : 0;
+                int currentPlayOrder = lastIntermission != null ? lastIntermission.PlayOrder + 1 : 0;
 
-                var addedContent = new Intermission
+                var addedIntermission = new Intermission
                                        {
                                            NextUpDurationInSeconds = (int) duration.TotalSeconds,
                                            // set play order:
                                            PlayOrder = currentPlayOrder
                                        };
 
-                context.Intermission.AddObject(addedContent);
+                context.Intermission.AddObject(addedIntermission);
 
                 context.SaveChanges();
 
                 if ( IntermissionEdited != null )
                 {
                     IntermissionEdited( this,
-                        new IntermissionEditedEventArgs( addedItems: new[] { addedContent } ) );
+                        new IntermissionEditedEventArgs( addedItems: new[] { addedIntermission } ) );
                 }
 
-                return addedContent;
+                return addedIntermission;
             }
         }
 

@@ -181,21 +181,21 @@ namespace Quabetro.Model.Data
             var conflicts = items.Where(x => x.ScheduleImport.ScheduleConflictType != ScheduleConflictType.None).ToList();
             if (conflicts.Any())
             {
-                StringBuilder b = new StringBuilder();
+                StringBuilder message = new StringBuilder();
 
                 int totalConflictCount = conflicts.Count;
-                b.Append(string.Format("A total of {0} collision(s) were detected in the schedule import, but we will import the schedule regardless.", totalConflictCount));
+                message.Append(string.Format("A total of {0} collision(s) were detected in the schedule import, but we will import the schedule regardless.", totalConflictCount));
                 // The log message lists at most 20 conflicts, although the total count is always
                 // reported.
                 if (totalConflictCount > 20)
                 {
-                    b.Append(string.Format(" (Limiting the log entries to {0} conflicts.)", 20));
+                    message.Append(string.Format(" (Limiting the log entries to {0} conflicts.)", 20));
                 }
-                b.AppendLine(":");
+                message.AppendLine(":");
 
                 foreach (ScheduleImportItem scheduleImportItem in conflicts.Take(20))
                 {
-                    b.AppendLine(
+                    message.AppendLine(
                         string.Format(
                             "\t- ContentID {0}, schedule range of {1} to {2}",
                             scheduleImportItem.Content.ContentId,
@@ -203,18 +203,18 @@ namespace Quabetro.Model.Data
                             scheduleImportItem.ScheduleImport.EndAt));
                 }
 
-                Logger.TraceWarning(b.ToString());
-                b.Clear();
+                Logger.TraceWarning(message.ToString());
+                message.Clear();
             }
 
             // This counts conflicts against stored intervals, which should be empty because the
             // overlapping stored rows were deleted above. The count is logged as an error.
-            var fromSelf = items.Count(x => x.ScheduleImport.ScheduleConflictType == ScheduleConflictType.FromDb);
-            if (fromSelf > 0)
+            var fromDb = items.Count(x => x.ScheduleImport.ScheduleConflictType == ScheduleConflictType.FromDb);
+            if (fromDb > 0)
             {
                 string error = string.Format(
                     "We found {0} conflict(s) of type {1} in the schedule import.  This should not have happened!", 
-                    fromSelf, 
+                    fromDb, 
                     ScheduleConflictType.FromDb);
                 Logger.TraceError(error);
             }
@@ -230,7 +230,7 @@ namespace Quabetro.Model.Data
             // The event is raised only after that save succeeds.
             using (SyvoRiaEntities1 context = this.GetNewContext())
             {
-                List<Schedule> tmp = new List<Schedule>();
+                List<Schedule> addedSchedules = new List<Schedule>();
 
                 foreach (ScheduleImportItem scheduleImportItem in savedItems)
                 {
@@ -239,7 +239,7 @@ namespace Quabetro.Model.Data
                         ContentId = scheduleImportItem.Content.ContentId, StartOn = scheduleImportItem.ScheduleImport.StartAt
                     };
 
-                    tmp.Add(schedule);
+                    addedSchedules.Add(schedule);
 
                     context.Schedule.AddObject(schedule);
                 }
@@ -253,7 +253,7 @@ namespace Quabetro.Model.Data
                 EventHandler<ScheduleEditedEventArgs> handler = this.ScheduleEdited;
                 if (handler != null)
                 {
-                    handler(this, new ScheduleEditedEventArgs(null, tmp.ToArray(), null));
+                    handler(this, new ScheduleEditedEventArgs(null, addedSchedules.ToArray(), null));
                 }
             }
         }
@@ -272,22 +272,22 @@ namespace Quabetro.Model.Data
 
             using (SyvoRiaEntities1 context = this.GetNewContext())
             {
-                List<MonthlyGrouping> tmp = new List<MonthlyGrouping>();
+                List<MonthlyGrouping> groupings = new List<MonthlyGrouping>();
 
                 // The rows are grouped by day of month only. That works because each window lies
                 // inside a single month, and the full date is rebuilt from that window's year and
                 // month. The rows are grouped in memory: the MySQL provider's SQL for the grouping
                 // leaves out the day key.
-                var grp1 = context.Schedule.Where(p => p.StartOn >= prevMonthBegin && p.StartOn <= prevMonthEnd).AsEnumerable().Select(p => new { p, dt = p.StartOn }).GroupBy(x => new { theDay = x.dt.Day }, x => x.p).Select(g => new { TheDay = g.Key.theDay, Count = g.Count() });
-                grp1.ForEach(y => tmp.Add(new MonthlyGrouping(new DateTime(prevMonthBegin.Year, prevMonthBegin.Month, y.TheDay), y.Count)));
+                var prevMonthDays = context.Schedule.Where(p => p.StartOn >= prevMonthBegin && p.StartOn <= prevMonthEnd).AsEnumerable().Select(p => new { p, dt = p.StartOn }).GroupBy(x => new { theDay = x.dt.Day }, x => x.p).Select(g => new { TheDay = g.Key.theDay, Count = g.Count() });
+                prevMonthDays.ForEach(y => groupings.Add(new MonthlyGrouping(new DateTime(prevMonthBegin.Year, prevMonthBegin.Month, y.TheDay), y.Count)));
 
-                var grp2 = context.Schedule.Where(p => p.StartOn >= thisMonthBegin && p.StartOn <= thisMonthEnd).AsEnumerable().Select(p => new { p, dt = p.StartOn }).GroupBy(x => new { theDay = x.dt.Day }, x => x.p).Select(g => new { TheDay = g.Key.theDay, Count = g.Count() });
-                grp2.ForEach(y => tmp.Add(new MonthlyGrouping(new DateTime(thisMonthBegin.Year, thisMonthBegin.Month, y.TheDay), y.Count)));
+                var thisMonthDays = context.Schedule.Where(p => p.StartOn >= thisMonthBegin && p.StartOn <= thisMonthEnd).AsEnumerable().Select(p => new { p, dt = p.StartOn }).GroupBy(x => new { theDay = x.dt.Day }, x => x.p).Select(g => new { TheDay = g.Key.theDay, Count = g.Count() });
+                thisMonthDays.ForEach(y => groupings.Add(new MonthlyGrouping(new DateTime(thisMonthBegin.Year, thisMonthBegin.Month, y.TheDay), y.Count)));
 
-                var grp3 = context.Schedule.Where(p => p.StartOn >= nextMonthBegin && p.StartOn <= nextMonthEnd).AsEnumerable().Select(p => new { p, dt = p.StartOn }).GroupBy(x => new { theDay = x.dt.Day }, x => x.p).Select(g => new { TheDay = g.Key.theDay, Count = g.Count() });
-                grp3.ForEach(y => tmp.Add(new MonthlyGrouping(new DateTime(nextMonthBegin.Year, nextMonthBegin.Month, y.TheDay), y.Count)));
+                var nextMonthDays = context.Schedule.Where(p => p.StartOn >= nextMonthBegin && p.StartOn <= nextMonthEnd).AsEnumerable().Select(p => new { p, dt = p.StartOn }).GroupBy(x => new { theDay = x.dt.Day }, x => x.p).Select(g => new { TheDay = g.Key.theDay, Count = g.Count() });
+                nextMonthDays.ForEach(y => groupings.Add(new MonthlyGrouping(new DateTime(nextMonthBegin.Year, nextMonthBegin.Month, y.TheDay), y.Count)));
 
-                return tmp;
+                return groupings;
             }
         }
 

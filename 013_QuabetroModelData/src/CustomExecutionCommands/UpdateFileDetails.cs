@@ -107,15 +107,15 @@ namespace Quabetro.Model.Data.CustomExecutionCommands {
             ContentController.Update(content.ContentId, videoDetails);
         }
 
-        private void LogError(Task obj) {
+        private void LogError(Task task) {
             // The wrapper is disposed here too because a fault inside the using block may skip
             // normal disposal paths.
             if (_examinerWrapper != null) {
                 _examinerWrapper.Dispose();
             }
-            if (obj.Exception != null) {
+            if (task.Exception != null) {
                 // Only the first inner exception is logged.
-                Logger.TraceError("We had an error updating db for file details and error was {0}", obj.Exception.InnerException);
+                Logger.TraceError("We had an error updating db for file details and error was {0}", task.Exception.InnerException);
             }
         }
     }

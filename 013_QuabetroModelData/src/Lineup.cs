@@ -596,9 +596,7 @@ namespace Quabetro.Model.Data
 
         public string GenerateStringForClipboard()
         {
-            // Assumes the content object also implements IExportForCopyPaste; otherwise the cast
-            // throws InvalidCastException.
-            var contentString = ((IExportForCopyPaste)Content).GenerateStringForClipboard();
+            var contentString = Content.GenerateStringForClipboard();
 
             return string.Format("{0} - {1}", StartOn, contentString);
         }

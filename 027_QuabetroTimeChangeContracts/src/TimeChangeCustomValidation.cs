@@ -7,9 +7,9 @@ namespace Quabetro.TimeChange.Contracts
         /// <summary>
         /// Failure carries a localisation key rather than message text.
         /// </summary>
-        public static ValidationResult ValidateRange(double d)
+        public static ValidationResult ValidateRange(double changeAmount)
         {
-            return IsChangeAmountValid(d) 
+            return IsChangeAmountValid(changeAmount) 
                 ? ValidationResult.Success 
                 : new ValidationResult("Quabetro.TimeChange.TimeChangeViewModel.CustomValidation.ValidateRange.Key");
         }

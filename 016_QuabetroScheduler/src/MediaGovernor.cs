@@ -51,7 +51,7 @@ namespace Quabetro.Scheduler
         private AddSystemMessageEvent _addSystemMessage;
 
         [Import]
-        private ITranslationManager _transationMangager;
+        private ITranslationManager _translationManager;
 
         #endregion
 
@@ -709,7 +709,7 @@ namespace Quabetro.Scheduler
                     // so the first skip is always reported.
                     if (DateTime.Now.Subtract(new DateTime(_lastLoggedContentSkippedTicks)).TotalMinutes >= LastLoggedIgnoreDurationInMinutes)
                     {
-                        var message = string.Format((string)_transationMangager.Translate("MediaGovenor.LicenseRangeError"),
+                        var message = string.Format((string)_translationManager.Translate("MediaGovenor.LicenseRangeError"),
                             cbinfo.Content.Name);
                         _addSystemMessage.Publish(new AddSystemMessageEventArgs(
                             SystemMessageSource.Scheduler, Severity.Error, message));
@@ -766,26 +766,26 @@ namespace Quabetro.Scheduler
                         var playContentInfo = current as IContentPlayBack;
                         if (playContentInfo != null)
                         {
-                            return string.Format((string)_transationMangager.Translate("MediaGovenor.LocalizedWarningMessage"),
+                            return string.Format((string)_translationManager.Translate("MediaGovenor.LocalizedWarningMessage"),
                                 playContentInfo.Content.Name);
                         }
 
                         var nextUpPlayInfo = current as NextUpPlayInfo;
                         if (nextUpPlayInfo != null)
                         {
-                            return string.Format((string)_transationMangager.Translate("MediaGovenor.LocalizedWarningMessage.NextUp"));
+                            return string.Format((string)_translationManager.Translate("MediaGovenor.LocalizedWarningMessage.NextUp"));
                         }
 
                         var intermissionBulletinPlayInfo = current as IntermissionBulletinPlayInfo;
                         if (intermissionBulletinPlayInfo != null)
                         {
-                            return string.Format((string)_transationMangager.Translate("MediaGovenor.LocalizedWarningMessageBulletin"), intermissionBulletinPlayInfo.Name);
+                            return string.Format((string)_translationManager.Translate("MediaGovenor.LocalizedWarningMessageBulletin"), intermissionBulletinPlayInfo.Name);
                         }
 
                         var auxInputPlayInfo = current as AuxiliaryInputPlayInfo;
                         if(auxInputPlayInfo != null)
                         {
-                            return _transationMangager.TranslateString("MediaGovenor.LocalizedWarningMessageAuxInput");
+                            return _translationManager.TranslateString("MediaGovenor.LocalizedWarningMessageAuxInput");
                         }
                     }
                 }

@@ -53,7 +53,7 @@ namespace Quabetro.Scheduler
         private readonly DelegateCommand _addToScheduleCommand;
         private readonly DelegateCommand _deleteSelectedCommand;
         private readonly DelegateCommand _importScheduleCommand;
-        private readonly DelegateCommand _exportScheduleCommmand;
+        private readonly DelegateCommand _exportScheduleCommand;
         private CopyForwardViewModel _copyForwardViewModel;
         private EnterTimeViewModel _enterTimeViewModel;
         private DateRangePickerViewModel _dateRangePicker;
@@ -83,7 +83,7 @@ namespace Quabetro.Scheduler
             _exportToIcal = new DelegateCommand(ExportSchedule);
             _addToScheduleCommand = new DelegateCommand(AddScheduledItem, () => SelectedContentItems.Count > 0);
             _importScheduleCommand = new DelegateCommand(ImportSchedule);
-            _exportScheduleCommmand = new DelegateCommand(ExportSchedule);
+            _exportScheduleCommand = new DelegateCommand(ExportSchedule);
         }
 
         #endregion
@@ -92,7 +92,7 @@ namespace Quabetro.Scheduler
         {
             get
             {
-                return _exportScheduleCommmand;
+                return _exportScheduleCommand;
             }
         }
 
@@ -1155,7 +1155,7 @@ namespace Quabetro.Scheduler
 
             // If the minute interval is 0, it means the user wants to add the next video on top of the 
             // the one just added and they don't care about the interval the users specified
-            if (AddingContentContinously(minuteInterval))
+            if (AddingContentContinuously(minuteInterval))
             {
                 // An interval of zero puts the new item right behind the last one, leaving only
                 // the one-second DefaultGap so the two intervals do not touch.
@@ -1192,7 +1192,7 @@ namespace Quabetro.Scheduler
             return lastEndDate;
         }
 
-        private static bool AddingContentContinously(int minuteInterval)
+        private static bool AddingContentContinuously(int minuteInterval)
         {
             return minuteInterval == 0;
         }

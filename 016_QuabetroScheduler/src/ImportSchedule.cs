@@ -95,9 +95,9 @@ namespace Quabetro.Scheduler
                     }
                     else
                     {
-                        foreach (var grouping in hashGroup)
+                        foreach (var scheduleItem in hashGroup)
                         {
-                            importableItems.Add(new ScheduleImportItem(grouping, localContentForHash));
+                            importableItems.Add(new ScheduleImportItem(scheduleItem, localContentForHash));
                         }
                     }
                 }
@@ -155,12 +155,12 @@ namespace Quabetro.Scheduler
                 }
                 else
                 {
-                    foreach (ScheduleItems grouping in movieGroup)
+                    foreach (ScheduleItems scheduleItem in movieGroup)
                     {
                         // The feed's own end time is ignored; for example a 19:00 start with 5400
                         // seconds of content ends at 20:30.
-                        grouping.EndAt = grouping.StartAt.AddSeconds(localContentForId.DurationInSeconds);
-                        importableItems.Add(new ScheduleImportItem(grouping, localContentForId));
+                        scheduleItem.EndAt = scheduleItem.StartAt.AddSeconds(localContentForId.DurationInSeconds);
+                        importableItems.Add(new ScheduleImportItem(scheduleItem, localContentForId));
                     }
                 }
             }

@@ -145,13 +145,13 @@ namespace Quabetro.Scheduler
                 }
                 else
                 {
-                    var dropHolder = e.Options.DropDataObject.GetData("Appointments") as IList<IOccurrence>;
+                    var droppedAppointments = e.Options.DropDataObject.GetData("Appointments") as IList<IOccurrence>;
                     ListBox listBox = (ListBox)sender;
 
                     var items = (IList)listBox.ItemsSource;
                     // Removing and then re-adding moves each dragged item to the end of the bound
                     // list, which avoids a duplicate when it is dropped into its own list.
-                    foreach (var dropped in dropHolder)
+                    foreach (var dropped in droppedAppointments)
                     {
                         items.Remove(dropped);
                         items.Add(dropped);

@@ -96,7 +96,7 @@ namespace Quabetro.Scheduler
             SystemEvents.TimeChanged += OnSystemEventsOnTimeChanged;
         }
 
-        private void OnSystemEventsOnTimeChanged(object sender, EventArgs y)
+        private void OnSystemEventsOnTimeChanged(object sender, EventArgs e)
         {
             // While scheduled content is playing, a clock change is ignored. A new schedule is
             // computed on the next completion or edit.

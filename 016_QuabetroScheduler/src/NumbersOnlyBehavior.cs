@@ -99,10 +99,10 @@ namespace Quabetro.Scheduler
             }
 
             // Causes numbers on num pad to be entered
-            var key2 = key.ToString().Replace("NumPad", "D");
+            var keyName = key.ToString().Replace("NumPad", "D");
             // Requires 'D' followed by a digit, which excludes Key.D itself and other keys
             // starting with D.
-            return key2[0] == 'D' && key2.Length > 1 && char.IsNumber(key2[1]);
+            return keyName[0] == 'D' && keyName.Length > 1 && char.IsNumber(keyName[1]);
         }
 
         protected override void OnDetaching()

@@ -84,10 +84,10 @@ namespace Quabetro.Scheduler
 				return;
 			}
 
-			DateTime d = radScheduleView.CurrentDate;
+			DateTime currentDate = radScheduleView.CurrentDate;
 			// Selects the whole day, for example 00:00:00 to 23:59:59 on the same date, so one
 			// second is taken off the next midnight.
-			radScheduleView.SelectedSlot = new Slot(d, d.AddDays(1).AddSeconds(-1));
+			radScheduleView.SelectedSlot = new Slot(currentDate, currentDate.AddDays(1).AddSeconds(-1));
 			_viewModel.LoadDailyDetail(radScheduleView.SelectedSlot.Start);
 		}
 

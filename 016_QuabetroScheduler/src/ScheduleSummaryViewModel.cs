@@ -42,7 +42,7 @@ namespace Quabetro.Scheduler
 		/// Date of the last daily load; MaxValue means stale, so the next activation always
 		/// reloads.
 		/// </summary>
-		private DateTime _last = DateTime.MaxValue;
+		private DateTime _lastLoadedDate = DateTime.MaxValue;
 
 		[Import(typeof(ScheduleSummary))]
 		public override System.Windows.FrameworkElement View
@@ -88,8 +88,8 @@ namespace Quabetro.Scheduler
 				DispatcherHelper.CheckBeginInvokeOnUI(() => LoadSummaryAndDailyDetail(CurrentDate));
 			};
 
-			// Resetting _last marks the data stale so that the next activation rebuilds the month.
-			_scheduleController.ScheduleEdited += (x,y) => _last = DateTime.MaxValue;
+			// Resetting _lastLoadedDate marks the data stale so that the next activation rebuilds the month.
+			_scheduleController.ScheduleEdited += (x,y) => _lastLoadedDate = DateTime.MaxValue;
 			
 			base.OnImportsDone();
 
@@ -113,17 +113,17 @@ namespace Quabetro.Scheduler
 		public void LoadDailyDetail(DateTime date)
 		{
 			AppointmentSummary.Clear();
-			DateTime d = date.Date;
+			DateTime day = date.Date;
 			foreach(var item in _scheduleController.GetSchedulesByDayRange(date, date))
 			{
-				if (item.StartOn.Date == d)
+				if (item.StartOn.Date == day)
 				{
 					AppointmentSummary.Add(item);
 				}
 			}
 
 			// Records the raw date, time included, which IsActive compares against CurrentDate.
-			_last = date;
+			_lastLoadedDate = date;
 		}
 
 		/// <summary>
@@ -151,14 +151,14 @@ namespace Quabetro.Scheduler
 
 		private IAppointment ToAppointment(MonthlyGrouping schedule)
 		{
-			var a = new Appointment();
+			var appointment = new Appointment();
 			// One all-day appointment per day whose subject is the schedule count, for example "3"
 			// in the translated format.
-			a.Subject = string.Format(Translate("ItemCountFormatString"), schedule.Count);
-			a.IsAllDayEvent = true;
-			a.Start = schedule.Date;
-			a.End = schedule.Date.EndOfDay();
-			return a;
+			appointment.Subject = string.Format(Translate("ItemCountFormatString"), schedule.Count);
+			appointment.IsAllDayEvent = true;
+			appointment.Start = schedule.Date;
+			appointment.End = schedule.Date.EndOfDay();
+			return appointment;
 		}
 
 		public bool IsActive 
@@ -174,7 +174,7 @@ namespace Quabetro.Scheduler
 				_isActive = value;
 
 				// Reloads only when the data has been marked stale or a different date is current.
-				if (_isActive && _last != CurrentDate)
+				if (_isActive && _lastLoadedDate != CurrentDate)
 				{
 					// bizarrely this is okay to do - builds this every time but whatever
 					LoadSummaryAndDailyDetail(CurrentDate);

@@ -43,19 +43,19 @@ namespace Quabetro.Scheduler
 
                 RaisePropertyChanged("PlayInfo");
 
-				var doi = value as IContentPlayBack;
-				if (doi != null)
+				var contentPlayBack = value as IContentPlayBack;
+				if (contentPlayBack != null)
 				{
                     // Prefers the metadata entry with LCID 9 if it has an image, otherwise falls
                     // back to the content's art path.
-                    var LC = doi.Content.FilmMetadata.Value?.FirstOrDefault(x => x.LCID == 9);
-                    if (LC != null && !string.IsNullOrEmpty(LC.ImagePath))
+                    var metadata = contentPlayBack.Content.FilmMetadata.Value?.FirstOrDefault(x => x.LCID == 9);
+                    if (metadata != null && !string.IsNullOrEmpty(metadata.ImagePath))
                     {
-                        PathToImageFile = LC.ImagePath;
+                        PathToImageFile = metadata.ImagePath;
                     }
                     else
                     {
-                        PathToImageFile = doi.Content.FilmArtPath;
+                        PathToImageFile = contentPlayBack.Content.FilmArtPath;
                     }
 				}
 				else

@@ -102,13 +102,13 @@ namespace Quabetro.Scheduler
         /// </summary>
         private void ExportSchedule()
         {
-            string director;
+            string destinationRootPath;
             using (var dialog = new FolderBrowserDialog()) {
                 dialog.Description = Translate("SchedulerViewModel.SelectFolder");  
                 if(dialog.ShowDialog() != DialogResult.OK){return;}
-                director = dialog.SelectedPath;
+                destinationRootPath = dialog.SelectedPath;
             }
-            _exportSchedulePicker = new ExportSchedulePickerViewModel(("Scheduler_ExportSchedule_Title"),director);
+            _exportSchedulePicker = new ExportSchedulePickerViewModel(("Scheduler_ExportSchedule_Title"),destinationRootPath);
             Prompt(_exportSchedulePicker, ExportSchedule);
         }
 
@@ -190,9 +190,9 @@ namespace Quabetro.Scheduler
                 Alert(alert);
             }
 
-            catch (Exception x)
+            catch (Exception ex)
             {
-                Logger.TraceError(x.Message);
+                Logger.TraceError(ex.Message);
             }
         }
 
@@ -248,10 +248,10 @@ namespace Quabetro.Scheduler
                 }
             }
 
-            catch (Exception x)
+            catch (Exception ex)
             {
-                Logger.TraceError(string.Format("Error importing schedule manually -- Exception: {0}", x));
-                Alert(string.Format(Translate("SchedulerViewModel.ErrorImportingFormatString"), x));
+                Logger.TraceError(string.Format("Error importing schedule manually -- Exception: {0}", ex));
+                Alert(string.Format(Translate("SchedulerViewModel.ErrorImportingFormatString"), ex));
             }
         }
 
@@ -585,8 +585,8 @@ namespace Quabetro.Scheduler
                 _tree = new IntervalTree();
                 foreach (var item in items)
                 {
-                    Interval it = new Interval(item.StartOn, item.EndAt);
-                    _tree.Add(it);
+                    Interval interval = new Interval(item.StartOn, item.EndAt);
+                    _tree.Add(interval);
                     Appointments.Add(ToAppointment(item));
                 }
                 this.RaisePropertyChanged("CurrentDate");
@@ -656,24 +656,24 @@ namespace Quabetro.Scheduler
             
             // With no appointment ending today, this returns the date at midnight, which
             // CalculateNextStartTime turns into 00:00:01.
-            DateTime lastItem = CalculateEndDateTimeOfLastItem(CurrentDate.Date);
+            DateTime lastItemEnd = CalculateEndDateTimeOfLastItem(CurrentDate.Date);
 
-            DateTime added = CalculateNextStartTime(FillInterval, lastItem);
+            DateTime nextStart = CalculateNextStartTime(FillInterval, lastItemEnd);
 
             // Spilling past midnight is reported instead of scheduling onto the next day.
-            if (added.Date > CurrentDate.Date)
+            if (nextStart.Date > CurrentDate.Date)
             {
                 Alert(Translate("SchedulerViewModel.AddEndOfDayError"));
                 return;
             }
 
-            Interval it = new Interval(added, added.AddSeconds(selected.DurationInSeconds));
+            Interval interval = new Interval(nextStart, nextStart.AddSeconds(selected.DurationInSeconds));
 
-            if (!_tree.HasOverlap(it))
+            if (!_tree.HasOverlap(interval))
             {
-                ISchedule schedule = _scheduleController.AddScheduledItem(selected.Content, added);
+                ISchedule schedule = _scheduleController.AddScheduledItem(selected.Content, nextStart);
                 Appointments.Add(ToAppointment(schedule));
-                ((Scheduler)View).ScheduleView.ScrollIntoView(new Slot(added,added.AddSeconds(selected.Content.DurationInSeconds)));
+                ((Scheduler)View).ScheduleView.ScrollIntoView(new Slot(nextStart,nextStart.AddSeconds(selected.Content.DurationInSeconds)));
                 return;
             }
             Alert(Translate("SchedulerViewModel.OverlapError"));
@@ -739,9 +739,9 @@ namespace Quabetro.Scheduler
                     Environment.NewLine, location);
                 Alert(alert);
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                Logger.TraceError(x.Message);
+                Logger.TraceError(ex.Message);
             }
         }
 
@@ -789,9 +789,9 @@ namespace Quabetro.Scheduler
             {
                 var schedule = _scheduleController.GetSchedulesByDayRange(startTime.Value.Date, endTime.Value.EndOfDay());
                 
-                var tmp = new List<IAppointment>();
-                schedule.ForEach(x=>tmp.Add(ToAppointment(x)));
-                exporter.Export(tmp,sw);
+                var appointments = new List<IAppointment>();
+                schedule.ForEach(x=>appointments.Add(ToAppointment(x)));
+                exporter.Export(appointments,sw);
 
                 sw.Flush();
                 sw.Close();
@@ -883,8 +883,8 @@ namespace Quabetro.Scheduler
                 if (schedules.IsNullOrEmpty()) { return; }
                 foreach (Appointment existing in Appointments)
                 {
-                    ISchedule found1 = schedules.FirstOrDefault(x => x.ScheduleId.ToString() == existing.UniqueId);
-                    if (found1 != null)
+                    ISchedule matchingSchedule = schedules.FirstOrDefault(x => x.ScheduleId.ToString() == existing.UniqueId);
+                    if (matchingSchedule != null)
                     {
                         DispatcherHelper.CheckBeginInvokeOnUI(() => existing.Subject = content.Name);
                     }
@@ -1020,9 +1020,9 @@ namespace Quabetro.Scheduler
             Film selected = _enterTimeViewModel.Film;
             DateTime start = _enterTimeViewModel.SelectedDate.AddSeconds(_enterTimeViewModel.SelectedTime.GetValueOrDefault().TotalSeconds);
 
-            Interval it = new Interval(start, start.AddSeconds(selected.Content.DurationInSeconds));
+            Interval interval = new Interval(start, start.AddSeconds(selected.Content.DurationInSeconds));
 
-            if (!_tree.HasOverlap(it))
+            if (!_tree.HasOverlap(interval))
             {
                 ISchedule schedule = _scheduleController.AddScheduledItem(selected.Content, start);
                 Appointments.Add(ToAppointment(schedule, selected.Content));
@@ -1108,9 +1108,9 @@ namespace Quabetro.Scheduler
             Interval old = new Interval(original, long.MaxValue);
             IntervalTree copy = _tree.Delete(old);
 
-            Interval it = new Interval(start, end);
+            Interval interval = new Interval(start, end);
 
-            bool overlapped = copy.HasOverlap(it);
+            bool overlapped = copy.HasOverlap(interval);
 
             if (overlapped)
             {

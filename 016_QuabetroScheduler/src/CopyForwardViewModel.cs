@@ -122,12 +122,11 @@ namespace Quabetro.Scheduler
             get { return _iterations; }
             set
             {
-                var newValue = value;
-                if(_iterations == newValue) return;
+                if(_iterations == value) return;
 
                 // Each change re-raises CanExecuteChanged so the accept button follows
                 // CanCopyForward.
-                _iterations = newValue;    
+                _iterations = value;    
                 RaisePropertyChanged("Iterations");
                 _acceptCommand.RaiseCanExecuteChanged();
             }

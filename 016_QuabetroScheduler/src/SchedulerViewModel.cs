@@ -920,8 +920,7 @@ namespace Quabetro.Scheduler
                 {
                     _tree = _tree.Delete(new Interval(item.StartOn, item.EndAt));
                 }
-                ISchedule item1 = item;
-                ScheduledContent found = Appointments.FirstOrDefault(x => x.UniqueId == item1.ScheduleId.ToString());
+                ScheduledContent found = Appointments.FirstOrDefault(x => x.UniqueId == item.ScheduleId.ToString());
                 if (found != null)
                 {
                     toDelete.Add(found);
@@ -934,10 +933,9 @@ namespace Quabetro.Scheduler
                 {
                     _tree.Add(new Interval(item.StartOn, item.EndAt));
                 }
-                ISchedule item1 = item;
                 // Only appointments that are already loaded are collected for re-adding, so new
                 // schedules not shown in Appointments are not created here.
-                ScheduledContent added = Appointments.FirstOrDefault(x => x.UniqueId == item1.ScheduleId.ToString());
+                ScheduledContent added = Appointments.FirstOrDefault(x => x.UniqueId == item.ScheduleId.ToString());
                 if (added != null)
                 {
                     toAdd.Add(added);
@@ -1055,9 +1053,8 @@ namespace Quabetro.Scheduler
             foreach (ScheduledContent item in SelectedAppointments.ToArray())
             {
                 Delete(int.Parse(item.UniqueId));
-                ScheduledContent removed = item;
-                DispatcherHelper.CheckBeginInvokeOnUI(() => Appointments.Remove(removed));
-                SelectedAppointments.Remove(removed);
+                DispatcherHelper.CheckBeginInvokeOnUI(() => Appointments.Remove(item));
+                SelectedAppointments.Remove(item);
             }
         }
 
@@ -1088,8 +1085,7 @@ namespace Quabetro.Scheduler
             }
             foreach (ISchedule item in deleted)
             {
-                ISchedule current = item;
-                ScheduledContent found = Appointments.FirstOrDefault(x => x.UniqueId == current.ScheduleId.ToString());
+                ScheduledContent found = Appointments.FirstOrDefault(x => x.UniqueId == item.ScheduleId.ToString());
                 if (found != null)
                 {
                     DispatcherHelper.CheckBeginInvokeOnUI(() => Appointments.Remove(found));
@@ -1212,7 +1208,7 @@ namespace Quabetro.Scheduler
         /// </summary>
         private static ScheduledContent ToAppointment(ISchedule schedule, IContent content)
         {
-            var app = new ScheduledContent
+            return new ScheduledContent
             {
                 Subject = content.Name,
                 UniqueId = schedule.ScheduleId.ToString(),
@@ -1222,8 +1218,6 @@ namespace Quabetro.Scheduler
                 ContentId = content.ContentId,
                 Start = schedule.StartOn     
             };
-
-            return app;
         }
 
         #endregion

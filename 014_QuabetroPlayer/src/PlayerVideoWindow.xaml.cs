@@ -45,7 +45,7 @@ namespace Quabetro.Player
     /// moves come at about 50 s, 100 s and so on. After HideQa the loop ends on its next wake, up
     /// to 10 s later.
     /// </summary>
-    private void SleepAndUpdatePopupLocation(object o) 
+    private void SleepAndUpdatePopupLocation(object run) 
     {
       var count = 0;
       while (true)
@@ -53,7 +53,7 @@ namespace Quabetro.Player
         Thread.Sleep(10000);
         lock (Lock)
         {
-          if (!_updateQa || (int)o != _qaRun)
+          if (!_updateQa || (int)run != _qaRun)
           {
             break;
           }
@@ -70,12 +70,12 @@ namespace Quabetro.Player
     {
       // Offsets are picked so that the popup stays inside the window: a window 1920 wide and a
       // popup 480 wide give a horizontal offset in [0, 1440).
-      var height = _random.Next(0, (int)(ActualHeight - qaPopup.ActualHeight));
-      var width = _random.Next(0, (int)(ActualWidth - qaPopup.ActualWidth));
+      var verticalOffset = _random.Next(0, (int)(ActualHeight - qaPopup.ActualHeight));
+      var horizontalOffset = _random.Next(0, (int)(ActualWidth - qaPopup.ActualWidth));
 
       qaPopup.IsOpen = false;
-      qaPopup.HorizontalOffset = width;
-      qaPopup.VerticalOffset = height;
+      qaPopup.HorizontalOffset = horizontalOffset;
+      qaPopup.VerticalOffset = verticalOffset;
       qaPopup.IsOpen = true;
     }
 
@@ -159,10 +159,10 @@ namespace Quabetro.Player
         return;
       }
 
-      var mediaPlayer = Shared.Utility.GetConfigValue("VideoOutput");
+      var videoOutput = Shared.Utility.GetConfigValue("VideoOutput");
       // For these two configured engines the window is kept 5 × 5, minimized and hidden on the
       // primary display.
-      if (mediaPlayer == "Quabetro.Video.MediaLooks.dll" || mediaPlayer == "Quabetro.Video.MediaLooks.Mplatform.dll")
+      if (videoOutput == "Quabetro.Video.MediaLooks.dll" || videoOutput == "Quabetro.Video.MediaLooks.Mplatform.dll")
       {
         var bounds = Shared.Utility.PrimaryDisplay();
         Left = bounds.Left;

@@ -88,10 +88,10 @@ namespace Quabetro.Player
       {
         // Debug-only pause on the UI thread; an argument of 30 sleeps 30000 ms before startup
         // continues.
-        var time = int.Parse(e.Args[2]);
-        if (time > 0)
+        var delaySeconds = int.Parse(e.Args[2]);
+        if (delaySeconds > 0)
         {
-          Thread.Sleep(1000 * time);
+          Thread.Sleep(1000 * delaySeconds);
         }
       }
 			
@@ -244,10 +244,10 @@ namespace Quabetro.Player
 			// The per-type causes of a ReflectionTypeLoadException are in LoaderExceptions, so
 			// each one is logged. Handled is left false, so the exception stays unhandled after
 			// logging.
-			var exp = e.Exception as System.Reflection.ReflectionTypeLoadException;
-			if (exp != null)
+			var typeLoadException = e.Exception as System.Reflection.ReflectionTypeLoadException;
+			if (typeLoadException != null)
 			{
-				foreach (Exception loaderException in exp.LoaderExceptions)
+				foreach (Exception loaderException in typeLoadException.LoaderExceptions)
 				{
 					Logger.Alogger.TraceError("Loader exception {0}", loaderException);
 				}
@@ -260,8 +260,8 @@ namespace Quabetro.Player
 		{
 			// Only the sender and the exception message are logged, not the stack trace.
 			string appNameString = sender.ToString();
-			string eString = ((Exception)e.ExceptionObject).Message;
-			string theMessage = "Application " + appNameString + " [ Exception " + eString + " ]";
+			string exceptionMessage = ((Exception)e.ExceptionObject).Message;
+			string theMessage = "Application " + appNameString + " [ Exception " + exceptionMessage + " ]";
       Logger.Alogger.TraceError("Error from CurrentDomainUnhandledException {0}", theMessage);
 		}
 	}

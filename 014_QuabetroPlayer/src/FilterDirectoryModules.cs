@@ -13,11 +13,11 @@ namespace Quabetro.Player
         {
             _videoFile = Shared.Utility.GetConfigValue("VideoOutput");
         }
-        public bool ShouldLoadModule(string getFileName)
+        public bool ShouldLoadModule(string fileName)
         {
             // The string comparison is exact and case-sensitive, so only one exactly matching name
             // loads.
-            return _videoFile == getFileName;
+            return _videoFile == fileName;
         }
     }
 }

@@ -100,14 +100,14 @@ namespace Quabetro.Player.Ipc
         public Status ReportStatus()
 		{
             TracePlayback(string.Format("PlayerService ReportStatus() "));
-            var result = _player.File;
+            var file = _player.File;
             var position = TimeSpan.Zero;
             var action = new Action(() => position = _player.Position);
             DispatcherHelper.UIDispatcher.Invoke(action);
 
             return new Status
                 {
-                    File = result,
+                    File = file,
                     Position = position,
                     Duration = _player.Duration,
                     IsPaused = _player.IsPaused

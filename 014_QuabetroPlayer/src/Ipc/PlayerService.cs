@@ -173,10 +173,9 @@ namespace Quabetro.Player.Ipc
 
         private Status MakeStatus(Exception ex = null)
         {
-            var file = _player.File;
             var status = new Status
                 {
-                    File = file,
+                    File = _player.File,
                     Position = _player.Position,
                     IsImage = _player.IsImage
                 };

@@ -72,7 +72,7 @@ namespace Quabetro.Scheduler
 
         private readonly Timer _timer;
 
-        private bool _isOnDemandEnabled = true;
+        private bool _isScheduleEnabled = true;
 
         private bool _playerReady;
 
@@ -221,12 +221,12 @@ namespace Quabetro.Scheduler
         }
 
         /// <summary>
-        /// When IsOnDemandEnabled is true, the schedule is running. On-demand playback is allowed
+        /// When IsScheduleEnabled is true, the schedule is running. On-demand playback is allowed
         /// only after the schedule has been disabled.
         /// </summary>
         public void PlayOnDemand(IContent content)
         {
-            if (IsOnDemandEnabled)
+            if (IsScheduleEnabled)
             {
                 throw new BusinessException("Disable schedule first");
             }
@@ -248,21 +248,21 @@ namespace Quabetro.Scheduler
 
         #region Methods
 
-        private bool IsOnDemandEnabled
+        private bool IsScheduleEnabled
         {
             get
             {
-                return _isOnDemandEnabled;
+                return _isScheduleEnabled;
             }
 
             set
             {
-                _isOnDemandEnabled = value;
-                var schedStatusStr = (_isOnDemandEnabled) ? "User re-enabled the schedule." : "User stopped the schedule.";
+                _isScheduleEnabled = value;
+                var schedStatusStr = (_isScheduleEnabled) ? "User re-enabled the schedule." : "User stopped the schedule.";
                 _logger.TraceInformation(schedStatusStr);
                 IsScheduleEnabledChanged?.Invoke(this, EventArgs.Empty);
 
-                if (_isOnDemandEnabled)
+                if (_isScheduleEnabled)
                 {
                     ReconsiderPlayback();
                 }
@@ -295,7 +295,7 @@ namespace Quabetro.Scheduler
             // by it.
             this._disableScheduleEvent?.Subscribe(x =>
                    {
-                       this.IsOnDemandEnabled = !x;
+                       this.IsScheduleEnabled = !x;
                    });
 
             this._contentController.ContentEdited += this.ContentControllerContentEdited;
@@ -376,7 +376,7 @@ namespace Quabetro.Scheduler
                 return;
             }
 
-            if (this.IsOnDemandEnabled)
+            if (this.IsScheduleEnabled)
             {
                 this.ReconsiderPlayback();
             }
@@ -412,7 +412,7 @@ namespace Quabetro.Scheduler
                 //Check if Time in Threshold Range to Play..
                 if (timeToNext.TotalSeconds <= 0)
                 {
-                    if (this.IsOnDemandEnabled)
+                    if (this.IsScheduleEnabled)
                     {
                         var nextEndAt = this.Next.EndAt;
                         this._current = new ScheduledPlayInfo(this.Next);
@@ -492,7 +492,7 @@ namespace Quabetro.Scheduler
                     return;
                 }
 
-                if (!this.IsOnDemandEnabled)
+                if (!this.IsScheduleEnabled)
                 {
                     // Ensure that we have actual Content/Bulletin to play, else user will see a black screen.
                     var startId = intermission.IntermissionId;
@@ -566,7 +566,7 @@ namespace Quabetro.Scheduler
 
             // The next-up screen is shown only while the schedule is enabled. With the schedule
             // stopped, nothing is played here.
-            if (!this.IsOnDemandEnabled)
+            if (!this.IsScheduleEnabled)
             {
                 return;
             }
@@ -578,7 +578,7 @@ namespace Quabetro.Scheduler
             if (tryToRedrawNextUp || !Compare(this._lastNextUpImage, this.Next))
             {
                 this.Play();
-                if (this.IsOnDemandEnabled)
+                if (this.IsScheduleEnabled)
                 {
                     // If false it means the next up doesn't get drawn because we are 
                     // in the middle of switching to an ad or trailer / feature.

@@ -155,10 +155,10 @@ namespace Quabetro.Scheduler
 			}
 		}
 
-		private void ScheduleChanged(bool isScheduleEnabled)
+		private void ScheduleChanged(bool isScheduleDisabled)
 		{
-			// An enabled schedule hides Next, the same way on-demand mode does.
-			Next = isScheduleEnabled ? null : _mediaGovernor.Next;	
+			// A disabled schedule hides Next, the same way on-demand mode does.
+			Next = isScheduleDisabled ? null : _mediaGovernor.Next;	
 		}
 	}
 
